@@ -1,0 +1,7 @@
+namespace SelraDex.Web.IHospital.OnlinePay
+{
+    public partial class MZCFDEAL
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}

@@ -1,0 +1,13 @@
+namespace SelraDex.Web.admin.custommanage
+{
+    public partial class jiuzhenkachongzhilist
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.Repeater rptList;
+
+        protected global::System.Web.UI.WebControls.TextBox txtPageNum;
+
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl PageContent;
+    }
+}

@@ -1,0 +1,8 @@
+namespace SelraDex.Web.admin.news
+{
+    public enum ParamType
+    {
+        Text = 0,
+        File = 1
+    }
+}

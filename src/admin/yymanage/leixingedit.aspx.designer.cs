@@ -1,0 +1,15 @@
+namespace SelraDex.Web.admin.yymanage
+{
+    public partial class leixingedit
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.CheckBox cbIsLock;
+
+        protected global::System.Web.UI.WebControls.TextBox txtksmc;
+
+        protected global::System.Web.UI.WebControls.TextBox txtkswz;
+
+        protected global::System.Web.UI.WebControls.Button btnSubmit;
+    }
+}

@@ -1,0 +1,13 @@
+namespace SelraDex.Web.chengshifuwu
+{
+    public partial class JCDetail
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.HiddenField hidwid;
+
+        protected global::System.Web.UI.WebControls.HiddenField hidopenid;
+
+        protected global::System.Web.UI.WebControls.HiddenField hidjcid;
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelraDex.Web.chengshifuwu
+{
+    public partial class JYInput
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.Button btnPost;
+    }
+}

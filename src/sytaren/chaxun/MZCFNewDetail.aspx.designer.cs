@@ -1,0 +1,9 @@
+namespace SelraDex.Web.sytaren.chaxun
+{
+    public partial class MZCFNewDetail
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.HiddenField hidwid;
+        protected global::System.Web.UI.WebControls.HiddenField hidcfxh;
+    }
+}

@@ -1,0 +1,12 @@
+namespace SelraDex.Web.sytaren.chaxun
+{
+    public partial class MZJFJLDetail
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.HiddenField hidwid;
+        protected global::System.Web.UI.WebControls.HiddenField hidsjh;
+        protected global::System.Web.UI.WebControls.HiddenField hidCardNo;
+        protected global::System.Web.UI.WebControls.HiddenField hidStartDate;
+        protected global::System.Web.UI.WebControls.HiddenField hidendData;
+    }
+}

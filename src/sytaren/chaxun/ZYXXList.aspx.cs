@@ -1,0 +1,48 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using SelraDex.Common;
+using SelraDex.BLL;
+using SelraDex.DBUtility;
+using SelraDex.Model;
+using SelraDex.WeiXinComm;
+
+namespace SelraDex.Web.sytaren.chaxun
+{
+    public partial class ZYXXList : SelraDex.Web.weixin.WeiXinPage
+    {
+        public string openid = "";
+        public int wid = 0;
+        private SelraDex.BLL.wx_userweixin bll = new SelraDex.BLL.wx_userweixin();
+        public string BottomMenu = "";
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            OnlyWeiXinLook();
+            wid = MyCommFun.RequestInt("wid");// weixinid;
+            openid = MyCommFun.QueryString("openid");   // 设置 openid;
+            SelraDex.Model.wx_userweixin weixin = bll.GetModel(wid);
+            if (openid == "" || openid == null)
+            {
+                openid = MyCommFun.GetOpenId(weixin.AppId, weixin.AppSecret);
+            }
+
+            if (openid == "")
+            {
+                Response.Write("<script>alert('参数错误');</script>");
+                Response.End();
+            }
+            else if (!IsPostBack)
+            {
+              
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                      BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelraDex.Web.sytaren.grzx
+{
+    public partial class Register
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.HiddenField hidwid;
+        protected global::System.Web.UI.WebControls.HiddenField hidopenid;
+        protected global::System.Web.UI.WebControls.Button btnReset;
+        protected global::System.Web.UI.WebControls.Button btnPost;
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelraDex.Web.sytaren.yyxx
+{
+    public partial class YYQR
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+        protected global::System.Web.UI.WebControls.Button btnReset;
+        protected global::System.Web.UI.WebControls.Button btnPost;
+    }
+}
