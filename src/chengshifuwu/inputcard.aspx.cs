@@ -47,7 +47,7 @@ namespace SelraDex.Web.chengshifuwu
                 this.hidksdm.Value = MyCommFun.QueryString("ksdm");
                 this.hidtype.Value = MyCommFun.QueryString("type");
 
-                wx_userweixin ent = bll.GetModel(wid);
+                SelraDex.Model.wx_userweixin ent = bll.GetModel(wid);
 
                 if (openid == "" || openid == null)
                 {

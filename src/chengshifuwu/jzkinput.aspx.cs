@@ -34,7 +34,7 @@ namespace SelraDex.Web.chengshifuwu
                 wid = MyCommFun.RequestInt("wid");
                 openid = MyCommFun.QueryString("openid");
 
-                wx_userweixin entar = bll.GetModel(wid);
+                SelraDex.Model.wx_userweixin entar = bll.GetModel(wid);
                 if (openid == "" || openid == null)
                 {
                     try

@@ -6,8 +6,6 @@ using SelraDex.BLL;
 using SelraDex.Web.weixin;
 using SelraDex.DBUtility;
 using SelraDex.Common;
-using SelraDex.Model.WXJKModel.HosInfo;
-using SelraDex.Model.WXJKModel.UserInfo;
 namespace SelraDex.Web.chengshifuwu
 {
     public partial class jzktfdd : WeiXinPage

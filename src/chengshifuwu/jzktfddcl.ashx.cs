@@ -13,10 +13,7 @@ using System.Net;
 using System.Text;
 using Senparc.Weixin.MP;
 using LitJson;
-using Senparc.Weixin.MP.CommonAPIs;
-using Senparc.Weixin.Helpers;
 using SelraDex.Web.sytaren.jiaofeiguanli.business;
-using SelraDex.Web.sytaren.jiaofeiguanli.util;
 
 namespace SelraDex.Web.chengshifuwu
 {

@@ -26,8 +26,8 @@ namespace SelraDex.Web.IHospital.OnlinePay
         protected HtmlInputHidden hidcardno;
         protected HtmlInputHidden hidopenid;
         protected HtmlInputHidden hidwid;
-        private wx_userweixin bll = new wx_userweixin();
-        private YY_UserMain bllYYMain = new YY_UserMain();
+        private SelraDex.BLL.wx_userweixin bll = new SelraDex.BLL.wx_userweixin();
+        private SelraDex.BLL.YY_UserMain bllYYMain = new SelraDex.BLL.YY_UserMain();
         public string InfoList = "";
         public string openid = "";
         public string strcardno = "";
@@ -327,7 +327,7 @@ namespace SelraDex.Web.IHospital.OnlinePay
 
             this.strcardno = MyCommFun.QueryString("cardno");
 
-            wx_userweixin weixinmode = this.bll.GetModel(this.wid);
+            SelraDex.Model.wx_userweixin weixinmode = this.bll.GetModel(this.wid);
 
             if ((this.openid == "") || (this.openid == null))
             {

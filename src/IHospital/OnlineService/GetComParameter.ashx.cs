@@ -54,7 +54,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                         {
                             case "1":
                                 //返回访问令牌
-                                wx_property_info accesstoken_Info = new WeiXinCRMComm().getAccess(3, ref resultErrCode);
+                                wx_property_info accesstoken_Info = new WeiXinCRMComm().getAccess(3, out resultErrCode);
                                 context.Response.Write(JsonConvert.SerializeObject(new AccessRetMsg<int, string, string, DateTime>(0, "成功", accesstoken_Info.iContent, Convert.ToDateTime(accesstoken_Info.createDate).AddSeconds(Convert.ToInt32(accesstoken_Info.expires_in)))));
                                 break;
                             case "2":

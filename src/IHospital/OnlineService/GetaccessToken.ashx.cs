@@ -19,7 +19,7 @@ namespace SelraDex.Web.IHospital.OnlineService
             context.Response.ContentType = "text/plain";
             if (context.Request.HttpMethod.ToUpper() != "POST")
             {
-                context.Response.Write(JsonConvert.SerializeObject(new aj<int, string>(-1, "非法访问")));
+                context.Response.Write(JsonConvert.SerializeObject(new AccessRetMsg<int, string>(-1, "非法访问")));
                 context.Response.End();
             }
             else
@@ -28,7 +28,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                 {
                     string errMsg = "";
                     wx_property_info access = new WeiXinCRMComm().getAccess(3, out errMsg);
-                    context.Response.Write(JsonConvert.SerializeObject(new ak<int, string, string, DateTime>(0, "成功", access.iContent, Convert.ToDateTime(access.createDate).AddSeconds(Convert.ToInt32(access.expires_in)))));
+                    context.Response.Write(JsonConvert.SerializeObject(new AccessRetMsg<int, string, string, DateTime>(0, "成功", access.iContent, Convert.ToDateTime(access.createDate).AddSeconds(Convert.ToInt32(access.expires_in)))));
                 }
                 catch (Exception)
                 {

@@ -1,7 +1,6 @@
 using System;
 using SelraDex.BLL;
 using SelraDex.Common;
-using SelraDex.Web.LogAPI;
 using SelraDex.WeiXinComm;
 using System.Web.UI.WebControls;
 using ThoughtWorks.QRCode.Codec;

@@ -13,13 +13,9 @@ using SelraDex.BLL;
 using SelraDex.DBUtility;
 using SelraDex.Model;
 using ThoughtWorks.QRCode.Codec;
-using ThoughtWorks.QRCode.Codec.Data;
-using ThoughtWorks.QRCode.Codec.Util;
 using System.Drawing.Imaging;
-using Senparc.Weixin.MP.CommonAPIs;
 using LitJson;
 using Senparc.Weixin.MP.AdvancedAPIs;
-using Senparc.Weixin.MP.AdvancedAPIs.QrCode;
 
 namespace SelraDex.Web.admin.custommanage
 {

@@ -5,10 +5,8 @@ using SelraDex.BLL;
 using SelraDex.Model;
 using SelraDex.Common;
 using System.Web.UI.WebControls;
-using SelraDex.Web.LogAPI;
 using BLL = SelraDex.BLL;
 using MODEL = SelraDex.Model;
-using SelraDex.Web.StatisticsAPI;
 using SelraDex.Web.UI;
 using System.Web;
 namespace SelraDex.Web.admin.custommanage

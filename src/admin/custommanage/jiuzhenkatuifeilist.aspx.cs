@@ -38,7 +38,7 @@ namespace SelraDex.Web.admin.custommanage
         #region 数据绑定=================================
         private void RptBind(string _strWhere, string _orderby)
         {
-            wx_userweixin wei = GetWeiXinCode(); //获得微信对象
+            SelraDex.Model.wx_userweixin wei = GetWeiXinCode(); //获得微信对象
             wid = wei.id;
 
             

@@ -13,9 +13,7 @@ using System.IO;
 using System.Text;
 using LitJson;
 using SelraDex.WeiXinComm;
-using SelraDex.WeiXinComm.GetQRcode;
 using SelraDex.Web.sytaren.jiaofeiguanli.business;
-using SelraDex.Web.sytaren.jiaofeiguanli.cls;
 using SelraDex.Web.sytaren.jiaofeiguanli.lib;
 
 
@@ -33,7 +31,7 @@ namespace SelraDex.Web.admin.custommanage
         protected HiddenField hidsfxmlx;
         protected TextBox auth_code;
         protected Button submit;
-        protected manager admin_info;
+        protected SelraDex.Model.manager admin_info;
         public string HtmCardno = "";
         public string HtmCardname = "";
         public string Htmlxdh = "";
@@ -70,7 +68,7 @@ namespace SelraDex.Web.admin.custommanage
         protected void submit_Click(object sender, EventArgs e)
         {
             
-                wx_userweixin _wx_userweixin = GetWeiXinCode();
+                SelraDex.Model.wx_userweixin _wx_userweixin = GetWeiXinCode();
                 admin_info = GetAdminInfo();
                  //获取各种参数
                  string auth_code1 = auth_code.Text;

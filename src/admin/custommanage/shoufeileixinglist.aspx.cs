@@ -36,7 +36,7 @@ namespace SelraDex.Web.admin.custommanage
             SelraDex.Model.wx_userweixin model = GetWeiXinCode();
         
             //获取数据
-            YY_SFLX bll = new YY_SFLX();
+            SelraDex.BLL.YY_SFLX bll = new SelraDex.BLL.YY_SFLX();
             DataTable dt = bll.GetList2(0);
             rptList.DataSource = dt;
             rptList.DataBind();
@@ -67,7 +67,7 @@ namespace SelraDex.Web.admin.custommanage
         protected void btnSave_Click(object sender, EventArgs e)
         {
             ChkAdminLevel("weixin_zhifuleixing", MXEnums.ActionEnum.Edit.ToString()); //权限检查
-            YY_SFLX bll = new YY_SFLX();
+            SelraDex.BLL.YY_SFLX bll = new SelraDex.BLL.YY_SFLX();
 
             for (int i = 0; i < rptList.Items.Count; i++)
             {
@@ -88,7 +88,7 @@ namespace SelraDex.Web.admin.custommanage
         protected void btnDelete_Click(object sender, EventArgs e)
         {
             ChkAdminLevel("weixin_zhifuleixing", MXEnums.ActionEnum.Delete.ToString()); //权限检查
-            YY_SFLX bll = new YY_SFLX();
+            SelraDex.BLL.YY_SFLX bll = new SelraDex.BLL.YY_SFLX();
             for (int i = 0; i < rptList.Items.Count; i++)
             {
                 int id = Convert.ToInt32(((HiddenField)rptList.Items[i].FindControl("hidId")).Value);

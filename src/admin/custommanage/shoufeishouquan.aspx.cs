@@ -87,7 +87,7 @@ namespace SelraDex.Web.admin.custommanage
             }
             txtKeywords.Text = keywords;
 
-            YY_SFLXSQ bll = new YY_SFLXSQ();
+            SelraDex.BLL.YY_SFLXSQ bll = new SelraDex.BLL.YY_SFLXSQ();
             DataTable ds = bll.GetWCodeList(model.id,_keshi_id,pageSize, page, _strWhere, _orderby, out totalCount).Tables[0];
 
             rptList1.DataSource = ds;

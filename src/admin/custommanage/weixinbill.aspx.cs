@@ -58,7 +58,7 @@ namespace SelraDex.Web.admin.custommanage
             tb_wx_his.Columns.Add("status", typeof(string));
             tb_wx_his.Columns.Add("coloryanse", typeof(string));
             //微信对账单数据
-            SelraDex.BLL.YY_KSGL bll = new YY_KSGL(); ;
+            SelraDex.BLL.YY_KSGL bll = new SelraDex.BLL.YY_KSGL(); ;
             DataTable dtwx = bll.GetWeixin(txtStart.Text.Trim(), txtEnd.Text.Trim());
             DataTable dtbill = bll.GetBill(Convert.ToDateTime(txtStart.Text.Trim()).AddDays(1).ToString("yyyy-MM-dd"), Convert.ToDateTime(txtEnd.Text.Trim()).AddDays(1).ToString("yyyy-MM-dd"));
             DataTable dthis = bll.GetHis(txtStart.Text.Trim(), txtEnd.Text.Trim(),wid);

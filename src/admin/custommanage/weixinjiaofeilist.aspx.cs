@@ -83,7 +83,7 @@ namespace SelraDex.Web.admin.custommanage
         private void TreeBind(string nav_type)
         {
 
-            wx_userweixin userwx = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin userwx = GetWeiXinCode();
             DataTable ProArea = bll.GetList4(nav_type);
             ddlKSId.Items.Clear();
             ddlKSId.Items.Add(new ListItem("所有收费类别", "0000"));
@@ -112,7 +112,7 @@ namespace SelraDex.Web.admin.custommanage
         /// </summary>
         private void RptBind(string _strWhere1, string _strWhere2,string _strWhere3, string _orderby)
         {
-            wx_userweixin userwx = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin userwx = GetWeiXinCode();
             wid = userwx.id;
            
             page = MXRequest.GetQueryInt("page", 1);

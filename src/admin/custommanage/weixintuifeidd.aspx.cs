@@ -9,10 +9,8 @@ using SelraDex.DBUtility;
 using System.Net;
 using System.IO;
 using System.Web.UI.WebControls;
-using SelraDex.Web.LogAPI;
 using BLL = SelraDex.BLL;
 using MODEL = SelraDex.Model;
-using SelraDex.Web.StatisticsAPI;
 using SelraDex.Web.sytaren.jiaofeiguanli.business;
 using System.Web.UI.HtmlControls;
 using SelraDex.WeiXinComm;
@@ -23,7 +21,7 @@ namespace SelraDex.Web.admin.custommanage
 {
     public partial class weixintuifeidd : ManagePage
     {
-        protected manager admin_info = null;
+        protected SelraDex.Model.manager admin_info = null;
         protected void Page_Load(object sender, EventArgs e)
         {
 

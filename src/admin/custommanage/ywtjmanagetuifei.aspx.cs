@@ -6,14 +6,9 @@ using SelraDex.BLL;
 using SelraDex.Model;
 using SelraDex.Common;
 using SelraDex.WeiXinComm;
-using SelraDex.API.WXpay;
 using Senparc.Weixin.MP;
 using Senparc.Weixin.MP.AdvancedAPIs;
-using Senparc.Weixin.MP.AdvancedAPIs.TemplateMessage;
 using Senparc.Weixin.MP.AdvancedAPIs.User;
-using Senparc.Weixin.MP.AdvancedAPIs.OAuth;
-using Senparc.Weixin.MP.CommonAPIs;
-using Senparc.Weixin.MP.Entities;
 using LitJson;
 namespace SelraDex.Web.admin.custommanage
 {

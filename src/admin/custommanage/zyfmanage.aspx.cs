@@ -22,7 +22,7 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void btnSearch_Click(object sender, EventArgs e)
         {
-            wx_userweixin userwx = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin userwx = GetWeiXinCode();
             
             if (!string.IsNullOrEmpty(txtZYH.Text.Trim()))
             {
@@ -115,7 +115,7 @@ select @yjjlj = SUM(jje-dje) from ZYB_BRYJK(NOLOCK) where syxh = '" + dtsyxh.Row
                 JscriptMsg("退费金额不是数字！", "back", "Error"); 
                 return;
             }
-            wx_userweixin userwx = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin userwx = GetWeiXinCode();
             if (string.IsNullOrEmpty(txtZYH.Text.Trim()))
             {
                 JscriptMsg("住院号不能为空！", "back", "Error");

@@ -17,9 +17,7 @@ using System.Data.SqlClient;
 using System.Net;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using Senparc.Weixin.MP.AdvancedAPIs.TemplateMessage;
 using System.Text.RegularExpressions;
-using Senparc.Weixin.MP.AdvancedAPIs.Sns;
 using System.Text;
 using ThoughtWorks.QRCode.Codec;
 namespace SelraDex.Web.admin.custommanage

@@ -42,7 +42,7 @@ namespace SelraDex.Web.admin.custommanage
             wid = model.id;
             page = MXRequest.GetQueryInt("page", 1); 
 
-            YY_KSGL bll = new YY_KSGL();
+            SelraDex.BLL.YY_KSGL bll = new SelraDex.BLL.YY_KSGL();
             DataSet ds = bll.GetZYTFList(pageSize, page, _strWhere, _orderby, out totalCount);
 
             rptList.DataSource = ds;

@@ -53,7 +53,7 @@ namespace SelraDex.Web.admin.ksgl
         private void TreeBind(string nav_type)
         {
             //取得网站编号
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
             BLL.YY_KSGL bll = new BLL.YY_KSGL();
             DataTable dt = bll.GetList(model.id, 0);
             ddlParentId.Items.Clear();
@@ -76,7 +76,7 @@ namespace SelraDex.Web.admin.ksgl
                 }
             }
             //绑定班次信息
-            YY_BANCILEIXING banciLeixing = new YY_BANCILEIXING();
+            SelraDex.BLL.YY_BANCILEIXING banciLeixing = new SelraDex.BLL.YY_BANCILEIXING();
             DataTable blist = banciLeixing.GetList("").Tables[0];
             ddlBancileixing.Items.Clear();
             ddlBancileixing.Items.Add(new ListItem("请选择类别...", ""));
@@ -121,7 +121,7 @@ namespace SelraDex.Web.admin.ksgl
         {
             try
             {
-                wx_userweixin model = GetWeiXinCode();
+                SelraDex.Model.wx_userweixin model = GetWeiXinCode();
                 Model.YY_KSGL model1 = new Model.YY_KSGL();
                 BLL.YY_KSGL bll = new BLL.YY_KSGL();
 
@@ -161,7 +161,7 @@ namespace SelraDex.Web.admin.ksgl
         {
             try
             {
-                wx_userweixin model = GetWeiXinCode();
+                SelraDex.Model.wx_userweixin model = GetWeiXinCode();
                 //修改导航
                 BLL.YY_KSGL bll = new BLL.YY_KSGL();
                 Model.YY_KSGL model1 = bll.GetModel(_id);

@@ -29,7 +29,7 @@ namespace SelraDex.Web.admin.news
         protected Button btnClear;
 
         wx_ucard_users ucardbll = new wx_ucard_users();
-        wx_userweixin bll = new wx_userweixin();
+        SelraDex.BLL.wx_userweixin bll = new SelraDex.BLL.wx_userweixin();
         protected string[] ArrayOpenid;
 
         protected void Page_Load(object sender, EventArgs e)

@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Timers;
 using Senparc.Weixin.MP.AdvancedAPIs;
-using Senparc.Weixin.MP.AdvancedAPIs.GroupMessage;
 using Senparc.Weixin.MP.AdvancedAPIs.User;
 using SelraDex.Model;
 using SelraDex.Common;

@@ -9,7 +9,6 @@ using SelraDex.BLL;
 using SelraDex.Model;
 using SelraDex.WeiXinComm;
 using Senparc.Weixin.MP;
-using Senparc.Weixin.MP.CommonAPIs;
 using SelraDex.Common;
 
 namespace SelraDex.Web.admin.news
@@ -122,7 +121,7 @@ namespace SelraDex.Web.admin.news
         /// <param name="newStr"></param>
         public string Send(string openid, string newStr)
         {
-            wx_userweixin uw = GetWeiXinCode();//获得微信公众号信息
+            SelraDex.Model.wx_userweixin uw = GetWeiXinCode();//获得微信公众号信息
             string formList = "{\"touser\":\"" + openid + "\",\"msgtype\":\"news\",\"news\":{\"articles\": [" + newStr + "]}}";
 
             WeiXinCRMComm wx = new WeiXinCRMComm();

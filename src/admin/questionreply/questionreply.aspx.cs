@@ -47,7 +47,7 @@ namespace SelraDex.Web.admin.questionreply
             ddlCategoryId.Items.Add(new ListItem("已回复", "已回复"));
             ddlCategoryId.SelectedValue = "未回复";
             //取得网站编号
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
             BLL.YY_KSGL bll = new BLL.YY_KSGL();
             DataTable dt = bll.GetList(model.id);
             ddlSSKeshi.Items.Clear();
@@ -69,7 +69,7 @@ namespace SelraDex.Web.admin.questionreply
         private void RptBind(string ssks, string sslb, string _strWhere, string _orderby)
         {
 
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
             wid = model.id;
             page = MXRequest.GetQueryInt("page", 1);
 

@@ -25,7 +25,7 @@ namespace SelraDex.Web.admin.yymanage
         #region 数据绑定=================================
         private void RptBind()
         {   //取得网站编号
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
 
 
             YY_BANCI bll = new YY_BANCI();

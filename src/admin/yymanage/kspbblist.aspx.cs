@@ -47,7 +47,7 @@ namespace SelraDex.Web.admin.yymanage
         private void TreeBind()
         {
             var model = GetWeiXinCode();
-            YY_KSGL bll = new YY_KSGL();
+            SelraDex.BLL.YY_KSGL bll = new SelraDex.BLL.YY_KSGL();
 
 
             DataTable dt = bll.GetList(model.id, 0);
@@ -89,7 +89,7 @@ namespace SelraDex.Web.admin.yymanage
             }
             txtKeywords.Text = keywords;
             //绑定列表
-            YY_KSPBB bll = new YY_KSPBB();
+            SelraDex.BLL.YY_KSPBB bll = new SelraDex.BLL.YY_KSPBB();
             DataTable dt = bll.GetWCodeList(model.id, keshi_id, pageSize, page, _strWhere, _orderby, out totalCount).Tables[0];
             this.rptList1.DataSource = dt;
             this.rptList1.DataBind();

@@ -20,7 +20,7 @@ namespace SelraDex.Web.admin.yymanage
         protected void btnDelete_Click(object sender, EventArgs e)
         {
             base.ChkAdminLevel("weixin_bancileixing", MXEnums.ActionEnum.Delete.ToString());
-            YY_BANCILEIXING ybanci = new YY_BANCILEIXING();
+            SelraDex.BLL.YY_BANCILEIXING ybanci = new SelraDex.BLL.YY_BANCILEIXING();
 
             for (int i = 0; i < this.rptList.Items.Count; i++)
             {
@@ -68,8 +68,8 @@ namespace SelraDex.Web.admin.yymanage
 
         private void RptBind()
         {
-            wx_userweixin weixinmode = base.GetWeiXinCode();
-            YY_BANCILEIXING bll = new YY_BANCILEIXING();
+            SelraDex.Model.wx_userweixin weixinmode = base.GetWeiXinCode();
+            SelraDex.BLL.YY_BANCILEIXING bll = new SelraDex.BLL.YY_BANCILEIXING();
             DataTable dt = bll.GetList("").Tables[0];
             this.rptList.DataSource = dt;
             this.rptList.DataBind();

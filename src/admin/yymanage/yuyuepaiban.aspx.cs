@@ -41,7 +41,7 @@ namespace SelraDex.Web.admin.yymanage
         private void TreeBind()
         {
             //取得网站编号
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
             BLL.YY_KSGL bll = new BLL.YY_KSGL();
 
             DataTable dt = bll.GetList(model.id, 0);            
@@ -69,7 +69,7 @@ namespace SelraDex.Web.admin.yymanage
         #region 数据绑定方法==================================
         private void RptBind(int _keshi_id, string _strWhere, string _orderby)
         {
-            wx_userweixin model = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin model = GetWeiXinCode();
             page = MXRequest.GetQueryInt("page", 1);
 
             if (keshi_id > 0)
@@ -78,7 +78,7 @@ namespace SelraDex.Web.admin.yymanage
             }
             txtKeywords.Text = keywords;
 
-            YY_YYXXB bll = new YY_YYXXB();
+            SelraDex.BLL.YY_YYXXB bll = new SelraDex.BLL.YY_YYXXB();
 
             DataTable dt = bll.GetWCodeList(0, keshi_id, pageSize, page, _strWhere, _orderby, out totalCount).Tables[0];
             this.rptList1.DataSource = dt;
@@ -157,7 +157,7 @@ namespace SelraDex.Web.admin.yymanage
             ChkAdminLevel("weixin_yuyuepaiban", MXEnums.ActionEnum.Delete.ToString()); //检查权限
             int sucCount = 0;
             int errorCount = 0;
-            YY_YYXXB bll = new YY_YYXXB();
+            SelraDex.BLL.YY_YYXXB bll = new SelraDex.BLL.YY_YYXXB();
             for (int i = 0; i < rptList1.Items.Count; i++)
             {
                 int _id = Convert.ToInt32(((HiddenField)rptList1.Items[i].FindControl("hidId")).Value);

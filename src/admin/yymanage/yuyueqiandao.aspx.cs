@@ -43,7 +43,7 @@ namespace SelraDex.Web.admin.yymanage
         private void TreeBind()
         {
             var model = GetWeiXinCode();
-            YY_KSGL bll = new YY_KSGL();
+            SelraDex.BLL.YY_KSGL bll = new SelraDex.BLL.YY_KSGL();
 
 
             DataTable dt = bll.GetList(model.id, 0);
@@ -85,7 +85,7 @@ namespace SelraDex.Web.admin.yymanage
             }
             txtKeywords.Text = keywords;
             //绑定列表
-            YY_YYXXB bll = new YY_YYXXB();
+            SelraDex.BLL.YY_YYXXB bll = new SelraDex.BLL.YY_YYXXB();
             DataTable dt = bll.GetWCodeList(0, keshi_id, pageSize, page, _strWhere, _orderby, out totalCount).Tables[0];
             this.rptList1.DataSource = dt;
             this.rptList1.DataBind();

@@ -105,7 +105,7 @@ FROM         dbo.YY_YYJLB as a,YY_YYXXB as b where a.yyxxid=b.id and a.id='" + _
         {
             try
             {
-                wx_userweixin wxmodel = GetWeiXinCode();
+                SelraDex.Model.wx_userweixin wxmodel = GetWeiXinCode();
                 SelraDex.Model.YY_KSPBB model = new SelraDex.Model.YY_KSPBB();
                 SelraDex.BLL.YY_KSPBB bll = new SelraDex.BLL.YY_KSPBB();
                 model.wid = wxmodel.id;

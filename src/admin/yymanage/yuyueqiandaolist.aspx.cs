@@ -45,7 +45,7 @@ namespace SelraDex.Web.admin.yymanage
 
             var model = GetWeiXinCode();
             //绑定数据
-            YY_YYXXB bll = new YY_YYXXB();
+            SelraDex.BLL.YY_YYXXB bll = new SelraDex.BLL.YY_YYXXB();
             DataTable dt = bll.GetYyqdList(id).Tables[0];
 
             this.rptList.DataSource = dt;
@@ -56,7 +56,7 @@ namespace SelraDex.Web.admin.yymanage
 
             var model = GetWeiXinCode();
             //绑定数据
-            YY_YYXXB bll = new YY_YYXXB();
+            SelraDex.BLL.YY_YYXXB bll = new SelraDex.BLL.YY_YYXXB();
             DataTable dt = bll.GetYyqdList2(cardno).Tables[0];
 
             this.rptList.DataSource = dt;

@@ -5,8 +5,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using SelraDex.Common;
 using SelraDex.Model;
-using SelraDex.BLL.WeiXinBLL;
-using SelraDex.BLL.WXBLL;
 using SelraDex.Web.weixin;
 using SelraDex.DBUtility;
 

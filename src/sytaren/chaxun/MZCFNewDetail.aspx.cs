@@ -9,8 +9,6 @@ using SelraDex.Model;
 using SelraDex.BLL;
 using SelraDex.DBUtility;
 using SelraDex.Common;
-using SelraDex.Model.WXJKModel.HosInfo;
-using SelraDex.Model.WXJKModel.UserInfo;
 using SelraDex.Web.weixin;
 namespace SelraDex.Web.sytaren.chaxun
 {

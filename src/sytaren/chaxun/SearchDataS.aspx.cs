@@ -7,12 +7,10 @@ using SelraDex.DBUtility;
 using System.Data;
 using Senparc.Weixin.MP;
 using SelraDex.Common;
-using Senparc.Weixin.MP.CommonAPIs;
 
 using SelraDex.Web.weixin;
 using SelraDex.Model;
 using SelraDex.BLL;
-using Senparc.Weixin.MP.AdvancedAPIs.OAuth;
 namespace SelraDex.Web.sytaren.chaxun
 {
     public partial class SearchDataS : WeiXinPage

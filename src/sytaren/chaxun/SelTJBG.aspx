@@ -1,4 +1,4 @@
-<%@ Page language="c#" CodeBehind="SelTJBG.aspx.cs" AutoEventWireup="false" Inherits="SelraDex.Web.sytaren.chaxun.SelTJBG" %>
+<%@ Page language="c#" CodeBehind="SelTJBG.aspx.cs" AutoEventWireup="true" Inherits="SelraDex.Web.sytaren.chaxun.SelTJBG" %>
 <%@ Register Assembly="SelraDex.Web.UI" Namespace="SelraDex.Web.UI.LabelControls" TagPrefix="skynet" %>
 <!DOCTYPE html>
 <html lang="zh-cn">
@@ -24,5 +24,6 @@
             </ul>
         </div>
     </form>
+    <script src="/scripts/data-href.js"></script>
 </body>
 </html>

@@ -10,7 +10,6 @@ using SelraDex.BLL;
 using SelraDex.Model;
 using SelraDex.Web.weixin;
 using SelraDex.Common;
-using SelraDex.Web.Memcached;
 using SelraDex.DBUtility;
 
 namespace SelraDex.Web.sytaren.chaxun

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using SelraDex.Common;
 using SelraDex.DBUtility;
 using SelraDex.WeiXinComm;
-using Common;
 using SelraDex.Model;
 using SelraDex.BLL;
 namespace SelraDex.Web.sytaren.chaxun

@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using SelraDex.Common;
 using SelraDex.DBUtility;
 using SelraDex.WeiXinComm;
-using Common;
 using SelraDex.Model;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

@@ -3,13 +3,8 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using SelraDex.BLL.WeiXin;
 using SelraDex.WeiXinComm;
-using SelraDex.WeiXinComm.SingleComm;
 using SelraDex.Common;
-using SelraDex.WeiXinComm.SingleMsg;
-using SelraDex.Model.WeiXin;
-using SelraDex.WeiXinComm.WeiXinMsg;
 using SelraDex.DBUtility;
 using System.Data;
 

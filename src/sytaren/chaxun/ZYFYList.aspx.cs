@@ -3,13 +3,9 @@ using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using SelraDex.BLL.WeiXin;
-using SelraDex.WeiXinComm.SingleComm;
 using SelraDex.Common;
-using SelraDex.Model.WeiXin;
 using SelraDex.DBUtility;
 using System.Data;
-using SelraDex.WeiXinComm.CookieUtil;
 
 namespace SelraDex.Web.sytaren.chaxun
 {

@@ -8,7 +8,6 @@ using System.IO;
 using SelraDex.Common;
 using SelraDex.DBUtility;
 using SelraDex.WeiXinComm;
-using Common;
 using SelraDex.Model;
 using SelraDex.BLL;
 namespace SelraDex.Web.sytaren.ghxx

@@ -4,7 +4,6 @@ using System.Web;
 using SelraDex.Model;
 using SelraDex.BLL;
 using SelraDex.Web.weixin;
-using SelraDex.Web.Memcached;
 using SelraDex.DBUtility;
 
 namespace SelraDex.Web.sytaren.jiaofeiguanli

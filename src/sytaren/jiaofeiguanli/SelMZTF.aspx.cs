@@ -10,7 +10,6 @@ using SelraDex.BLL;
 using SelraDex.Common;
 using SelraDex.DBUtility;
 using SelraDex.Model;
-using Senparc.Weixin.MP.Context;
 
 namespace SelraDex.Web.sytaren.jiaofeiguanli
 {
@@ -39,7 +38,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
             wid = MyCommFun.RequestInt("wid");
 
             openid = MyCommFun.QueryString("openid");
-            wx_userweixin myModel = bll.GetModel(wid);
+            SelraDex.Model.wx_userweixin myModel = bll.GetModel(wid);
             if (openid == "" || openid == null)
             {
                 try

@@ -11,7 +11,6 @@ using SelraDex.Common;
 using SelraDex.BLL;
 using SelraDex.DBUtility;
 using SelraDex.Model;
-using SelraDex.API.TxPay;
 using SelraDex.Web.weixin;
 namespace SelraDex.Web.sytaren.jiaofeiguanli
 {

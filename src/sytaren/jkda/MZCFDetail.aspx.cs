@@ -14,8 +14,6 @@ using SelraDex.BLL;
 using SelraDex.DBUtility;
 using SelraDex.Model;
 using Senparc.Weixin.MP.AdvancedAPIs;
-using Senparc.Weixin.MP.AdvancedAPIs.QrCode;
-using Senparc.Weixin.MP.CommonAPIs;
 using LitJson;
 
 namespace SelraDex.Web.sytaren.jkda

@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using System.Data.SqlClient;
 using SelraDex.Common;
-using SelraDex.BLL.hospital;
 using SelraDex.DBUtility;
 using SelraDex.API;
 

@@ -12,7 +12,6 @@ using SelraDex.DBUtility;
 using SelraDex.Common;
 using SelraDex.WeiXinComm;
 using SelraDex.BLL;
-using Senparc.Weixin.MP.Entities.Request;
 using System.IO;
 using SelraDex.Model;
 namespace SelraDex.Web.sytaren.yyxx

@@ -11,10 +11,10 @@ namespace SelraDex.Web.sytaren.yyxx
 
     public class YYJLSEL : WeiXinPage
     {
-        private YY_UserMain bllYYMain = new YY_UserMain();
+        private SelraDex.BLL.YY_UserMain bllYYMain = new SelraDex.BLL.YY_UserMain();
         protected HtmlForm form1;
         public string openid = "";
-        private wx_userweixin bll = new wx_userweixin();
+        private SelraDex.BLL.wx_userweixin bll = new SelraDex.BLL.wx_userweixin();
         public string BottomMenu = "";
         public string InfoList = "";
         public int wid = 0;
@@ -60,7 +60,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 base.OnlyWeiXinLook();
                 this.wid = MyCommFun.RequestInt("wid");
                 this.openid = MyCommFun.QueryString("openid");
-                wx_userweixin model = this.bll.GetModel(this.wid);
+                SelraDex.Model.wx_userweixin model = this.bll.GetModel(this.wid);
                 if ((this.openid == "") || (this.openid == null))
                 {
                     this.openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);

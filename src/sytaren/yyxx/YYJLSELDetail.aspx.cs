@@ -16,7 +16,7 @@ namespace SelraDex.Web.sytaren.yyxx
 
     public class YYJLSELDetail : WeiXinPage
     {
-        private YY_UserMain bllYYMain = new YY_UserMain();
+        private SelraDex.BLL.YY_UserMain bllYYMain = new SelraDex.BLL.YY_UserMain();
         protected Button btnPost;
         protected Button btnReset;
         public string BottomMenu = "";

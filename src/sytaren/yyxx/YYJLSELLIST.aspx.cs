@@ -12,13 +12,13 @@ namespace SelraDex.Web.sytaren.yyxx
 
     public class YYJLSELLIST : WeiXinPage
     {
-        private YY_UserMain bllYYMain = new YY_UserMain();
+        private SelraDex.BLL.YY_UserMain bllYYMain = new SelraDex.BLL.YY_UserMain();
         public string BottomMenu = "";
         protected HtmlForm form1;
         public string id = "";
         public string InfoList = "";
         public string openid = "";
-        private wx_userweixin bll = new wx_userweixin();
+        private SelraDex.BLL.wx_userweixin bll = new SelraDex.BLL.wx_userweixin();
         public int wid = 0;
 
         private static string SqlText(string value)
@@ -83,7 +83,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 this.wid = MyCommFun.RequestInt("wid");
                 this.openid = MyCommFun.QueryString("openid");
                 this.id = MyCommFun.QueryString("id");
-                wx_userweixin model = this.bll.GetModel(this.wid);
+                SelraDex.Model.wx_userweixin model = this.bll.GetModel(this.wid);
                 if ((this.openid == "") || (this.openid == null))
                 {
                     this.openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);

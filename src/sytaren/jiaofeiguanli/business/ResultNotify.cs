@@ -239,11 +239,11 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.business
 
             //=======================================================
             //处理完成之后，告诉微信后台处理结果，返回如下xml，完整的描述请见《微信支付接口(C#)_v3》3.2.3章节
-            WxPayData res = new WxPayData();
-            res.SetValue("return_code", "SUCCESS");
-            res.SetValue("return_msg", "OK");
-            Log.Info(this.GetType().ToString(), "order query success : " + res.ToXml());
-            page.Response.Write(res.ToXml());
+            WxPayData success = new WxPayData();
+            success.SetValue("return_code", "SUCCESS");
+            success.SetValue("return_msg", "OK");
+            Log.Info(this.GetType().ToString(), "order query success : " + success.ToXml());
+            page.Response.Write(success.ToXml());
             page.Response.End();
         }
 

@@ -1,0 +1,10 @@
+using System;
+using System.Data;
+
+namespace SelraDex.BLL
+{
+    public class wx_consumerecord
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelraDex.Model
+{
+    public class YY_BANCILEIXING
+    {
+        public string Isdel { get; set; }
+        public string LeixingName { get; set; }
+        public string Remark { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelraDex.Model
+{
+    public class YY_ZJPBB
+    {
+        public string add_time { get; set; }
+        public int keshiid { get; set; }
+        public int riqi { get; set; }
+        public int wid { get; set; }
+        public int zhuanjiaid { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraDex.Model
+{
+    public class siteconfig
+    {
+        public int logstatus { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraDex.Model
+{
+    public class wx_requestRule
+    {
+        public string reqKeywords { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraDex.Web.chengshifuwu
+{
+    public partial class jsapipaypage
+    {
+        protected global::System.Web.UI.WebControls.Button submit;
+    }
+}
