@@ -1,17 +1,26 @@
-using System;
 using System.Data;
+using System.Data.SqlClient;
+using SelraDex.DBUtility;
 
 namespace SelraDex.BLL
 {
+    /// <summary>
+    /// 班次（属于某班次类型）
+    /// </summary>
     public class YY_BANCI
     {
-        public bool Delete(int p0)
+        /// <summary>
+        /// 班次，带班次类型名 LeixingName
+        /// </summary>
+        public DataSet GetList(string strWhere)
         {
-            throw new NotImplementedException();
+            return DbHelperSQL.Query("select * from (select b.*,l.LeixingName from YY_BANCI b left join YY_BANCILEIXING l on l.LeixingId=b.BANCILEIXINGID) t"
+                + ListHelper.Where(strWhere) + " order by BANCILEIXINGID,BANCIID");
         }
-        public DataSet GetList(string p0)
+
+        public bool Delete(int BANCIID)
         {
-            throw new NotImplementedException();
+            return DbHelperSQL.ExecuteSql("delete from YY_BANCI where BANCIID=@BANCIID", new SqlParameter("@BANCIID", BANCIID)) > 0;
         }
     }
 }

@@ -1,13 +1,19 @@
-using System;
 using System.Data;
+using SelraDex.DBUtility;
 
 namespace SelraDex.BLL
 {
+    /// <summary>
+    /// 医院 HIS 的科室编码
+    /// </summary>
     public class YY_HISKSBM
     {
-        public DataSet GetList(string p0)
+        /// <summary>
+        /// strWhere 可带 order by（如 "wid='3' order by KSBM"）
+        /// </summary>
+        public DataSet GetList(string strWhere)
         {
-            throw new NotImplementedException();
+            return DbHelperSQL.Query("select * from YY_HISKSBM" + ListHelper.Where(strWhere));
         }
     }
 }

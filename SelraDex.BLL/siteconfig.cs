@@ -1,13 +1,17 @@
-using System;
-using System.Data;
+using System.Configuration;
 
 namespace SelraDex.BLL
 {
+    /// <summary>
+    /// 站点设置，取自 web.config 的 appSettings
+    /// </summary>
     public class siteconfig
     {
-        public SelraDex.Model.siteconfig loadConfig()
+        public Model.siteconfig loadConfig()
         {
-            throw new NotImplementedException();
+            int logstatus;
+            int.TryParse(ConfigurationManager.AppSettings["logstatus"], out logstatus);
+            return new Model.siteconfig { logstatus = logstatus };
         }
     }
 }

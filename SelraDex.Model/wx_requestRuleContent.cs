@@ -9,6 +9,7 @@ namespace SelraDex.Model
         public int extInt { get; set; }
         public string extStr { get; set; }
         public string extstr3 { get; set; }
+        public int id { get; set; }
         public string picUrl { get; set; }
         public string rContent { get; set; }
         public string rContent2 { get; set; }
