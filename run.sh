@@ -7,8 +7,7 @@ run=${SELRADEX_RUN:-$root/.run}
 mkdir -p "$run/logs"
 cd "$root"
 
-newest=$(find SelraDex.* src stubs -name '*.cs' -o -name '*.csproj' | grep -v '/obj/' | xargs ls -t | head -1)
-if [ ! -f src/bin/SelraDex.Web.dll ] || [ "$newest" -nt src/bin/SelraDex.Web.dll ]; then
+if [ ! -f src/bin/SelraDex.Web.dll ] || [ -n "$(find SelraDex.* src stubs \( -name '*.cs' -o -name '*.csproj' \) -not -path '*/obj/*' -newer src/bin/SelraDex.Web.dll -print -quit)" ]; then
     dotnet build SelraDex.sln -v q -nologo
 fi
 
@@ -25,6 +24,9 @@ wait_port() {
 
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll --port 1433 --data "$run/sql" --root "$root" > "$run/logs/sqlserver.log" 2>&1 &
 wait_port 1433
+
+dotnet stubs/WeiXin/bin/Debug/net10.0/WeiXin.dll --port 8081 --data "$run/weixin" --config "$root/src/web.config" > "$run/logs/weixin.log" 2>&1 &
+wait_port 8081
 
 mkdir -p "$run/tmp"
 TMPDIR="$run/tmp" MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 \

@@ -18,7 +18,7 @@ namespace SelraDex.Web.UI
         {
             if (GetAdminInfo() == null)
             {
-                Response.Redirect(ResolveUrl("~/admin/login.aspx"));
+                Response.Redirect(ResolveUrl("~/admin/login.aspx") + "?returnurl=" + HttpUtility.UrlEncode(Request.RawUrl));
             }
             base.OnInit(e);
         }

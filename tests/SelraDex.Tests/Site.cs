@@ -95,11 +95,15 @@ public sealed class Site : IDisposable
         return m.Success ? m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Value : "";
     }
 
-    /// <summary>A database of the SQL Server stand-in: "SelraDex" (the site), "THIS4_HIS", "LIS", "TJGL", …</summary>
+    /// <summary>
+    /// A database of the SQL Server stand-in: "SelraDex" (the site), "THIS4_HIS", "LIS", "TJGL", …; text compares as SQL Server's
+    /// (collation TSQL), datetime values are text 'yyyy-MM-dd HH:mm:ss.fff'.
+    /// </summary>
     public SqliteConnection Db(string catalog)
     {
         var connection = new SqliteConnection("Data Source=" + Path.Combine(RunFolder, "sql", catalog + ".db"));
         connection.Open();
+        connection.CreateCollation("TSQL", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         return connection;
     }
 

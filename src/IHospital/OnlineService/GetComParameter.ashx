@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetComParameter.ashx.cs" Class="SelraDex.Web.IHospital.OnlineService.GetComParameter" %>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="GetaccessToken.ashx.cs" Class="SelraDex.Web.IHospital.OnlineService.GetaccessToken" %>
