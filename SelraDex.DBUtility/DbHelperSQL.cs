@@ -10,7 +10,7 @@ namespace SelraDex.DBUtility
     /// </summary>
     public static class DbHelperSQL
     {
-        public static string ConnectionString
+        private static string ConnectionString
         {
             get { return ConfigurationManager.ConnectionStrings["SelraDex"].ConnectionString; }
         }
@@ -18,7 +18,7 @@ namespace SelraDex.DBUtility
         /// <summary>
         /// 医院数据库连接串：先找该公众号自己的（key_wid），否则用 key 的
         /// </summary>
-        public static string HisConnectionString(int wid, string key)
+        private static string HisConnectionString(int wid, string key)
         {
             ConnectionStringSettings cs = ConfigurationManager.ConnectionStrings[key + "_" + wid] ?? ConfigurationManager.ConnectionStrings[key];
             if (cs == null)
@@ -34,7 +34,7 @@ namespace SelraDex.DBUtility
             return obj == null ? 1 : int.Parse(obj.ToString());
         }
 
-        public static object GetSingle(string SQLString)
+        private static object GetSingle(string SQLString)
         {
             using (SqlConnection connection = new SqlConnection(ConnectionString))
             using (SqlCommand cmd = new SqlCommand(SQLString, connection))
@@ -60,6 +60,11 @@ namespace SelraDex.DBUtility
             return Execute(HisConnectionString(wid, "HIS"), SQLString, null);
         }
 
+        public static int ExecuteSqlHIS(string SQLString, int wid, params SqlParameter[] cmdParms)
+        {
+            return Execute(HisConnectionString(wid, "HIS"), SQLString, cmdParms);
+        }
+
         public static int ExecuteSqlMZHSZ(string SQLString, int wid)
         {
             return Execute(HisConnectionString(wid, "MZHSZ"), SQLString, null);
@@ -83,6 +88,11 @@ namespace SelraDex.DBUtility
         public static DataSet QueryHIS(string SQLString, int wid, string key)
         {
             return Fill(HisConnectionString(wid, key), SQLString, null);
+        }
+
+        public static DataSet QueryHIS(string SQLString, int wid, string key, params SqlParameter[] cmdParms)
+        {
+            return Fill(HisConnectionString(wid, key), SQLString, cmdParms);
         }
 
         /// <summary>

@@ -531,3 +531,12 @@ CREATE TABLE wx_module_templates (
     moduleName nvarchar(50),
     templateFileName nvarchar(100)
 );
+
+-- 微商城的商品（模版 {列名} 输出本表的列）
+CREATE TABLE wx_shop_product (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    wid int,
+    productName nvarchar(100),
+    price money,
+    description nvarchar(500)
+);

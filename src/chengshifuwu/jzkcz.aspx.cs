@@ -139,7 +139,7 @@ namespace SelraDex.Web.chengshifuwu
         protected void btnDel_OnClick(Object sender, EventArgs e)
         {
            
-            string url = "../sytaren/jiaofeiguanli/JZTUIFEI.aspx";
+            string url = "jzktfinput.aspx?wid=" + hidwid.Value + "&openid=" + hidopenid.Value;
             Response.Redirect(url);
         }
     }

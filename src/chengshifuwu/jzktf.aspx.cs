@@ -152,7 +152,7 @@ namespace SelraDex.Web.chengshifuwu
 
         protected void btnDel_OnClick(object sender, EventArgs e)
         {
-            string url1 = "../sytaren/jiaofeiguanli/JZTUIFEI.aspx";
+            string url1 = "jzktfinput.aspx?wid=" + hidwid.Value + "&openid=" + hidopenid.Value;
 
             Response.Redirect(url1);
         }

@@ -31,6 +31,7 @@ static class Program
         Directory.CreateDirectory(DataDir);
         foreach (var c in Catalogs())
             try { Ensure(c); } catch (Exception) { }   // Ensure has printed what failed; a login retries
+        SmsGateway.Start();
         var listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
         Console.WriteLine($"SQL Server stand-in listening on 127.0.0.1:{port} (data {DataDir}, scripts from {Root})");

@@ -125,7 +125,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
         #region 返回
         protected void btnDel_OnClick(object sender, EventArgs e)
         {
-            string backurl = "JZTUIFEI.aspx";
+            string backurl = "../../chengshifuwu/jzktfinput.aspx?wid=" + hidwid.Value + "&openid=" + hidopenid.Value;
             Response.Redirect(backurl);
 
         }

@@ -127,11 +127,11 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid=@openid ";
                     }
                     if (cardtype == "2")//交费
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"JFRecord.aspx?openid=" + openid + "&cardno=" + dtUser.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + dtUser.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + dtUser.Rows[i]["cardtype"].ToString() + "]</font>" + dtUser.Rows[i]["cardno"].ToString() + " " + dtUser.Rows[i]["cardname"].ToString() + " " + dtUser.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/jfrecord.aspx?openid=" + openid + "&cardno=" + dtUser.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + dtUser.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + dtUser.Rows[i]["cardtype"].ToString() + "]</font>" + dtUser.Rows[i]["cardno"].ToString() + " " + dtUser.Rows[i]["cardname"].ToString() + " " + dtUser.Rows[i]["sex"].ToString() + "</li>";
                     }
                     if (cardtype == "4")//住院
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYHCZ.aspx?openid=" + openid + "&cardno=" + dtUser.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + dtUser.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + dtUser.Rows[i]["cardtype"].ToString() + "]</font>" + dtUser.Rows[i]["cardno"].ToString() + " " + dtUser.Rows[i]["cardname"].ToString() + " " + dtUser.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/zyhcz.aspx?openid=" + openid + "&cardno=" + dtUser.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + dtUser.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + dtUser.Rows[i]["cardtype"].ToString() + "]</font>" + dtUser.Rows[i]["cardno"].ToString() + " " + dtUser.Rows[i]["cardname"].ToString() + " " + dtUser.Rows[i]["sex"].ToString() + "</li>";
                     }
                 }
                 if (cardtype == "1" || cardtype == "2")

@@ -191,7 +191,7 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                             }
                             #endregion
 
-                            InfoList += "<li class=\"ui-border-t ui-list-item-link\" data-href=\"ZYHCZ.aspx?openid=" + UrlParam(openid) + "&cardno=" + dt1.Rows[i]["cardno"].ToString()
+                            InfoList += "<li class=\"ui-border-t ui-list-item-link\" data-href=\"../../chengshifuwu/zyhcz.aspx?openid=" + UrlParam(openid) + "&cardno=" + dt1.Rows[i]["cardno"].ToString()
                                     + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + dt1.Rows[i]["cardname"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt1.Rows[i]["cardtype"].ToString() + "]</font>" + dt1.Rows[i]["cardno"].ToString()
                                     + " " + dt1.Rows[i]["cardname"].ToString() + "</h4></div><div class=\"ui-list-action\"><font color=\"#63B8FF\">" + zyzt + "</font></div></li>";
 

@@ -85,25 +85,25 @@ namespace SelraDex.Web.sytaren.jkda
             // decides the message. The ID number is only checked for presence.
             if (string.IsNullOrEmpty(strName.Value))
             {
-                sSQL = "WarningShow.aspx?Msg=姓名不能为空!";
+                sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=姓名不能为空!";
                 Response.Redirect(sSQL);
                 return;
             }
             if (string.IsNullOrEmpty(strSfzh.Value))
             {
-                sSQL = "WarningShow.aspx?Msg=身份证号码不能为空!";
+                sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=身份证号码不能为空!";
                 Response.Redirect(sSQL);
                 return;
             }
             if (string.IsNullOrEmpty(phonum.Value))
             {
-                sSQL = "WarningShow.aspx?Msg=手机号码不能为空!";
+                sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=手机号码不能为空!";
                 Response.Redirect(sSQL);
                 return;
             }
             if (string.IsNullOrEmpty(strYzm.Value))
             {
-                sSQL = "WarningShow.aspx?Msg=验证码不能为空!";
+                sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=验证码不能为空!";
                 Response.Redirect(sSQL);
                 return;
             }
@@ -123,15 +123,17 @@ namespace SelraDex.Web.sytaren.jkda
                     DataTable dtBryykModel = DbHelperSQL.QueryHIS(sSQL, 68, "HIS").Tables[0];
                     if (dtBryykModel.Rows.Count == 0)
                     {
-                        sSQL = "WarningShow.aspx?Msg=该手机号码未在我院查找到登记记录或者该手机号码非建档人员本人手机号码!";
+                        sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=该手机号码未在我院查找到登记记录或者该手机号码非建档人员本人手机号码!";
                         Response.Redirect(sSQL);
                         return;
                     }
                 }
+                Response.Redirect("CreateArch.aspx?openid=" + HttpUtility.UrlEncode(hidopenid.Value) + "&wid=" + HttpUtility.UrlEncode(hidwid.Value) + "&strName=" + HttpUtility.UrlEncode(strName.Value)
+                    + "&strsfzh=" + HttpUtility.UrlEncode(strSfzh.Value) + "&phonum=" + HttpUtility.UrlEncode(phonum.Value.Trim()));
             }
             else
             {
-                sSQL = "WarningShow.aspx?Msg=输入验证码有误(一分钟内有效)!";
+                sSQL = "../../chengshifuwu/WarningShow.aspx?Msg=输入验证码有误(一分钟内有效)!";
                 Response.Redirect(sSQL);
                 return;
             }

@@ -65,14 +65,14 @@ namespace SelraDex.Web.sytaren.yyxx
                         }
                         else
                         {
-                            Response.Redirect("Register.aspx?openid=" + openid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"");
+                            Response.Redirect("../grzx/Register.aspx?wid=" + wid + "&openid=" + openid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"");
                         }
 
 
                     }
                     else
                     {
-                        Response.Redirect("Register.aspx?openid=" + openid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"");
+                        Response.Redirect("../grzx/Register.aspx?wid=" + wid + "&openid=" + openid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"");
                     }
                     BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="getfeeList.ashx.cs" Class="SelraDex.Web.IHospital.OnlineService.getfeeList" %>

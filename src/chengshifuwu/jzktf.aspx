@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="jzktf.aspx.cs" Inherits="SelraDex.Web.chengshifuwu.jzktf" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><meta name="viewport" content="width=device-width, initial-scale=1" /><title>就诊卡退费</title></head>
+<body>
+    <form id="form1" runat="server">
+        <asp:HiddenField ID="hidid" runat="server" />
+        <asp:HiddenField ID="hidopenid" runat="server" />
+        <asp:HiddenField ID="hidwid" runat="server" />
+        <p><asp:TextBox ID="txtCardno" runat="server" /></p>
+        <p><asp:TextBox ID="txtCardname" runat="server" /></p>
+        <p><asp:TextBox ID="txtCurYE" runat="server" /></p>
+        <p><asp:TextBox ID="txtCZLJ" runat="server" /></p>
+        <p>退费金额（元）：<input type="text" name="txtSFZ" /></p>
+        <asp:Button ID="btnPost" runat="server" Text="退费" OnClick="btnPost_OnClick" />
+        <asp:Button ID="btnDel" runat="server" Text="返回" OnClick="btnDel_OnClick" />
+    </form>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="jzktfddcl.ashx.cs" Class="SelraDex.Web.chengshifuwu.jzktfddcl" %>

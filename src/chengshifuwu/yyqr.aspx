@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="yyqr.aspx.cs" Inherits="SelraDex.Web.chengshifuwu.yyqr" %>
+<!DOCTYPE html>
+<html lang="zh-cn">
+<head>
+    <meta charset="utf-8">
+    <title>预约确认</title>
+    <meta name="viewport" content="width=device-width,initial-scale=1.0,maximum-scale=1.0,user-scalable=no">
+</head>
+<body>
+    <form id="form1" runat="server">
+        <p>科室：<%= keshimc %></p>
+        <p>医生：<%= ysname %> <%= yszhicheng %></p>
+        <p>费用：<%= feiyong %></p>
+        <p>日期：<%= zxrq %> <%= guahaoshiduan %></p>
+        <p>就诊人：<%= guahaoname %> 卡号：<%= shenfenzheng %></p>
+        <asp:Button ID="btnReset" runat="server" Text="返回" OnClick="btnReset_OnClick" />
+        <asp:Button ID="btnPost" runat="server" Text="确认预约" OnClick="btnPost_OnClick" />
+    </form>
+    <script src="/scripts/data-href.js"></script>
+</body>
+</html>

@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" CodeBehind="CheckCode.cs" Class="SelraDex.Web.sytaren.jkda.CheckCode" %>

@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="MZCFLSDetail.aspx.cs" Inherits="SelraDex.Web.sytaren.jkda.MZCFLSDetail" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8">
+    <meta name="viewport" content="width=device-width,initial-scale=1.0">
+    <title>门诊就诊信息</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:HiddenField ID="hidwid" runat="server" />
+        <asp:HiddenField ID="hidopenid" runat="server" />
+        <asp:HiddenField ID="hidjcid" runat="server" />
+        <table><%= InfoList %></table>
+    </form>
+    <ul><%= BottomMenu %></ul>
+</body>
+</html>

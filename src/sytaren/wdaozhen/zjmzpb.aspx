@@ -1,0 +1,18 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="zjmzpb.aspx.cs" Inherits="SelraDex.Web.sytaren.wdaozhen.zjmzpb" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8">
+    <meta name="viewport" content="width=device-width,initial-scale=1.0">
+    <title>专家门诊排班</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:HiddenField ID="hidwid" runat="server" />
+        <asp:HiddenField ID="hidopenid" runat="server" />
+        <ul><%= InfoList %></ul>
+    </form>
+    <ul><%= BottomMenu %></ul>
+    <script src="/scripts/data-href.js"></script>
+</body>
+</html>

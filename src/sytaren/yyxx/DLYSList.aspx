@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DLYSList.aspx.cs" Inherits="SelraDex.Web.sytaren.yyxx.DLYSList" %>
+<!DOCTYPE html>
+<html lang="zh-cn">
+<head>
+    <meta charset="utf-8">
+    <title>选择医生</title>
+    <meta name="viewport" content="width=device-width,initial-scale=1.0,maximum-scale=1.0,user-scalable=no">
+</head>
+<body>
+    <form id="form1" runat="server">
+        <h3><%= ksmc %></h3>
+        <%= yslist %>
+        <ul><%= BottomMenu %></ul>
+    </form>
+</body>
+</html>
