@@ -207,6 +207,22 @@ CREATE TABLE YY_GH2201 (
     mdtrt_id nvarchar(100)
 );
 
+-- 微信支付对账单：自商户平台下载的交易明细，每笔收款（SUCCESS，totalmoney）或退款（REFUND，refundmoney）一行
+CREATE TABLE YY_WXBILL (
+    id int IDENTITY(1,1) PRIMARY KEY,
+    tradetime datetime,
+    transactionid nvarchar(64),
+    outtradeno nvarchar(64),
+    openid nvarchar(100),
+    tradestatus nvarchar(20),
+    totalmoney decimal(18,2) DEFAULT 0,
+    refundid nvarchar(64),
+    outrefundno nvarchar(64),
+    refundmoney decimal(18,2) DEFAULT 0,
+    productname nvarchar(100),
+    bzdatapacket nvarchar(200)
+);
+
 CREATE TABLE YY_WXLOG (
     id int IDENTITY(1,1) PRIMARY KEY,
     logtype nvarchar(50),
