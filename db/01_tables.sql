@@ -134,7 +134,7 @@ CREATE TABLE wx_sys_manager (
     remark nvarchar(200)
 );
 
--- 老板报表的席位：没有行即没有席位
+-- 老板报表的席位：已用、可用的名额；没有可用名额便不能绑定
 CREATE TABLE wx_Reports_Num (
     wid int NOT NULL PRIMARY KEY,
     UsedNum int,
@@ -266,7 +266,7 @@ CREATE TABLE wx_BossReports_Purchase (
     wid int,
     Date datetime,
     Material_Name nvarchar(100),
-    Num decimal(18,2),
+    Num int,
     Money money
 );
 
@@ -275,7 +275,7 @@ CREATE TABLE wx_BossReports_Sale (
     wid int,
     Date datetime,
     Material_Name nvarchar(100),
-    Num decimal(18,2),
+    Num int,
     Money money
 );
 

@@ -10,3 +10,9 @@ VALUES (1, 'admin', '889C5A7957908B17A09063E7C4B7D628', 'H3K7Q2', '管理员', '
 -- 公众号：代码处处写死 wid 3，健康档案与城市服务写死 68；都归管理员 1。AppId/AppSecret 换成医院自己的。
 INSERT INTO wx_userweixin (id, uId, wxName, wxId, AppId, AppSecret) VALUES (3, 1, '医院服务号', 'gh_000000000003', 'wx00000000000003', 'secret0000000000000000000000003');
 INSERT INTO wx_userweixin (id, uId, wxName, wxId, AppId, AppSecret) VALUES (68, 1, '城市服务号', 'gh_000000000068', 'wx00000000000068', 'secret0000000000000000000000068');
+
+-- 老板报表的席位（付费，20元/年/用户）：新装没有可用席位
+INSERT INTO wx_Reports_Num (wid, UsedNum, UnusedNum) VALUES (3, 0, 0);
+
+-- 微商城模版：公众号 3 用 src/shop/templates/default
+INSERT INTO wx_module_templates (wid, moduleName, templateFileName) VALUES (3, 'shop', 'default');

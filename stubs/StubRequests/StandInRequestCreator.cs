@@ -1,4 +1,4 @@
-// Stand-in routing for the outside servers the site calls (WeChat API, WeChat Pay, the insurance service): web.config's
+// Stand-in routing for the outside servers the site calls (WeChat API, WeChat Pay, the insurance service, Weibo): web.config's
 // <system.net><webRequestModules> hands their URLs to this creator, which makes the request for the stand-in stubs/WeiXin
 // (appSettings "StandInBaseUrl") with the same path and query, and the original host in the Host header.
 using System;

@@ -24,7 +24,7 @@ namespace SelraDex.Web.weixin.ucard
             OnlyWeiXinLook();
             wid = MyCommFun.RequestInt("wid");
             Model.wx_userweixin weixin = bll.GetModel(wid);
-          url = "https://open.weixin.qq.com/connect/oauth2/authorize?appid=" + weixin.AppId + "&redirect_uri="+ MyCommFun.getWebSite()+ "/weixin/ucard/BindingPage.aspx?wid=" + wid + "&response_type=code&scope=snsapi_base&state=123#wechat_redirect";
+          url = "https://open.weixin.qq.com/connect/oauth2/authorize?appid=" + weixin.AppId + "&redirect_uri="+ MyCommFun.getWebSite()+ "/weixin/ucard/BindingList.aspx?wid=" + wid + "&response_type=code&scope=snsapi_base&state=123#wechat_redirect";
 
           Response.Redirect(url);
         }

@@ -42,7 +42,7 @@ namespace SelraDex.Web.weixin.ucard
             nickname = MyCommFun.GetUserInfo(access_token, openid);
             
             //跳转到问答页面
-            Response.Redirect("question.aspx?wid=" + wid + "&openid=" + openid + "&nickname=" + Server.UrlEncode(nickname));
+            Response.Redirect("../../sytaren/Question/Asks.aspx?wid=" + wid + "&openid=" + openid + "&nickname=" + Server.UrlEncode(nickname));
            
         }
        

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="detail1.aspx.cs" Inherits="SelraDex.Web.shop.detail1" %>
