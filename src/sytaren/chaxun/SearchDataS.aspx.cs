@@ -61,7 +61,9 @@ namespace SelraDex.Web.sytaren.chaxun
             {
                 if (cardtype == "6")
                 {
-                    Response.Redirect("ZYFYDetail.aspx?openid="+hidopenid.Value.ToString()+"&wid="+hidwid.Value.ToString()+"&cardno=" + txtCardNo.Text.Trim() + "&StartDate=" + Convert.ToDateTime(startDate.Value).ToString("yyyyMMdd"));
+                    // ZYFYDetail 的 cardno 是住院序号 syxh：取该住院号最近一次住院的
+                    DataTable stays = DbHelperSQL.QueryHIS("select syxh from ZY_BRSYK where blh=@blh and brzt!='9' order by syxh desc", wid, "HIS", new System.Data.SqlClient.SqlParameter("@blh", txtCardNo.Text.Trim())).Tables[0];
+                    Response.Redirect("ZYFYDetail.aspx?openid="+hidopenid.Value.ToString()+"&wid="+hidwid.Value.ToString()+"&cardno=" + (stays.Rows.Count > 0 ? stays.Rows[0]["syxh"].ToString() : "") + "&StartDate=" + Convert.ToDateTime(startDate.Value).ToString("yyyyMMdd"));
                 }
             }
         }

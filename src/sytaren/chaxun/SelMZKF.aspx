@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SelMZKF.aspx.cs" Inherits="SelraDex.Web.sytaren.chaxun.SelMZKF" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8">
+    <meta name="viewport" content="width=device-width,initial-scale=1.0">
+    <title>门诊扣费查询</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <ul><%= InfoList %></ul>
+    </form>
+    <ul><%= BottomMenu %></ul>
+    <script src="/scripts/data-href.js"></script>
+</body>
+</html>

@@ -1,0 +1,21 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="ZYLSJL.aspx.cs" Inherits="SelraDex.Web.sytaren.chaxun.ZYLSJL" %>
+<!DOCTYPE html>
+<html>
+<head>
+    <meta charset="utf-8">
+    <meta name="viewport" content="width=device-width,initial-scale=1.0">
+    <title>住院历史记录</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <asp:HiddenField ID="hidwid" runat="server" />
+        <asp:HiddenField ID="hidopenid" runat="server" />
+        <asp:HiddenField ID="hidCardNo" runat="server" />
+        <asp:HiddenField ID="hidStartDate" runat="server" />
+        <asp:HiddenField ID="hidendData" runat="server" />
+        <ul><%= InfoList %></ul>
+    </form>
+    <ul><%= BottomMenu %></ul>
+    <script src="/scripts/data-href.js"></script>
+</body>
+</html>
