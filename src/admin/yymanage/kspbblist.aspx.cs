@@ -112,7 +112,7 @@ namespace SelraDex.Web.admin.yymanage
             _keywords = _keywords.Replace("'", "");
             if (!string.IsNullOrEmpty(_keywords))
             {
-                strTemp.Append(" and zjname like '%" + _keywords + "%'");
+                strTemp.Append(" and ksmc like '%" + _keywords + "%'");
             }
 
             return strTemp.ToString();

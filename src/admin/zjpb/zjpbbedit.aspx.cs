@@ -111,6 +111,7 @@ namespace SelraDex.Web.admin.zjpb
             SelraDex.Model.YY_ZJPBB model = bll.GetModel(_id);
             this.ddlSsks.SelectedValue = model.keshiid.ToString();
             this.ddlRiqi.SelectedValue = model.riqi.ToString();
+            this.TreeBind2(model.keshiid);
             this.ddlZhuanjia.SelectedValue = model.zhuanjiaid.ToString();
         }
         #endregion
