@@ -4,7 +4,7 @@
 <head>
     <meta charset="utf-8">
     <meta name="viewport" content="width=device-width,initial-scale=1.0">
-    <title>门诊扣费查询</title>
+    <title>体检测试</title>
 </head>
 <body>
     <form id="form1" runat="server">
