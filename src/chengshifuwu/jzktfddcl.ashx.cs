@@ -344,6 +344,7 @@ namespace SelraDex.Web.chengshifuwu
             Stream s = response.GetResponseStream();
             StreamReader sr = new StreamReader(s, Encoding.UTF8);
             string content = sr.ReadToEnd();
+            response.Close();
             return content;
         }
         public bool IsReusable

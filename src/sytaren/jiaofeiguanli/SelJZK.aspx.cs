@@ -20,7 +20,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
 
         public string openid = "";
         public int wid = 0;
-        public string cardtype = "";
+        public string cardtype = "1";
         public string InfoList = "";
         public string InfoTilte = "";
         public string BottomMenu = "";

@@ -291,6 +291,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.business
             Stream _stream = _response.GetResponseStream();
             StreamReader _streamReader = new StreamReader(_stream, Encoding.UTF8);
             string temps = _streamReader.ReadToEnd();
+            _response.Close();
             return temps;
         }
         /// <summary>
