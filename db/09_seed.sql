@@ -16,3 +16,9 @@ INSERT INTO wx_Reports_Num (wid, UsedNum, UnusedNum) VALUES (3, 0, 0);
 
 -- 微商城模版：公众号 3 用 src/shop/templates/default
 INSERT INTO wx_module_templates (wid, moduleName, templateFileName) VALUES (3, 'shop', 'default');
+
+-- 关键词图文（admin/wxRule/xinpinjieshao1?type=xpjs|dncx|czgh|lxwm）所列的规则：页面按关键词取公众号的第一条规则，没有则打不开
+INSERT INTO wx_requestRule (wid, uId, reqKeywords) VALUES (3, 1, '@新品介绍'), (3, 1, '@店内促销'), (3, 1, '@车主关怀'), (3, 1, '@联系我们');
+
+-- 公众号的位置（admin/lbs/mapshow?wid=3）：xPoint 经度、yPoint 纬度，换成医院自己的
+INSERT INTO wx_lbs_shopInfo (wid, xPoint, yPoint) VALUES (3, '116.397428', '39.909230');

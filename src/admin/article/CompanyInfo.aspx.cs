@@ -14,7 +14,7 @@ namespace SelraDex.Web.admin.article
 {
     public partial class CompanyInfo : SelraDex.Web.UI.ManagePage
     {
-        private string action = MXEnums.ActionEnum.Edit.ToString(); //操作类型
+        private string action = MXRequest.GetQueryString("action"); //操作类型
         protected void Page_Load(object sender, EventArgs e)
         {
             if (!Page.IsPostBack)

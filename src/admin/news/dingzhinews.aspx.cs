@@ -105,7 +105,7 @@ namespace SelraDex.Web.admin.news
                             }
                         }
                     }
-                    Send(openid, newStr);
+                    Send(openid, newStr.TrimEnd(','));
                 }
             }
 

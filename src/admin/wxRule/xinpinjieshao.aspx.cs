@@ -265,7 +265,7 @@ namespace SelraDex.Web.admin.wxRule
                 int newId = rcBll.Add(model);
                 if (newId > 0)
                 {
-                    JscriptMsg("添加图文回复内容信息成功！", "xinpinjieshao.aspx?type=" + type, "Success");
+                    JscriptMsg("添加图文回复内容信息成功！", "xinpinjieshao1.aspx?type=" + type, "Success");
                 }
                 else
                 {
@@ -277,7 +277,7 @@ namespace SelraDex.Web.admin.wxRule
                 bool issucc = rcBll.Update(model);
                 if (issucc)
                 {
-                    JscriptMsg("修改图文回复内容信息成功！", "xinpinjieshao.aspx?type=" + type, "Success");
+                    JscriptMsg("修改图文回复内容信息成功！", "xinpinjieshao1.aspx?type=" + type, "Success");
                 }
                 else
                 {
