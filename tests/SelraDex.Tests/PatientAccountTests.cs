@@ -39,7 +39,8 @@ public class PatientAccountTests(Site site)
         string cards = await Submit(patient, url, fields);
         Assert.Contains("[就诊卡]</font>10000002", cards);
         Assert.Contains("[住院号]</font>ZY0001", cards);
-        Assert.Equal("微信用户" + openid, site.Scalar("SelraDex", "select nicheng from YY_UserMain where openid=$o", ("$o", openid)));
+        // the nickname is what WeChat answers (its stand-in: 微信用户 and the openid's last four)
+        Assert.Equal("微信用户" + openid[^4..], site.Scalar("SelraDex", "select nicheng from YY_UserMain where openid=$o", ("$o", openid)));
 
         Assert.Contains("您的微信已经注册！", await Submit(patient, url, fields));
         Assert.Equal(1L, site.Scalar("SelraDex", "select count(*) from YY_UserMain where openid=$o", ("$o", openid)));
@@ -193,7 +194,7 @@ public class PatientAccountTests(Site site)
 
         Assert.Contains("提交成功！", await Site.Post(patient, url, page, new() { ["cmbWTLX"] = dept, ["txtWTNR"] = "复诊要带什么？", ["btnPost"] = "提交" }));
         Assert.Contains("提交内容不能为空！", await Site.Post(patient, url, page, new() { ["txtWTNR"] = " ", ["btnPost"] = "提交" }));
-        Assert.Equal("微信用户" + openid + "|" + dept + "|复诊要带什么？|未回复",
+        Assert.Equal("微信用户" + openid[^4..] + "|" + dept + "|复诊要带什么？|未回复",
             site.Scalar("SelraDex", "select group_concat(nickname||'|'||questiontype||'|'||question||'|'||isreply) from wx_Question where openid=$o", ("$o", openid)));
     }
 

@@ -358,7 +358,7 @@ namespace SelraDex.Web.sytaren.grzx
             Stream receiveStream = response.GetResponseStream();
             StreamReader streamReader = new StreamReader(receiveStream, Encoding.UTF8);
             string s = streamReader.ReadToEnd();
-
+            response.Close();
             return s;
         }
         #endregion
