@@ -95,13 +95,13 @@ namespace SelraDex.Web.sytaren.yyxx
                     {
                         if (dt.Rows[i]["shijian"].ToString() == DateTime.Now.ToString("yyyy-MM-dd"))
                         {
-                            if (dt.Rows[i]["shijian"].ToString().Contains("午"))
+                            if (dt.Rows[i]["banciname"].ToString().Contains("午"))
                             {
-                                DateTime dt1 = Convert.ToDateTime(dt.Rows[i]["shijian"].ToString() + "11:00:00");
+                                DateTime dt1 = Convert.ToDateTime(dt.Rows[i]["shijian"].ToString() + " 11:00:00");
                                 DateTime dt2 = System.DateTime.Now;
                                 if (System.DateTime.Compare(dt1, dt2) < 0)
                                 {
-                                    if (dt.Rows[i]["shijian"].ToString().Contains("上午"))
+                                    if (dt.Rows[i]["banciname"].ToString().Contains("上午"))
                                     {
                                         InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"#\"><div class=\"ui-list-info\"><h4><font color=\"#CDC9C9\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]" + dt.Rows[i]["shijian"].ToString() + "</font></h4></div><div class=\"ui-list-action\"><font color=\"#CDC9C9\">失效</font></div></li>";
                                     }
@@ -113,7 +113,7 @@ namespace SelraDex.Web.sytaren.yyxx
                                         }
                                         else
                                         {
-                                            InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["id"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
+                                            InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["yyxxid"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
                                         }
                                     }
                                 }
@@ -125,7 +125,7 @@ namespace SelraDex.Web.sytaren.yyxx
                                     }
                                     else
                                     {
-                                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["id"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
+                                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["yyxxid"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
                                     }
                                 }
                             }
@@ -146,7 +146,7 @@ namespace SelraDex.Web.sytaren.yyxx
                                     }
                                     else
                                     {
-                                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["id"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
+                                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["yyxxid"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
                                     }
                                 }
                             }
@@ -165,7 +165,7 @@ namespace SelraDex.Web.sytaren.yyxx
                                 }
                                 else
                                 {
-                                    InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["id"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
+                                    InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELDetail.aspx?id=" + dtInfo.Rows[0]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + dt.Rows[i]["yyxxid"].ToString() + "&yscode=" + dt.Rows[i]["ysid"].ToString() + "&ghhx=" + dt.Rows[i]["yyxh"].ToString() + "&ksdm=" + dt.Rows[i]["ksid"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]</font>" + dt.Rows[i]["shijian"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
                                 }
                             }
                         }

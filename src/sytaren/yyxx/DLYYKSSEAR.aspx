@@ -1,22 +1,19 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeBehind="DLYYKSSEAR.aspx.cs" Inherits="SelraDex.Web.sytaren.yyxx.DLYYKSSEAR" %>
 <!DOCTYPE html>
 <html lang="zh-cn">
-<head>
+<head id="Head1" runat="server">
     <meta charset="utf-8">
-    <title>DLYYKSSEARDLYYJLSELDetail</title>
+    <title>预约日期</title>
     <meta name="viewport" content="width=device-width,initial-scale=1.0,maximum-scale=1.0,user-scalable=no">
 </head>
 <body>
     <form id="form1" runat="server">
-        <p>科室：<%= keshimc %></p>
-        <p>医生：<%= ysname %> <%= yszhicheng %></p>
-        <p>费用：<%= feiyong %></p>
-        <p>日期：<%= zxrq %> <%= guahaoshiduan %></p>
-        <p>就诊人：<%= guahaoname %> 卡号：<%= shenfenzheng %></p>
-        <asp:Button ID="btnReset" runat="server" Text="返回" OnClick="btnReset_OnClick" />
-        <asp:Button ID="btnPost" runat="server" Text="预约详情:取消预约" OnClick="btnPost_OnClick" />
+        <asp:HiddenField ID="hidwid" runat="server" />
+        <asp:HiddenField ID="hidopenid" runat="server" />
+        预约日期（yyyy-MM-dd）：<input type="text" id="startDate" runat="server" />
+        <asp:Button ID="btnPost" runat="server" Text="查询科室" OnClick="btnPost_OnClick" />
+        <asp:Button ID="btnReset" runat="server" Text="我的预约" OnClick="reset_OnClick" />
         <ul><%= BottomMenu %></ul>
     </form>
-    <script src="/scripts/data-href.js"></script>
 </body>
 </html>

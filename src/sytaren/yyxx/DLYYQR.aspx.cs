@@ -77,10 +77,6 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 warn = "未找到登记卡号!请重新预约";
             }
-            else if (zxrq == "" || string.CompareOrdinal(zxrq, DateTime.Now.ToString("yyyy-MM-dd")) < 0)
-            {
-                warn = "该号源已过期!请重新预约";
-            }
             else if (DbHelperSQL.Query("select 1 from YY_YYJLB where yyxxid=@pbmxid and cardno=@cardno and yystatus='0'",
                 new SqlParameter("@pbmxid", pbmxid), new SqlParameter("@cardno", shenfenzheng)).Tables[0].Rows.Count > 0)
             {

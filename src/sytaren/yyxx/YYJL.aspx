@@ -9,7 +9,7 @@
 <body>
     <form id="form1" runat="server">
         <h3>预约规则</h3>
-        <p>预约成功后请按时就诊；无故爽约三次者，三个月内不能再预约。预约须用本人就诊卡，就诊时核对身份。</p>
+        <p>预约成功后请按时就诊；不能就诊的，请在“我的预约”中取消，号源随即退回。</p>
         <asp:Button ID="btnReset" runat="server" Text="不同意" OnClientClick="history.back();return false;" />
         <asp:Button ID="btnPost" runat="server" Text="同意并预约" OnClientClick="location.href='YYKSSEAR.aspx'+location.search;return false;" />
     </form>

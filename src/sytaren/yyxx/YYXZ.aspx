@@ -10,9 +10,9 @@
     <form id="form1" runat="server">
         <h3>预约须知</h3>
         <ol>
-            <li>可预约明天起七日内的号源，当日号源请到挂号页面挂号。</li>
-            <li>每位患者同一医生同一日只能预约一次。</li>
-            <li>请于就诊前半小时持就诊卡到科室护士分诊台办理挂号手续，过时预约自动作废。</li>
+            <li>可预约今日起医院已排班的号源，不能预约往日。</li>
+            <li>每位患者同一医生同一日的号只能预约一个。</li>
+            <li>请于就诊前半小时持就诊卡到科室护士分诊台办理挂号手续。</li>
             <li>不能按时就诊的，请在“我的预约”中取消预约。</li>
         </ol>
         <a href="YYKSSEAR.aspx?wid=<%= HttpUtility.UrlEncode(Request.QueryString["wid"] ?? "") %>&openid=<%= HttpUtility.UrlEncode(Request.QueryString["openid"] ?? "") %>">开始预约</a>
