@@ -377,8 +377,8 @@ namespace SelraDex.Web.admin.custommanage
             string s = MXRequest.GetQueryString("tuifejine");
             if (!base.IsPostBack)
             {
-                this.GetOrderInfo(queryString);
                 this.txtZYH.Text = queryString;
+                this.GetOrderInfo(queryString);
                 this.txtTFJE.Text = s;
                 this.hidTFDH.Value = DateTime.Now.ToString("yyyyMMddHHmmss");
             }
@@ -399,7 +399,9 @@ namespace SelraDex.Web.admin.custommanage
             HttpWebResponse response = request.GetResponse() as HttpWebResponse;
             Stream stream = response.GetResponseStream();
             StreamReader reader = new StreamReader(stream, Encoding.UTF8);
-            return reader.ReadToEnd();
+            string content = reader.ReadToEnd();
+            response.Close();
+            return content;
         }
 
         public static string Send(string access_token, string postData)

@@ -30,8 +30,8 @@ namespace SelraDex.Web.admin.custommanage
 
             if (!Page.IsPostBack)
             {
-                GetOrderInfo(jiaoyidanhao);
                 txtJYDH.Text = jiaoyidanhao;
+                GetOrderInfo(jiaoyidanhao);
                 txtTFJE.Text = refundmoney;
                 //生成退费单号
                 hidTFDH.Value = DateTime.Now.ToString("yyyyMMddHHmmss");//根据时间生成日期，精确到秒
@@ -247,6 +247,7 @@ namespace SelraDex.Web.admin.custommanage
             Stream streams = resp.GetResponseStream();
             StreamReader respResult = new StreamReader(streams, Encoding.UTF8);
             string tet = respResult.ReadToEnd();
+            resp.Close();
             return tet;
         }
     }

@@ -289,6 +289,7 @@ FROM         dbo.YY_JZKCZ WHERE flag='5' and tradeno=@tradeno";
             StreamReader respStreamReader = new StreamReader(stream, Encoding.UTF8);
 
             string content = respStreamReader.ReadToEnd();
+            rsp.Close();
 
 
 

@@ -46,8 +46,8 @@ namespace SelraDex.Web.admin.custommanage
             string ryrq = MXRequest.GetQueryString("ryrq");
             if (!Page.IsPostBack)
             {
-                GetOrderInfo(cardno);
                 txtZYH.Text = cardno;
+                GetOrderInfo(cardno);
                 txtTFJE.Text = tuifejine;
                 txtRYRQ.Value = ryrq;
                 hidTFDH.Value = System.DateTime.Now.ToString("yyyyMMddHHmmss");
@@ -617,6 +617,7 @@ namespace SelraDex.Web.admin.custommanage
             System.IO.Stream instream = response.GetResponseStream();
             System.IO.StreamReader sr = new System.IO.StreamReader(instream, Encoding.UTF8);
             string content = sr.ReadToEnd();
+            response.Close();
             return content;
         }
 

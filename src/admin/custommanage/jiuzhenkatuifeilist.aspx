@@ -1,0 +1,19 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="jiuzhenkatuifeilist.aspx.cs" Inherits="SelraDex.Web.admin.custommanage.jiuzhenkatuifeilist" %>
+<!DOCTYPE html>
+<html>
+<head runat="server"><meta charset="utf-8" /><title>就诊卡退费记录</title></head>
+<body>
+<form id="form1" runat="server">
+<h3>就诊卡退费记录</h3>
+<p><a href="jiuzhenkatuifei.aspx">就诊卡退费</a></p>
+<table border="1">
+<tr><th>订单号</th><th>卡号/住院号</th><th>姓名</th><th>金额</th><th>说明</th><th>时间</th><th>操作员</th></tr>
+<asp:Repeater ID="rptList" runat="server" OnItemCommand="rptList_ItemCommand"><ItemTemplate>
+<tr><td><%# Eval("tradeno") %></td><td><%# Eval("cardno") %></td><td><%# Eval("cardname") %></td><td><%# Eval("totalje") %></td><td><%# Eval("remark") %></td><td><%# Eval("createdate") %></td><td><%# Eval("czxm") %></td></tr>
+</ItemTemplate></asp:Repeater>
+</table>
+<p>每页 <asp:TextBox ID="txtPageNum" runat="server" AutoPostBack="true" OnTextChanged="txtPageNum_TextChanged" /> 条</p>
+<div id="PageContent" runat="server"></div>
+</form>
+</body>
+</html>
