@@ -47,7 +47,7 @@ public class PatientAccountTests(Site site)
     }
 
     [Fact]
-    public async Task CardIsBoundWithATemplateMessageUnboundAndBoundAgain()
+    public async Task CardIsBoundWithATemplateMessageEditedUnboundAndBoundAgain()
     {
         string openid = NewOpenid("bind");
         long mainid = Registered(openid, "张三");
@@ -67,6 +67,10 @@ public class PatientAccountTests(Site site)
 
         long id = (long)site.Scalar("SelraDex", "select id from YY_UserDetail where mainid=$m", ("$m", mainid));
         string edit = "/sytaren/grzx/BindCardsForm.aspx?openid=" + openid + "&id=" + id + "&wid=3";
+        var changed = Card("就诊卡", "10000003", "王五", "", "13800000003");
+        changed["guanxiid"] = "子女";
+        Assert.Contains("[就诊卡]</font>10000003", await Submit(patient, edit, changed));
+        Assert.Equal("子女", site.Scalar("SelraDex", "select relation from YY_UserDetail where id=$i", ("$i", id)));
         Assert.Contains("解除绑定信息成功!", await Submit(patient, edit, new() { ["btnDel"] = "解除绑定" }));
         Assert.DoesNotContain("10000003", await patient.GetStringAsync(list));
 
