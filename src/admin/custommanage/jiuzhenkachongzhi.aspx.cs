@@ -70,7 +70,7 @@ namespace SelraDex.Web.admin.custommanage
                 return;
             }
 
-            string url = "jzkczconfirm.aspx?cardno=" + this.txtZYH.Text.Trim() + "&cardname=" + this.txtHZXM.Text.Trim() + "&lxdh=联系电话：" + this.txtLXDH.Text.Trim() + "&czje=" + this.txtCZJE.Text.Trim() + "&entertype=7";
+            string url = "jzkczconfirm.aspx?cardno=" + this.txtZYH.Text.Trim() + "&cardname=" + this.txtHZXM.Text.Trim() + "&lxdh=联系电话：" + this.txtLXDH.Text.Trim() + "&czje=" + Convert.ToInt32(this.txtCZJE.Text.Trim()) * 100 + "&entertype=7";
 
             Response.Redirect(url);
         }

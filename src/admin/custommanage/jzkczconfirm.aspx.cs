@@ -58,7 +58,7 @@ namespace SelraDex.Web.admin.custommanage
                 hidCardno.Value = HtmCardno;
                 hidCardname.Value = HtmCardname;
                 hidLxdh.Value = Htmlxdh;
-                hidCzje.Value = Htmczje;
+                hidCzje.Value = MyCommFun.QueryString("czje");
                 hidsfxmlx.Value = Htmsfxmlx;
                 hidpaytype.Value = MyCommFun.QueryString("entertype");
             }
@@ -88,7 +88,7 @@ namespace SelraDex.Web.admin.custommanage
                      }
                      else if (hidpaytype.Value.ToString() == "10")
                      {
-                         msg = MicroPay.Run("示例医疗机构病历复印费用", Convert.ToInt32(Convert.ToDecimal(hidCzje.Value.ToString()) * 100).ToString(), auth_code1);
+                         msg = MicroPay.Run("示例医疗机构病历复印费用", hidCzje.Value.ToString(), auth_code1);
                      }
                      else {
                          msg = MicroPay.Run("示例医疗机构就诊卡充值", hidCzje.Value.ToString(), auth_code1);
@@ -117,7 +117,7 @@ namespace SelraDex.Web.admin.custommanage
                                  if (hidpaytype.Value.ToString() == "7")//缴费记录已插入，此接口用于支持多调用
                                  {
                                      //插入门诊充值记录
-                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','6','刷卡支付就诊卡充值，财付通订单号：" + SqlStr(out_trade_no) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
+                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','6','刷卡支付就诊卡充值，财付通订单号：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
                                      if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                      {
                                          string strInsert = "SELECT     id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender FROM         YY_JZKCZ where tradeno='" + SqlStr(out_trade_no) + "'";
@@ -165,7 +165,7 @@ namespace SelraDex.Web.admin.custommanage
                                  if (hidpaytype.Value.ToString() == "8")//记录已插入，此接口用于支持多次调用
                                  {
                                      //插入住院费用(住院预缴金只针对医保病人住院，只有办了出院登记才会结算)
-                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','7','刷卡支付住院预交金，财付通订单号：" + SqlStr(out_trade_no) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
+                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','7','刷卡支付住院预交金，财付通订单号：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
                                      if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                      {
                                          string strInsert = "SELECT     id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender FROM         YY_JZKCZ where tradeno='" + SqlStr(out_trade_no) + "'";
@@ -224,7 +224,7 @@ namespace SelraDex.Web.admin.custommanage
                                  if (hidpaytype.Value.ToString() == "10")
                                  {
                                      //插入病历复印费用id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender
-                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm,sfxmlx)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) + "','10','微信刷卡支付：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "','" + SqlStr(hidsfxmlx.Value.ToString()) + "')";
+                                     string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm,sfxmlx)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "','10','微信刷卡支付：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "','" + SqlStr(hidsfxmlx.Value.ToString()) + "')";
                                      if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                      {
                                      }
@@ -284,7 +284,7 @@ namespace SelraDex.Web.admin.custommanage
                                      }
                                      string jfcgstr = sb.ToString();
                                      string res = Send(access_token, jfcgstr);
-                                 string str = "ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + hidCzje.Value.ToString() + "&entertype=" + hidpaytype.Value.ToString();
+                                 string str = "ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + Htmczje + "&entertype=" + hidpaytype.Value.ToString();
                                  Response.Redirect(str);
              
 
@@ -305,6 +305,8 @@ namespace SelraDex.Web.admin.custommanage
                                  }
                                  else if (state == 1)
                                  {
+                                     transaction_id = result.GetValue("transaction_id").ToString();
+                                     openid = result.GetValue("openid").ToString();
                                      //查询交易成功，交易完毕
                                      string strihoulei = "SELECT id,tradeno,cardno,cardname,totalje,flag,remark,createdate,issender  FROM YY_JZKCZ  where tradeno='" + SqlStr(out_trade_no) + "' ";
                                      DataTable dt1 = DbHelperSQL.Query(strihoulei).Tables[0];
@@ -313,7 +315,7 @@ namespace SelraDex.Web.admin.custommanage
                                          if (hidpaytype.Value.ToString() == "7")//缴费记录已插入，此接口用于支持多调用
                                          {
                                              //插入门诊充值记录
-                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','6','刷卡支付就诊卡充值，财付通订单号：" + SqlStr(out_trade_no) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
+                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','6','刷卡支付就诊卡充值，财付通订单号：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
                                              if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                              {
                                                  string strInsert = "SELECT     id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender FROM         YY_JZKCZ where tradeno='" + SqlStr(out_trade_no) + "'";
@@ -361,7 +363,7 @@ namespace SelraDex.Web.admin.custommanage
                                          if (hidpaytype.Value.ToString() == "8")//记录已插入，此接口用于支持多次调用
                                          {
                                              //插入住院费用(住院预缴金只针对医保病人住院，只有办了出院登记才会结算)
-                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','7','刷卡支付住院预交金，财付通订单号：" + SqlStr(out_trade_no) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
+                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','7','刷卡支付住院预交金，财付通订单号：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
                                              if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                              {
                                                  string strInsert = "SELECT     id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender FROM         YY_JZKCZ where tradeno='" + SqlStr(out_trade_no) + "'";
@@ -420,7 +422,7 @@ namespace SelraDex.Web.admin.custommanage
                                          if (hidpaytype.Value.ToString() == "10")
                                          {
                                              //插入病历复印费用id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender
-                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','7','微信刷卡支付：" + SqlStr(out_trade_no) + "','" + System.DateTime.Now.ToString() + "','" + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100).ToString() + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "')";
+                                             string strInsertTable = @"INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm,sfxmlx)      VALUES  ('" + SqlStr(out_trade_no) + "','" + SqlStr(hidCardno.Value.ToString()) + "','" + SqlStr(hidCardname.Value.ToString()) + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "','10','微信刷卡支付：" + SqlStr(transaction_id) + "','" + System.DateTime.Now.ToString() + "','" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "','" + SqlStr(openid) + "','" + SqlStr(admin_info.real_name) + "','" + SqlStr(hidsfxmlx.Value.ToString()) + "')";
                                              if (DbHelperSQL.ExecuteSql(strInsertTable) > 0)
                                              {
                                              }
@@ -482,7 +484,7 @@ namespace SelraDex.Web.admin.custommanage
                                          string jfcgstr = sb.ToString();
                                          string res = Send(access_token, jfcgstr);
 
-                                         string str = "ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + hidCzje.Value.ToString() + "&entertype=" + hidpaytype.Value.ToString();
+                                         string str = "ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + Htmczje + "&entertype=" + hidpaytype.Value.ToString();
                                          Response.Redirect(str);
                                      }
                                  }
@@ -624,6 +626,7 @@ namespace SelraDex.Web.admin.custommanage
 
             //读取响应内容
             string str1 = sr.ReadToEnd();
+            webRES.Close();
             return str1;
         }
 

@@ -44,7 +44,7 @@ namespace SelraDex.Web.admin.custommanage
 
             txtPageNum.Text = pageSize.ToString();
 
-            string pageUrl = Utils.CombUrlTxt("zhuyuanchongzhilist.aspx", "page={0}");
+            string pageUrl = Utils.CombUrlTxt("zhuyuanchongzhilist.aspx", "page={0}", "__id__");
             PageContent.InnerHtml = Utils.OutPageList(pageSize, page, totalCount, pageUrl, 8);
 
         }
