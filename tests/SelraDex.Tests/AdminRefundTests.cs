@@ -27,7 +27,7 @@ public class AdminRefundTests(Site site)
     private (long Id, string TradeNo) Paid(string flag, string cardno, string name, decimal yuan, string remarkPrefix, string payer = "", bool paid = true)
     {
         string no = "T" + Interlocked.Increment(ref next), tid = "4200" + no;
-        site.Execute("SelraDex", "insert into YY_JZKCZ(tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm,sfxmlx) values($t,$c,$n,$j,$f,$r,$d,$j,$p,'收费员','1')",
+        site.Execute("SelraDex", "insert into YY_JZKCZ(tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm) values($t,$c,$n,$j,$f,$r,$d,$j,$p,'收费员')",
             ("$t", no), ("$c", cardno), ("$n", name), ("$j", yuan), ("$f", flag), ("$r", remarkPrefix + tid), ("$d", DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd HH:mm:ss")), ("$p", payer));
         string path = Path.Combine(site.RunFolder, "weixin", "orders.json");
         var orders = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject();
