@@ -83,7 +83,7 @@ public class AdminPaymentTests(Site site)
         string done = await Pay(admin, confirm, 700, "SUCCESS");
 
         Assert.Contains("微信付款信息", done);
-        Assert.Equal(7m, Money("SelraDex", "select totalje from YY_JZKCZ where flag='10' and sfxmlx=$s", ("$s", granted.ToString())));
+        Assert.Equal(7m, Money("SelraDex", "select totalje from YY_JZKCZ where flag='10' and sfxmlx=$s order by id desc", ("$s", granted.ToString())));
         site.Execute("SelraDex", "insert into YY_JZKCZ(tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,sfxmlx) values('T','10000004','赵六',9,'10','',$t,9,$s)",
             ("$t", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("$s", other.ToString()));
         string list = await admin.GetStringAsync(Cm + "weixinjiaofeilist.aspx");
