@@ -150,6 +150,10 @@ public class AdminRefundTests(Site site)
         Assert.Contains(exam.TradeNo, await admin.GetStringAsync(Cm + "ywtjmanagelist.aspx"));
         Assert.Contains("ywtjhuizong_detail.aspx?time=" + today, await admin.GetStringAsync(Cm + "ywtjhuizong.aspx"));
         Assert.Contains(exam.TradeNo, await admin.GetStringAsync(Cm + "ywtjhuizong_detail.aspx?time=" + today));
+        Paid("5", "o-driver-" + next, "孙八", 10m, "驾驶人体检交费，财付通订单号：");
+        string list = Cm + "ywtjmanagelist.aspx";
+        string onePerPage = await Site.Post(admin, list, await admin.GetStringAsync(list), new() { ["txtPageNum"] = "1", ["__EVENTTARGET"] = "txtPageNum" });
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(onePerPage, "<tr><td>"));
 
         string url = Cm + "ywtjmanagetuifei.aspx";
         string found = await Site.Post(admin, url, await admin.GetStringAsync(url), new() { ["txtDDBH"] = exam.TradeNo, ["lbtnSearch"] = "查询" });

@@ -82,7 +82,7 @@ namespace SelraDex.Web.admin.custommanage
             {
                 if (_pagesize > 0)
                 {
-                    Utils.WriteCookie("question_page_size", _pagesize.ToString(), 43200);
+                    Utils.WriteCookie("reqrespData_page_size", _pagesize.ToString(), 43200);
                 }
             }
             Response.Redirect(Utils.CombUrlTxt("ywtjhuizong.aspx", "", "", ""));

@@ -79,7 +79,7 @@ namespace SelraDex.Web.admin.custommanage
             {
                 if (_pagesize > 0)
                 {
-                    SelraDex.Common.Utils.WriteCookie("question_page_size", _pagesize.ToString(), 43200);
+                    SelraDex.Common.Utils.WriteCookie("reqrespData_page_size", _pagesize.ToString(), 43200);
                 }
             }
             Response.Redirect(Utils.CombUrlTxt("ywtjmanagelist.aspx", "", "", ""));
