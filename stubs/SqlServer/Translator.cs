@@ -505,9 +505,13 @@ sealed class Translator(Engine e)
                 {
                     var (x, xt) = X(i.Expression);
                     string s;
-                    if (i.Subquery != null)
+                    // "x IN ((SELECT ...))": the one value in parentheses is still the subquery's set, not its first row
+                    ScalarExpression only = i.Values.Count == 1 ? i.Values[0] : null;
+                    while (only is ParenthesisExpression pe) only = pe.Expression;
+                    var sub = i.Subquery ?? only as ScalarSubquery;
+                    if (sub != null)
                     {
-                        var (q, qc) = Query(i.Subquery.QueryExpression, true);
+                        var (q, qc) = Query(sub.QueryExpression, true);
                         s = $"EXISTS (SELECT 1 FROM ({q}) AS \"in\" WHERE tsql_cmp({x}, \"in\".c0, '{H(xt, qc[0].T)}') = 0)";
                     }
                     else s = "(" + string.Join(" OR ", i.Values.Select(v => { var (y, yt) = X(v); return $"tsql_cmp({x}, {y}, '{H(xt, yt)}') = 0"; })) + ")";

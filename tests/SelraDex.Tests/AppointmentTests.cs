@@ -188,7 +188,7 @@ public class AppointmentTests(Site site)
     {
         string openid = "p5" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000004", "赵六");
-        var (dept, doctor, slot) = LocalSlot("本站儿科", 3, Day(4, "yyyy-MM-dd"));
+        var (dept, doctor, slot) = LocalSlot("本站儿科", 3, Day(0, "yyyy-MM-dd"));
         var patient = site.Browser();
         foreach (var (who, id) in new[] { ("p5o" + openid, Bound("p5o" + openid, "10000003", "王五")), (openid, card) })
         {
@@ -196,7 +196,7 @@ public class AppointmentTests(Site site)
             Assert.Contains("预约成功", await Site.Post(patient, book, await patient.GetStringAsync(book), new() { ["btnPost"] = "确认预约" }));
         }
 
-        // the list links the booked slot (YY_YYXXB.id), not the booking's own id
+        // today's afternoon booking is valid, and the list links the booked slot (YY_YYXXB.id), not the booking's own id
         string cards = await patient.GetStringAsync(Yyxx + "DLYYJLSEL.aspx?wid=3&openid=" + openid);
         var list = await Tap(patient, Yyxx, cards, "DLYYJLSELLIST.aspx?id=" + card);
         var detail = await Tap(patient, Yyxx, list.Html, "DLYYJLSELDetail.aspx?id=" + card + "&openid=" + openid + "&wid=3&pbmxid=" + slot + "&");
