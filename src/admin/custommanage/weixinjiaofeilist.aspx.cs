@@ -168,7 +168,7 @@ namespace SelraDex.Web.admin.custommanage
             {
                 if (_pagesize > 0)
                 {
-                    Utils.WriteCookie("question_page_size", _pagesize.ToString(), 43200);
+                    Utils.WriteCookie("reqrespData_page_size", _pagesize.ToString(), 43200);
                 }
             }
             Response.Redirect(Utils.CombUrlTxt("weixinjiaofeilist.aspx", "",""));
