@@ -1,6 +1,7 @@
 // Stand-in for SQL Server on this machine: a TDS 7.4 server on 127.0.0.1 that keeps each database (Initial Catalog) in a SQLite file.
 // Usage: dotnet run --project stubs/SqlServer -- [--port 1433] [--data DIR] [--root REPO] [--verbose]
-// A database that has no file yet is created from T-SQL scripts: SelraDex from <repo>/db/*.sql, any other catalog X from stubs/SqlServer/X/*.sql.
+// A database that has no file yet is created from T-SQL scripts: SelraDex from <repo>/db/*.sql, then its sample rows from
+// stubs/SqlServer/SelraDex/*.sql; any other catalog X from stubs/SqlServer/X/*.sql.
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Data.Sqlite;
@@ -53,10 +54,11 @@ static class Program
 
     /// <summary>The site database and every catalog that has a script folder here.</summary>
     static IEnumerable<string> Catalogs() => new[] { "SelraDex" }.Concat(Directory.Exists(StubDir)
-        ? Directory.GetDirectories(StubDir).Where(d => Directory.GetFiles(d, "*.sql").Length > 0).Select(Path.GetFileName).Order(StringComparer.Ordinal) : []);
+        ? Directory.GetDirectories(StubDir).Where(d => Directory.GetFiles(d, "*.sql").Length > 0).Select(Path.GetFileName).Order(StringComparer.Ordinal) : []).Distinct(StringComparer.OrdinalIgnoreCase);
 
-    static string ScriptDir(string catalog) => string.Equals(catalog, "SelraDex", StringComparison.OrdinalIgnoreCase)
-        ? Path.Combine(Root, "db") : Path.Combine(StubDir, catalog);
+    static IEnumerable<string> Scripts(string catalog) => (string.Equals(catalog, "SelraDex", StringComparison.OrdinalIgnoreCase)
+        ? new[] { Path.Combine(Root, "db"), Path.Combine(StubDir, catalog) } : new[] { Path.Combine(StubDir, catalog) })
+        .Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, "*.sql").Order(StringComparer.Ordinal));
 
     /// <summary>The SQLite file of a catalog, created from the catalog's scripts (in file-name order) when it does not exist.</summary>
     public static (string Path, string Catalog) Ensure(string catalog)
@@ -73,9 +75,7 @@ static class Program
             {
                 using (e = new Engine(tmp, catalog))
                 {
-                    var dir = ScriptDir(catalog);
-                    var files = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.sql").Order(StringComparer.Ordinal) : Enumerable.Empty<string>();
-                    foreach (var f in files) { file = f; e.Run(File.ReadAllText(f)); }
+                    foreach (var f in Scripts(catalog)) { file = f; e.Run(File.ReadAllText(f)); }
                     file = null;
                     using var cmd = e.Db.CreateCommand(); cmd.CommandText = "PRAGMA journal_mode=WAL"; cmd.ExecuteNonQuery();
                 }

@@ -195,13 +195,13 @@ public class AdminScheduleTests(Site site)
         long doctor = Doctor("郑医生", ksid);
         site.Execute("SelraDex", "insert into YY_YYXXB(ksid,riqi,ysid,shijian,bcmc,hys,remark) values($k,1,$d,$s,'1',10,'1')",
             ("$k", ksid), ("$d", doctor), ("$s", DateTime.Now.ToString("yyyy-MM-dd")));
-        site.Execute("SelraDex", "insert into YY_YYJLB(yyxxid,cardno,cardname,lxdh,yyshijian,yystatus,yyxh) select max(id),'10000004','赵六','13800000004','08:30','0','1' from YY_YYXXB");
+        site.Execute("SelraDex", "insert into YY_YYJLB(yyxxid,cardno,cardname,lxdh,yyshijian,yystatus,yyxh) select max(id),'19000004','赵六','13800000004','08:30','0','1' from YY_YYXXB");
         long booking = (long)site.Scalar("SelraDex", "select max(id) from YY_YYJLB");
 
         string today = await admin.GetStringAsync(Admin + "yuyueqiandao.aspx?ksid=" + ksid);
         Assert.Contains("<td>耳鼻喉科</td><td>郑医生</td>", today);
         Assert.Contains("赵六", await admin.GetStringAsync(Admin + Regex.Match(today, "yuyueqiandaolist.aspx\\?id=\\d+").Value));
-        string page = await Site.Post(admin, Admin + "yuyueqiandao.aspx", today, new() { ["txtKeywords"] = "10000004", ["__EVENTTARGET"] = "lbtnSearch" });
+        string page = await Site.Post(admin, Admin + "yuyueqiandao.aspx", today, new() { ["txtKeywords"] = "19000004", ["__EVENTTARGET"] = "lbtnSearch" });
         Assert.Contains("value=\"赵六\"", page);
         page = await Site.Post(admin, Admin + "yuyueqiandaoedit.aspx?action=Edit&id=" + booking, page, new() { ["ddlYyzt"] = "1", ["btnSubmit"] = "x" });
         Assert.Equal("预约签到状态更改成功！", Alert(page));
