@@ -40,7 +40,9 @@ wait_port 8080
 cat <<MSG
 SelraDex runs on http://127.0.0.1:8080
   patient pages (open with a WeChat user agent, e.g. "Mozilla/5.0 (Linux; Android 14) MicroMessenger/8.0.50"):
+    http://127.0.0.1:8080/sytaren/grzx/Register.aspx?wid=3&openid=<openid>   (a sample patient's name and phone, see README)
     http://127.0.0.1:8080/sytaren/chaxun/SelTJBG.aspx?wid=3&openid=<openid>
+  back office: http://127.0.0.1:8080/admin/login.aspx (admin / admin123)
 Ctrl-C stops everything.
 MSG
 wait
