@@ -29,7 +29,7 @@ dotnet stubs/WeiXin/bin/Debug/net10.0/WeiXin.dll --port 8081 --data "$run/weixin
 wait_port 8081
 
 mkdir -p "$run/tmp"
-TMPDIR="$run/tmp" MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 \
+TMPDIR="$run/tmp" fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 \
     /logfile="$run/logs/fastcgi.log" /printlog=false > "$run/logs/fastcgi.out" 2>&1 &
 wait_port 9000
 
