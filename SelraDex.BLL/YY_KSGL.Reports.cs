@@ -12,7 +12,10 @@ namespace SelraDex.BLL
     /// </summary>
     public partial class YY_KSGL
     {
-        /// <summary>YY_JZKCZ 中退费的行（退费写入的 flag，及驾驶人体检退费所用的 flag 6）</summary>
+        /// <summary>
+        /// YY_JZKCZ 中退费的行（退费写入的 flag，及驾驶人体检退费所用的 flag 6）。一笔退费分几笔原支付退回时，每行 totalje 都是申请的总额，
+        /// issender 是从这笔支付退回的部分，所以退费行按 issender 计
+        /// </summary>
         private const string Refunded = "(flag in ('3','4','9','11') or remark like '%退费%')";
 
         /// <summary>HIS 的微信预交金流水：门诊与住院两张表并起来，kind 为 mz/zy，cardno、hzxm 取自就诊卡与住院首页</summary>
@@ -33,7 +36,7 @@ namespace SelraDex.BLL
         public DataTable GetWeixin(string p0, string p1)
         {
             return DbHelperSQL.Query("select wxdate,sum(je) as weixinbill from (select convert(varchar(10),cast(createdate as datetime),23) as wxdate,"
-                + "case when " + Refunded + " then -totalje else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
+                + "case when " + Refunded + " then -issender else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
                 + " group by wxdate order by wxdate", Days(p0, p1)).Tables[0];
         }
 
@@ -81,7 +84,7 @@ namespace SelraDex.BLL
         {
             return DbHelperSQL.Query("select fylx,sum(je) as wxbill from (select case when " + Refunded + " then '退费'"
                 + " when flag in ('1','6') then '就诊卡充值' when flag in ('2','7','8') then '住院预交金' when flag='5' then '驾驶人体检' else '微信缴费' end as fylx,"
-                + "case when " + Refunded + " then -totalje else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
+                + "case when " + Refunded + " then -issender else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
                 + " group by fylx order by fylx", Days(p0, p0)).Tables[0];
         }
 

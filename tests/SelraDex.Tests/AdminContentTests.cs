@@ -110,7 +110,6 @@ public class AdminContentTests(Site site)
     [Fact]
     public async Task DepartmentNewsEditKeepsItsArticleAndNeedsARule()
     {
-        site.Execute("SelraDex", "insert into YY_HISKSBM(wid,KSBM,KSMC) values(3,'0101','内科')");
         var admin = await site.Admin();
         string title = Unique("门诊调整");
         string add = "/admin/news/newedit.aspx?rid=12&action=Add";
@@ -221,6 +220,7 @@ public class AdminContentTests(Site site)
         string list = await admin.GetStringAsync(page);
         string link = Regex.Match(list, "http://[^<\"]*/detail.aspx\\?wid=3&aid=" + id).Value;
         Assert.Contains("1月1日门诊停诊。", await site.Browser().GetStringAsync(link));
+        Assert.Contains("<td>" + title + "</td>", await Site.Post(admin, page, list, new() { ["__EVENTTARGET"] = "lbtnViewTxt" }));
 
         await Site.Post(admin, page, list, new() { ["__EVENTTARGET"] = "rptList1$ctl00$lbtnIsTop" });
         await Site.Post(admin, page, list = await admin.GetStringAsync(page), new() { ["rptList1$ctl00$txtSortId"] = "7", ["__EVENTTARGET"] = "btnSave" });

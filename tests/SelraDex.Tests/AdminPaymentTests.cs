@@ -140,7 +140,6 @@ public class AdminPaymentTests(Site site)
         File.WriteAllText(path, followers.ToJsonString());
         site.Execute("SelraDex", "insert into YY_UserMain(wid,openid,nicheng,xingming,yytel,createtime,isguanzhu) values(3,$o,'n','张三','13800000001','','1')", ("$o", openid));
         site.Execute("SelraDex", "insert into YY_UserDetail(mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) select id,'本人','就诊卡','10000001','张三','','','','0' from YY_UserMain where openid=$o", ("$o", openid));
-        site.Execute("SelraDex", "insert into YY_HISKSBM(wid,KSBM,KSMC) values(3,'0101','内科')");
         var admin = await site.Admin();
 
         string sync = await admin.GetStringAsync(Cm + "synCusInfo.aspx");
@@ -157,9 +156,11 @@ public class AdminPaymentTests(Site site)
     [Fact]
     public async Task ReconciliationSetsTheLedgerTheStatementAndTheHisSideBySideByDay()
     {
-        // two past days: the 3rd matches on all sides, the 4th misses the HIS posting; a refund is netted off
+        // two past days: the 3rd matches on all sides, the 4th misses the HIS posting; a refund of 20, taken 15 from T1 and 5 from T0,
+        // is netted off by the part each row refunded (each row holds the whole 20, as the refund pages write it)
         Ledger("2025-03-03 10:00:00", "1", "就诊卡充值，财付通订单号：T1", 50m);
-        Ledger("2025-03-03 11:00:00", "9", "就诊卡退费，财付通订单号：T1", 20m);
+        Ledger("2025-03-03 11:00:00", "9", "就诊卡退费，财付通订单号：T1", 20m, 15m);
+        Ledger("2025-03-03 11:00:00", "9", "就诊卡退费，财付通订单号：T0", 20m, 5m);
         Ledger("2025-03-04 09:00:00", "7", "刷卡支付住院预交金，财付通订单号：T2", 80m);
         Statement("2025-03-03 10:00:01", "SUCCESS", 50m, 0m, "就诊卡充值");
         Statement("2025-03-03 11:00:01", "REFUND", 0m, 20m, "就诊卡充值");
@@ -241,9 +242,9 @@ public class AdminPaymentTests(Site site)
         return id;
     }
 
-    private void Ledger(string time, string flag, string remark, decimal je) =>
-        site.Execute("SelraDex", "insert into YY_JZKCZ(tradeno,cardno,cardname,totalje,flag,remark,createdate,issender) values('T',$c,'王五',$j,$f,$r,$t,0)",
-            ("$c", "10000003"), ("$j", je), ("$f", flag), ("$r", remark), ("$t", time));
+    private void Ledger(string time, string flag, string remark, decimal je, decimal refunded = 0) =>
+        site.Execute("SelraDex", "insert into YY_JZKCZ(tradeno,cardno,cardname,totalje,flag,remark,createdate,issender) values('T',$c,'王五',$j,$f,$r,$t,$i)",
+            ("$c", "10000003"), ("$j", je), ("$f", flag), ("$r", remark), ("$t", time), ("$i", refunded));
 
     private void Statement(string time, string status, decimal total, decimal refund, string product) =>
         site.Execute("SelraDex", "insert into YY_WXBILL(tradetime,tradestatus,totalmoney,refundmoney,productname,bzdatapacket) values($t,$s,$m,$r,$p,$b)",

@@ -217,12 +217,11 @@ public class AdminScheduleTests(Site site)
     [Fact]
     public async Task DoctorProfilesAreLinkedToTheHisDoctorOfTheSameName()
     {
-        long ksid = Department("全科");
-        long linked = Doctor(" 陈 医生", ksid), unknown = Doctor("冯医生", ksid);
+        long unknown = Doctor("冯医生", Department("全科"));
         var browser = site.Browser("Mozilla/5.0 (X11; Linux x86_64)");
         string page = await browser.GetStringAsync("/admin/zjpb/Update.aspx");
         await Site.Post(browser, "/admin/zjpb/Update.aspx", page, new() { ["Button1"] = "x" });
-        Assert.Equal("D003", site.Scalar("SelraDex", "select remark from YY_Person where id=" + linked));
+        Assert.Equal("D002", site.Scalar("SelraDex", "select remark from YY_Person where zjname='刘医生'"));
         Assert.Equal("", site.Scalar("SelraDex", "select remark from YY_Person where id=" + unknown));
     }
 }

@@ -268,25 +268,25 @@ public class PaymentTests(Site site)
         Assert.Contains("王医生", bills);
         Assert.Contains("37.50元", bills);
         Assert.Contains("https://mitest.wecity.qq.com/openAuth/info?", bills);
-        Assert.Contains("pay-loading%3fopenid%3d" + openid + "%26medOrgOrd%3d1", bills);
+        Assert.Contains("pay-loading%3fopenid%3d" + openid + "%26medOrgOrd%3d11", bills);
         Assert.StartsWith("MDT", (string)site.Scalar("SelraDex", "select mdtrt_id from YY_GH2201 where ghxh='1'"));
         Assert.Contains("医保支付必须使用实名就诊卡。", await site.Browser().GetStringAsync("/IHospital/OnlinePay/MZCFLIST.aspx?openid=" + openid + "&cardno=10000004&wid=3"));
     }
 
     [Fact]
-    public async Task InsurancePlatformPullsTheFeeListOfARegistration()
+    public async Task InsurancePlatformPullsTheFeeListOfThePrescriptionItWasHanded()
     {
         var platform = site.Browser("insurance platform");
         async Task<JsonNode> Pull(string body) => JsonNode.Parse(await (await platform.PostAsync("/IHospital/OnlineService/getfeeList.ashx", new StringContent(body))).Content.ReadAsStringAsync());
 
-        JsonNode fees = await Pull("{\"medOrgOrd\":\"1\",\"orgCodg\":\"H0001\",\"appId\":\"APP1\"}");
+        JsonNode fees = await Pull("{\"medOrgOrd\":\"11\",\"orgCodg\":\"H0001\",\"appId\":\"APP1\"}");
 
         Assert.Equal(0, (int)fees["status"]);
         Assert.Equal(("P1001", "张三", "37.50", "H0001"), ((string)fees["data"]["psnNo"], (string)fees["data"]["userName"], (string)fees["data"]["medfeeSumamt"], (string)fees["data"]["orgCodg"]));
         Assert.Equal("J06.900", (string)fees["data"]["diseinfoList"][0]["diagCode"]);
         Assert.Equal(2, fees["data"]["feedetailList"].AsArray().Count);
-        Assert.Equal(-2, (int)(await Pull("{\"medOrgOrd\":\"2\",\"orgCodg\":\"H0001\",\"appId\":\"APP1\"}"))["status"]);
-        Assert.Equal("定点机构编码不能为空", (string)(await Pull("{\"medOrgOrd\":\"1\",\"orgCodg\":\"\",\"appId\":\"APP1\"}"))["msg"]);
+        Assert.Equal(-2, (int)(await Pull("{\"medOrgOrd\":\"1\",\"orgCodg\":\"H0001\",\"appId\":\"APP1\"}"))["status"]);
+        Assert.Equal("定点机构编码不能为空", (string)(await Pull("{\"medOrgOrd\":\"11\",\"orgCodg\":\"\",\"appId\":\"APP1\"}"))["msg"]);
         Assert.Equal(-1, (int)JsonNode.Parse(await platform.GetStringAsync("/IHospital/OnlineService/getfeeList.ashx"))["code"]);
     }
 

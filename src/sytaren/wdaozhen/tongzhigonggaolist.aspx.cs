@@ -38,6 +38,7 @@ namespace SelraDex.Web.sytaren.wdaozhen
             category_id = 402;
             keywords = MXRequest.GetQueryString("keywords");
             property = MXRequest.GetQueryString("property");
+            page = MXRequest.GetQueryInt("page", 1);
             if (channel_id == 0)
             {
                 JscriptMsg("频道参数不正确！", "back", "Error");

@@ -1,4 +1,4 @@
--- 试用会员卡、老板报表与微商城页面的样例数据（公众号 3；会员 openid o-sample-member）。没有老板报表席位。
+-- 试用会员卡、老板报表与微商城页面的样例数据（公众号 3；会员 openid o-sample-member 等三位，可在后台给会员发图文）。没有老板报表席位。
 
 INSERT INTO wx_BossReports_Purchase (wid, Date, Material_Name, Num, Money) VALUES (3, '2025-06-02', '阿莫西林胶囊', 100, 350.00);
 INSERT INTO wx_BossReports_Purchase (wid, Date, Material_Name, Num, Money) VALUES (3, '2025-06-15', '阿莫西林胶囊', 50, 175.00);
@@ -9,6 +9,8 @@ INSERT INTO wx_BossReports_Sale (wid, Date, Material_Name, Num, Money) VALUES (3
 INSERT INTO wx_BossReports_Summary (wid, Date, ItemName, Money_In, Money_Out) VALUES (3, '2025-06-10', '门诊收入', 12000.00, 0);
 INSERT INTO wx_BossReports_Summary (wid, Date, ItemName, Money_In, Money_Out) VALUES (3, '2025-06-30', '门诊收入', 3000.00, 0);
 INSERT INTO wx_BossReports_Summary (wid, Date, ItemName, Money_In, Money_Out) VALUES (3, '2025-06-30', '药品采购', 0, 950.00);
+
+INSERT INTO wx_ucard_users (wid, openid, realName) VALUES (3, 'o-sample-member', '孙会员'), (3, 'o-sample-member-2', '周会员'), (3, 'o-sample-member-3', '吴会员');
 
 INSERT INTO wx_ucard_consumptionRecord (wid, wxid, Date, Money, OperType, CreateDate) VALUES (3, 'o-sample-member', '2025-06-02', 100.00, '充值', '2025-06-02 09:00:00');
 INSERT INTO wx_ucard_consumptionRecord (wid, wxid, Date, Money, OperType, CreateDate) VALUES (3, 'o-sample-member', '2025-06-03', 35.50, '消费', '2025-06-03 10:30:00');

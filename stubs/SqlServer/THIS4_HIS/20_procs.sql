@@ -76,16 +76,17 @@ group by a.ghxh, a.xh, a.lrrq, b.cardno, a.ysdm, d.name, a.ksdm, c.name
 order by a.lrrq
 GO
 
--- Insurance fee upload data of one registration (@medOrgOrd = GH_GHZDK.xh): the visit, its diagnoses, and its unpaid prescription lines.
--- Three result sets, empty when the registration has no unpaid prescription.
+-- Insurance fee upload data of one unpaid prescription (@medOrgOrd = SF_HJCFK.xh, the number MZCFLIST hands the insurer): its visit,
+-- the visit's diagnoses, and the prescription's lines. Three result sets, empty when there is no such unpaid prescription.
 create procedure usp_web_webtrans_CMZJF002_999
   @medOrgOrd varchar(20), @orgCodg varchar(50) = '', @appId varchar(50) = ''
 as
-declare @zje numeric(20,2), @zddm varchar(20), @zdmc ut_mc64
-select @zje = sum(round(m.ypsl * m.ylsj * m.cfts / m.ykxs, 2)) from SF_HJCFK a inner join SF_HJCFMXK m on m.cfxh = a.xh where a.ghxh = @medOrgOrd and a.jlzt = 0
-select top 1 @zddm = zddm, @zdmc = zdmc from SF_YS_MZBLZDK where ghxh = @medOrgOrd order by xh
+declare @zje numeric(20,2), @zddm varchar(20), @zdmc ut_mc64, @ghxh ut_xh12
+select @ghxh = ghxh from SF_HJCFK where xh = @medOrgOrd and jlzt = 0
+select @zje = sum(round(m.ypsl * m.ylsj * m.cfts / m.ykxs, 2)) from SF_HJCFMXK m where m.cfxh = @medOrgOrd and @ghxh is not null
+select top 1 @zddm = zddm, @zdmc = zdmc from SF_YS_MZBLZDK where ghxh = @ghxh order by xh
 
-select @orgCodg orgCodg, @orgCodg orgId, convert(varchar(20), g.xh) medOrgOrd, '' initRxOrd,
+select @orgCodg orgCodg, @orgCodg orgId, @medOrgOrd medOrgOrd, '' initRxOrd,
   left(g.ghrq, 4) + '-' + substring(g.ghrq, 5, 2) + '-' + substring(g.ghrq, 7, 2) + ' ' + substring(g.ghrq, 9, 8) begntime,
   b.sfzh idNo, b.hzxm userName, convert(varchar(20), g.xh) mdtrtId, convert(varchar(20), g.xh) iptOtpNo, g.ysdm atddrNo, g.ysmc drName,
   g.ksdm deptCode, g.ksmc deptName, '1' feeType, @zje medfeeSumamt, '1' acctUsedFlag, convert(varchar(20), g.xh) chrgBchno, '' expContent, '' invono,
@@ -95,13 +96,13 @@ select @orgCodg orgCodg, @orgCodg orgId, convert(varchar(20), g.xh) medOrgOrd, '
   '' oprnOprtCode, '' oprnOprtName, convert(numeric(20,2), 0) overlmtSelfpay, convert(numeric(20,2), 0) preselfpayAmt, '' pretFlag, '0' pubHospRfomFlag,
   convert(varchar(19), getdate(), 120) endtime
 from GH_GHZDK g inner join SF_BRXXK b on g.patid = b.patid
-where g.xh = @medOrgOrd and @zje is not null
+where g.xh = @ghxh and @zje is not null
 
 select case when z.zdlx = '0' then '1' else '2' end diagType, convert(varchar(10), z.xh) diagSrtNo, z.zddm diagCode, z.zdmc diagName, g.ksdm diagDept,
   g.ysdm diseDorNo, g.ysmc diseDorName,
   left(z.lrrq, 4) + '-' + substring(z.lrrq, 5, 2) + '-' + substring(z.lrrq, 7, 2) + ' ' + substring(z.lrrq, 9, 8) diagTime, '1' valiFlag
 from SF_YS_MZBLZDK z inner join GH_GHZDK g on z.ghxh = g.xh
-where z.ghxh = @medOrgOrd and @zje is not null
+where z.ghxh = @ghxh and @zje is not null
 order by z.xh
 
 select convert(varchar(20), m.xh) feedetlSn, '' initFeedetlSn, convert(varchar(20), a.xh) rxno, '0' rxCircFlag,
@@ -115,6 +116,6 @@ from SF_HJCFK a inner join SF_HJCFMXK m on m.cfxh = a.xh
   left join YK_YPCDMLK y on m.cd_idm = y.idm
   left join YY_KSBMK c on a.ksdm = c.id
   left join YY_ZGBMK d on a.ysdm = d.id
-where a.ghxh = @medOrgOrd and a.jlzt = 0
+where a.xh = @medOrgOrd and a.jlzt = 0
 order by m.xh
 GO

@@ -43,7 +43,7 @@ insert into YY_JZBRYJK (fpjxh, fph, jzxh, czyh, czym, lrrq, jje, dje, yje, zffs,
  ('', '', 1, '00', '收费员', '2024010109:05:00', 200.00, 0, 200.00, '1', 0, 0, '窗口充值', '', 0),
  ('', '', 2, '00', '收费员', '2024030109:05:00', 50.00, 0, 50.00, '1', 0, 0, '窗口充值', '', 0)
 
--- 张三: yesterday's visit in 内科 (registration 1, paid), a paid prescription, a diagnosis, and an unpaid prescription
+-- 张三: yesterday's visit in 内科 (registration 1, paid), a paid prescription, a diagnosis, and an unpaid prescription (number 11)
 set identity_insert GH_GHZDK on
 insert into GH_GHZDK (xh, patid, hzxm, cardno, jssjh, ghhx, ghrq, ghlb, ksdm, ksmc, ysdm, ysmc, jlzt, jsbz, fzbz, zje, czyh) values
  (1, 1001, '张三', '10000001', 'S0001', 1, @d1 + '09:00:00', 0, '0101', '内科', 'D001', '王医生', 0, 1, 2, 13.50, '00'),
@@ -66,10 +66,12 @@ insert into SF_CFMXK (cfxh, cd_idm, ypdm, ypmc, lcxmdm, lcxmmc, ypsl, cfts, ts, 
  (1, 101, 'Y001', '阿莫西林胶囊', '', '', 2, 1, 1, 1, 12.50, 1, '0.25g*24粒', '盒'),
  (1, 102, 'Y002', '维生素C片', '', '', 2, 1, 1, 1, 0.01, 1, '0.1g*1片', '片')
 insert into SF_YS_MZBLZDK (ghxh, zdlx, zddm, zdmc, lrrq) values (1, '0', 'J06.900', '急性上呼吸道感染', @d1 + '09:30:00')
-insert into SF_HJCFK (patid, ghxh, ksdm, ysdm, yfdm, cflx, lrrq, jlzt, shbz1, shbz2, shbz3, shbz5, wsftsbz) values
- (1001, 1, '0101', 'D001', '0201', 1, @d1 + '10:30:00', 0, 0, 0, 0, 0, 0)
+set identity_insert SF_HJCFK on
+insert into SF_HJCFK (xh, patid, ghxh, ksdm, ysdm, yfdm, cflx, lrrq, jlzt, shbz1, shbz2, shbz3, shbz5, wsftsbz) values
+ (11, 1001, 1, '0101', 'D001', '0201', 1, @d1 + '10:30:00', 0, 0, 0, 0, 0, 0)
+set identity_insert SF_HJCFK off
 insert into SF_HJCFMXK (cfxh, cd_idm, ypdm, ypmc, lcxmdm, ypsl, ylsj, cfts, ykxs, ypdw) values
- (1, 0, 'X001', '血常规', '0', 1, 25.00, 1, 1, '次'), (1, 103, 'Y003', '布洛芬缓释胶囊', '', 1, 12.50, 1, 1, '盒')
+ (11, 0, 'X001', '血常规', '0', 1, 25.00, 1, 1, '次'), (11, 103, 'Y003', '布洛芬缓释胶囊', '', 1, 12.50, 1, 1, '盒')
 
 -- 张三 is insured
 insert into YY_GZXYB_PERSONINFO (psn_no, certno, mdtrt_cert_type, ectoken, mdtrt_cert_no) values ('P1001', '110101199001011234', '02', '', '')
