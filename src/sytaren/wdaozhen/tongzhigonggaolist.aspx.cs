@@ -58,7 +58,6 @@ namespace SelraDex.Web.sytaren.wdaozhen
         {
             SelraDex.Model.wx_userweixin model = GetWeiXinCode();
         
-            page = MXRequest.GetQueryInt("page", 1);
             ddlProperty.SelectedValue = property;
             txtKeywords.Text = keywords;
 
