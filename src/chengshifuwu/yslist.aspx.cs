@@ -77,14 +77,14 @@ FROM         YY_Person  where remark='" + (ysdm ?? "").Replace("'", "''") + "'";
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    stryslist += "<dl><dt><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\" class=\"img\"><img src=\"" + dt.Rows[i]["touxiang"].ToString() + "\" alt=\"" + dt.Rows[i]["zjname"].ToString() + "\" title=\"" + dt.Rows[i]["zjname"].ToString() + "\"></a></dt><dd><h4><a href=\"YSDetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">" +
+                    stryslist += "<dl><dt><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\" class=\"img\"><img src=\"" + dt.Rows[i]["touxiang"].ToString() + "\" alt=\"" + dt.Rows[i]["zjname"].ToString() + "\" title=\"" + dt.Rows[i]["zjname"].ToString() + "\"></a></dt><dd><h4><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">" +
                       dt.Rows[i]["zjname"].ToString() + "</a></h4><p>" + dt.Rows[i]["jianjie"].ToString() + "…<a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">【详细】</a></p></dd></dl>";
                 }
             }
             else
             {
 
-                stryslist += "<dl><dt><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\" class=\"img\"><img src=\"/upload/comm/notfound.jpg\" alt=\"" + ysxm + "\" title=\"" + ysxm + "\"></a></dt><dd><h4><a href=\"YSDetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">" +
+                stryslist += "<dl><dt><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\" class=\"img\"><img src=\"/upload/comm/notfound.jpg\" alt=\"" + ysxm + "\" title=\"" + ysxm + "\"></a></dt><dd><h4><a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">" +
                       ysxingming + "</a></h4><p>暂无简介…<a href=\"ysdetail.aspx?ysid=" + ysdm + "&zxsj=" + zxrq + "&ksmc=" + ksmc + "&wid=" + wid + "&openid=" + openid + "&ksdm=" + ksdm + "\">【详细】</a></p></dd></dl>";
             }
         }
