@@ -249,7 +249,7 @@ public class AppointmentTests(Site site)
         string openid = "c1" + Guid.NewGuid().ToString("N")[..8];
         var patient = site.Browser();
         string doctors = await patient.GetStringAsync(City + "yslist.aspx?wid=3&openid=" + openid + "&kscode=0101&zxrq=" + Day(4));
-        var numbers = await Tap(patient, City, doctors, "ysdetail.aspx?ysid=D001");
+        var numbers = await Tap(patient, City, doctors[doctors.IndexOf("<h4>")..doctors.IndexOf("</h4>")], "ysdetail.aspx?ysid=D001"); // the doctor's name
         var form = await Tap(patient, City, numbers.Html, "inputcards.aspx?wid=3&openid=" + openid + "&pbmxid=104&yscode=D001&ghhx=7");
         string confirm = await Site.Post(patient, form.Url, form.Html, new() { ["txtCardno"] = "10000003", ["txtLXDH"] = "13800000003", ["Button1"] = "下一步" });
         Assert.Contains("就诊人：王五", confirm);
