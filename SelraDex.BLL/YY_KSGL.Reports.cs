@@ -18,6 +18,12 @@ namespace SelraDex.BLL
         /// </summary>
         private const string Refunded = "(flag in ('3','4','9','11') or remark like '%退费%')";
 
+        /// <summary>一行的净收款：退费行为负的 issender</summary>
+        private const string NetAmount = "case when " + Refunded + " then -issender else totalje end";
+
+        /// <summary>createdate 落在 Days 给出的 @start 至 @end 之间</summary>
+        private const string InDays = "cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)";
+
         /// <summary>HIS 的微信预交金流水：门诊与住院两张表并起来，kind 为 mz/zy，cardno、hzxm 取自就诊卡与住院首页</summary>
         private const string HisWeixin = "(select 'mz' as kind,a.lrrq,b.cardno,b.hzxm,a.jje,a.dje,a.memo from YY_JZBRYJK a left join YY_JZBRK b on b.xh=a.jzxh where a.czyh='888888'"
             + " union all select 'zy',a.lrrq,c.blh,c.hzxm,a.jje,a.dje,a.memo from ZYB_BRYJK a left join ZY_BRSYK c on c.syxh=a.syxh where a.czyh='55555') h";
@@ -36,7 +42,7 @@ namespace SelraDex.BLL
         public DataTable GetWeixin(string p0, string p1)
         {
             return DbHelperSQL.Query("select wxdate,sum(je) as weixinbill from (select convert(varchar(10),cast(createdate as datetime),23) as wxdate,"
-                + "case when " + Refunded + " then -issender else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
+                + NetAmount + " as je from YY_JZKCZ where " + InDays + ") t"
                 + " group by wxdate order by wxdate", Days(p0, p1)).Tables[0];
         }
 
@@ -84,7 +90,7 @@ namespace SelraDex.BLL
         {
             return DbHelperSQL.Query("select fylx,sum(je) as wxbill from (select case when " + Refunded + " then '退费'"
                 + " when flag in ('1','6') then '就诊卡充值' when flag in ('2','7','8') then '住院预交金' when flag='5' then '驾驶人体检' else '微信缴费' end as fylx,"
-                + "case when " + Refunded + " then -issender else totalje end as je from YY_JZKCZ where cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)) t"
+                + NetAmount + " as je from YY_JZKCZ where " + InDays + ") t"
                 + " group by fylx order by fylx", Days(p0, p0)).Tables[0];
         }
 
@@ -133,7 +139,7 @@ namespace SelraDex.BLL
                 ps[i] = new SqlParameter("@lx" + i, ids[i].Trim().Trim('\''));
             }
             Days(p2, p3).CopyTo(ps, ids.Length);
-            return ListHelper.Page("YY_JZKCZ", "flag='10' and sfxmlx in (" + (names == "" ? "''" : names) + ") and cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)",
+            return ListHelper.Page("YY_JZKCZ", "flag='10' and sfxmlx in (" + (names == "" ? "''" : names) + ") and " + InDays,
                 p5, p0, p1, out p6, ps);
         }
 
@@ -159,7 +165,13 @@ namespace SelraDex.BLL
                 return ListHelper.Page("YY_JZKCZ", "flag='5'", p3, p0, p1, out p4);
             }
             string d = day.ToString("yyyy-MM-dd");
-            return ListHelper.Page("YY_JZKCZ", "flag='5' and cast(createdate as datetime) between cast(@start as datetime) and cast(@end as datetime)", p3, p0, p1, out p4, Days(d, d));
+            return ListHelper.Page("YY_JZKCZ", "flag='5' and " + InDays, p3, p0, p1, out p4, Days(d, d));
+        }
+
+        /// <summary>住院预交金的微信收款（在线 flag 2、柜台刷卡 flag 7、flag 8）</summary>
+        public DataSet GetZYCZList(int p0, int p1, string p2, string p3, out int p4)
+        {
+            return ListHelper.Page("YY_JZKCZ", ListHelper.And("flag in ('2','7','8')", p2), p3, p0, p1, out p4);
         }
 
         /// <summary>住院预交金退费（flag 4）</summary>

@@ -16,7 +16,7 @@ namespace SelraDex.BLL
         /// </summary>
         public int GetMaxId()
         {
-            return (int)DbHelperSQL.Query("select isnull(max(id),0)+1 from dt_article").Tables[0].Rows[0][0];
+            return DbHelperSQL.GetMaxID("id", "dt_article");
         }
 
         public int Add(Model.article model)

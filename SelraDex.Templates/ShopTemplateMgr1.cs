@@ -18,7 +18,6 @@ namespace SelraDex.Templates
         private const string LoopStart = "<!--loop-->", LoopEnd = "<!--/loop-->";
         private readonly string templatePath;
         private readonly string serverPath;
-        private readonly int wid;
 
         public string openid { get; set; }
         public TemplateType tType { get; set; }
@@ -27,7 +26,6 @@ namespace SelraDex.Templates
         {
             this.templatePath = templatePath;
             this.serverPath = serverPath;
-            this.wid = wid;
         }
 
         public void OutPutHtml(int wid)

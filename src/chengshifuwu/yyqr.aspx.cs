@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Web;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using SelraDex.Common;
@@ -99,14 +98,7 @@ namespace SelraDex.Web.chengshifuwu
 
             string error;
             string token = new WeiXinCRMComm().getAccessToken(wid, out error);
-            yyjlseldetail.Send(token, "{\"touser\":\"" + Json(openid) + "\",\"template_id\":\"YOUR_TEMPLATE_ID\",\"url\":\"\",\"topcolor\":\"#FF0000\",\"data\":{"
-                + "\"first\":{\"value\":\"您好，您已预约成功\",\"color\":\"#173177\"},"
-                + "\"keyword1\":{\"value\":\"" + Json(guahaoname) + "\",\"color\":\"#173177\"},"
-                + "\"keyword2\":{\"value\":\"" + Json(shenfenzheng) + "\",\"color\":\"#173177\"},"
-                + "\"keyword3\":{\"value\":\"" + Json(keshimc) + "\",\"color\":\"#173177\"},"
-                + "\"keyword4\":{\"value\":\"" + Json(ysname) + "\",\"color\":\"#173177\"},"
-                + "\"keyword5\":{\"value\":\"" + Json(zxrq + " [" + guahaoshiduan + "]") + "\",\"color\":\"#173177\"},"
-                + "\"remark\":{\"value\":\"温馨提醒：请您于就诊前半个小时持就诊卡到" + Json(keshimc) + "护士分诊台办理挂号手续\",\"color\":\"#173177\"}}}");
+            yyjlseldetail.Send(token, SelraDex.Web.sytaren.yyxx.DLYYQR.Booked(openid, guahaoname, shenfenzheng, keshimc, ysname, zxrq + " [" + guahaoshiduan + "]"));
             Response.Redirect("MessageShow.aspx?Msg=预约成功!请您按时就诊");
         }
 
@@ -114,11 +106,6 @@ namespace SelraDex.Web.chengshifuwu
         {
             Response.Write("<script>history.go(-2);</script>");
             Response.End();
-        }
-
-        private static string Json(string value)
-        {
-            return HttpUtility.JavaScriptStringEncode(value ?? "");
         }
     }
 }

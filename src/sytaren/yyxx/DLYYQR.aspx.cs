@@ -99,14 +99,7 @@ namespace SelraDex.Web.sytaren.yyxx
 
             string error;
             string token = new WeiXinCRMComm().getAccessToken(wid, out error);
-            YYQR.Send(token, "{\"touser\":\"" + Json(openid) + "\",\"template_id\":\"YOUR_TEMPLATE_ID\",\"url\":\"\",\"topcolor\":\"#FF0000\",\"data\":{"
-                + "\"first\":{\"value\":\"您好，您已预约成功\",\"color\":\"#173177\"},"
-                + "\"keyword1\":{\"value\":\"" + Json(guahaoname) + "\",\"color\":\"#173177\"},"
-                + "\"keyword2\":{\"value\":\"" + Json(shenfenzheng) + "\",\"color\":\"#173177\"},"
-                + "\"keyword3\":{\"value\":\"" + Json(keshimc) + "\",\"color\":\"#173177\"},"
-                + "\"keyword4\":{\"value\":\"" + Json(ysname) + "\",\"color\":\"#173177\"},"
-                + "\"keyword5\":{\"value\":\"" + Json(zxrq + " [" + guahaoshiduan + "] " + yyxh + "号") + "\",\"color\":\"#173177\"},"
-                + "\"remark\":{\"value\":\"温馨提醒：请您于就诊前半个小时持就诊卡到" + Json(keshimc) + "护士分诊台办理挂号手续\",\"color\":\"#173177\"}}}");
+            YYQR.Send(token, Booked(openid, guahaoname, shenfenzheng, keshimc, ysname, zxrq + " [" + guahaoshiduan + "] " + yyxh + "号"));
             Response.Redirect("../../chengshifuwu/MessageShow.aspx?Msg=预约成功!请您按时就诊");
         }
 
@@ -114,6 +107,19 @@ namespace SelraDex.Web.sytaren.yyxx
         {
             Response.Write("<script>history.go(-2);</script>");
             Response.End();
+        }
+
+        /// <summary>预约成功的模板消息（YYQR 的那条，值经 JSON 转义）；城市服务的 yyqr 也用它</summary>
+        public static string Booked(string openid, string name, string cardno, string keshi, string doctor, string time)
+        {
+            return "{\"touser\":\"" + Json(openid) + "\",\"template_id\":\"YOUR_TEMPLATE_ID\",\"url\":\"\",\"topcolor\":\"#FF0000\",\"data\":{"
+                + "\"first\":{\"value\":\"您好，您已预约成功\",\"color\":\"#173177\"},"
+                + "\"keyword1\":{\"value\":\"" + Json(name) + "\",\"color\":\"#173177\"},"
+                + "\"keyword2\":{\"value\":\"" + Json(cardno) + "\",\"color\":\"#173177\"},"
+                + "\"keyword3\":{\"value\":\"" + Json(keshi) + "\",\"color\":\"#173177\"},"
+                + "\"keyword4\":{\"value\":\"" + Json(doctor) + "\",\"color\":\"#173177\"},"
+                + "\"keyword5\":{\"value\":\"" + Json(time) + "\",\"color\":\"#173177\"},"
+                + "\"remark\":{\"value\":\"温馨提醒：请您于就诊前半个小时持就诊卡到" + Json(keshi) + "护士分诊台办理挂号手续\",\"color\":\"#173177\"}}}";
         }
 
         private static string Json(string value)

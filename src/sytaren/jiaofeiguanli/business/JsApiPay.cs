@@ -9,8 +9,6 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.business
     /// </summary>
     public class JsApiPay
     {
-        private Page page;
-
         /// <summary>付款患者在医院公众号下的 openid</summary>
         public string openid { get; set; }
 
@@ -22,7 +20,6 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.business
 
         public JsApiPay(Page page)
         {
-            this.page = page;
         }
 
         /// <summary>

@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using SelraDex.DBUtility;
 
 namespace SelraDex.Web.sytaren.jiaofeiguanli.dal
 {
@@ -11,13 +9,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.dal
     {
         public DataSet GetZYList(int pageSize, int pageIndex, string strWhere, string filedOrder, out int recordCount)
         {
-            string where = " where flag in ('2','7','8')" + (string.IsNullOrWhiteSpace(strWhere) ? "" : " and " + strWhere);
-            DataSet ds = DbHelperSQL.Query("select count(1) from YY_JZKCZ" + where
-                + ";select * from (select row_number() over(order by " + filedOrder + ") as row_id,* from YY_JZKCZ" + where + ") p"
-                + " where row_id between " + ((pageIndex - 1) * pageSize + 1) + " and " + pageIndex * pageSize + " order by row_id");
-            recordCount = Convert.ToInt32(ds.Tables[0].Rows[0][0]);
-            ds.Tables.RemoveAt(0);
-            return ds;
+            return new SelraDex.BLL.YY_KSGL().GetZYCZList(pageSize, pageIndex, strWhere, filedOrder, out recordCount);
         }
     }
 }
