@@ -416,7 +416,7 @@ sealed class Engine : IDisposable
         }).ToList();
         var tr = new Translator(this);
         string head = $"INSERT INTO {Translator.Q(name)} ({string.Join(", ", target.Select(c => Translator.Q(c.Name)))}) ", body;
-        string Store(int i, string x, TType xt) => $"tsql_store({Translator.Lit(target[i].T?.ToString() ?? "")}, {x}, {Translator.Lit(xt?.ToString() ?? "")})";
+        string Store(int i, string x, TType xt) => Translator.Store(target[i].T, x, xt);
         switch (spec.InsertSource)
         {
             case ValuesInsertSource v when v.IsDefaultValues: head = $"INSERT INTO {Translator.Q(name)} "; body = "DEFAULT VALUES"; break;
@@ -471,7 +471,7 @@ sealed class Engine : IDisposable
             if (col.Name == null) throw new SqlError(207, $"Invalid column name '{n}'.");
             var (x, xt) = tr.X(a.NewValue);
             if (a.AssignmentKind == AssignmentKind.AddEquals) x = $"tsql_add({Translator.Q(col.Name)}, {x}, '')";
-            return $"{Translator.Q(col.Name)} = tsql_store({Translator.Lit(col.T?.ToString() ?? "")}, {x}, {Translator.Lit(xt?.ToString() ?? "")})";
+            return $"{Translator.Q(col.Name)} = {Translator.Store(col.T, x, xt)}";
         }).ToList();
         string where = spec.WhereClause == null ? "" : " WHERE " + tr.B(spec.WhereClause.SearchCondition);
         rowCount = Exec($"UPDATE {Translator.Q(table)} AS {Translator.Q(alias)} SET {string.Join(", ", sets)}{from}{where}", tr);

@@ -24,6 +24,8 @@ sealed class Translator(Engine e)
 
     public static string Q(string id) => "\"" + id.Replace("\"", "\"\"") + "\"";
     public static string Lit(string s) => s == null ? "NULL" : "'" + s.Replace("'", "''") + "'";
+    /// <summary>Value x (of type from) as stored in a column of type to.</summary>
+    public static string Store(TType to, string x, TType from) => $"tsql_store({Lit(to?.ToString() ?? "")}, {x}, {Lit(from?.ToString() ?? "")})";
     static bool Eq(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
     static Exception NotSupported(TSqlFragment f) => new SqlError(50000, $"The SQL Server stand-in does not support {f?.GetType().Name}: {Text(f)}");
     public static string Text(TSqlFragment f) => f == null ? "" : string.Concat(Enumerable.Range(f.FirstTokenIndex, Math.Max(0, f.LastTokenIndex - f.FirstTokenIndex + 1)).Select(i => f.ScriptTokenStream[i].Text));
@@ -321,7 +323,7 @@ sealed class Translator(Engine e)
             case SimpleCaseExpression sc3:
                 {
                     var (input, it) = X(sc3.InputExpression);
-                    var whens = sc3.WhenClauses.Select(w => { var (ws, wt) = X(w.WhenExpression); return (c: $"tsql_cmp({input}, {ws}, '{(it?.IsDate == true || wt?.IsDate == true ? "d" : "")}') = 0", v: X(w.ThenExpression)); }).ToList();
+                    var whens = sc3.WhenClauses.Select(w => { var (ws, wt) = X(w.WhenExpression); return (c: $"tsql_cmp({input}, {ws}, '{H(it, wt)}') = 0", v: X(w.ThenExpression)); }).ToList();
                     var el = sc3.ElseExpression == null ? ("NULL", (TType)null) : X(sc3.ElseExpression);
                     return ("CASE" + string.Concat(whens.Select(w => " WHEN " + w.c + " THEN " + w.v.S)) + " ELSE " + el.Item1 + " END",
                         whens.Select(w => w.v.T).Append(el.Item2).FirstOrDefault(t => t != null));

@@ -310,8 +310,7 @@ static class Val
         if (IsNull(v)) return null;
         var x = ToNum(v);
         if (x is long l && n >= 0) return l;
-        decimal m = ToDec(x), f = 1;
-        for (long i = 0; i < Math.Abs(n); i++) f *= 10;
+        decimal m = ToDec(x), f = Session.Pow10((int)Math.Abs(n));
         decimal r = n >= 0 ? (truncate ? Math.Truncate(m * f) / f : Math.Round(m, (int)n, MidpointRounding.AwayFromZero))
                            : (truncate ? Math.Truncate(m / f) * f : Math.Round(m / f, MidpointRounding.AwayFromZero) * f);
         return x is long ? (long)r : (double)r;
