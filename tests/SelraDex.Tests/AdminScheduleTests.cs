@@ -33,7 +33,7 @@ public class AdminScheduleTests(Site site)
     private async Task<string> Submit(HttpClient admin, string url, Dictionary<string, string> fields)
     {
         fields.TryAdd("btnSubmit", "x");
-        return await Site.Post(admin, url, await admin.GetStringAsync(url), fields);
+        return await Site.Submit(admin, url, fields);
     }
 
     [Fact]

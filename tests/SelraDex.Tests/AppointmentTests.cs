@@ -1,4 +1,3 @@
-using System.Net;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -25,17 +24,10 @@ public class AppointmentTests(Site site)
         return (long)site.Scalar("SelraDex", "select max(id) from YY_UserDetail");
     }
 
-    private static string Link(string html, string start)
-    {
-        var m = Regex.Match(html, "(?:data-href|href)=\"(" + Regex.Escape(start) + "[^\"]*)\"");
-        Assert.True(m.Success, "no link " + start);
-        return WebUtility.HtmlDecode(m.Groups[1].Value);
-    }
-
     /// <summary>Opens the page's first link that starts with the given text, as a tap on it does.</summary>
     private static async Task<(string Url, string Html)> Tap(HttpClient patient, string folder, string html, string start)
     {
-        string url = new Uri(new Uri(Site.Url + folder), Link(html, start)).PathAndQuery;
+        string url = new Uri(new Uri(Site.Url + folder), Site.Link(html, start)).PathAndQuery;
         return (url, await patient.GetStringAsync(url));
     }
 

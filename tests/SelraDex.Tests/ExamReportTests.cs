@@ -10,19 +10,10 @@ public class ExamReportTests
 
     public ExamReportTests(Site site) => this.site = site;
 
-    private void BindCard(string openid, string cardno, string cardname)
-    {
-        site.Execute("SelraDex", "insert into YY_UserMain(wid,openid,nicheng,xingming,yytel,createtime,isguanzhu) values(3,$o,'n','n','',$t,'1')",
-            ("$o", openid), ("$t", DateTime.Now.ToString()));
-        long mainid = (long)site.Scalar("SelraDex", "select id from YY_UserMain where openid=$o", ("$o", openid));
-        site.Execute("SelraDex", "insert into YY_UserDetail(mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) values($m,'本人','就诊卡',$c,$n,'','','','0')",
-            ("$m", mainid), ("$c", cardno), ("$n", cardname));
-    }
-
     [Fact]
     public async Task BoundCardListsItsExamsAndReports()
     {
-        BindCard("tj-open-1", "10000001", "张三");
+        site.Patient("tj-open-1", ("就诊卡", "10000001", "张三"));
         var patient = site.Browser();
 
         string cards = await patient.GetStringAsync("/sytaren/chaxun/SelTJBG.aspx?wid=3&openid=tj-open-1");

@@ -15,14 +15,6 @@ public class MemberShopTests
 
     public MemberShopTests(Site site) => this.site = site;
 
-    /// <summary>A WeChat browser that stops at redirects (WeChat's sign-in page is not on this machine).</summary>
-    private static HttpClient NoRedirect()
-    {
-        var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(Site.Url) };
-        client.DefaultRequestHeaders.UserAgent.ParseAdd(Site.WeChatAgent);
-        return client;
-    }
-
     private static async Task<string> Location(HttpClient client, string url)
     {
         var response = await client.GetAsync(url);
@@ -68,7 +60,7 @@ public class MemberShopTests
     [Fact]
     public async Task BindingAndApplyingWithoutSeatsEndInNoSeatAnswers()
     {
-        var phone = NoRedirect();
+        var phone = site.Browser(redirects: false);
         string oauth = await Location(phone, "/weixin/ucard/BindingTemp.aspx?wid=3");
         Assert.Contains("redirect_uri=" + Site.Url + "/weixin/ucard/BindingList.aspx?wid=3", oauth);
 
@@ -85,7 +77,7 @@ public class MemberShopTests
     [Fact]
     public async Task BoundManagerIsShownWithoutUsingSeatsAndNoQuotaRowShowsNothing()
     {
-        var phone = NoRedirect();
+        var phone = site.Browser(redirects: false);
         string openid = (await Location(phone, "/weixin/ucard/consume.aspx?wid=3&code=boss2")).Split("openid=")[1].Split('&')[0];
         site.Execute("SelraDex", "insert into wx_sys_manager(wid,openid,nickname,bindingdate,flag,remark) values(3,$o,'老板','2025-06-01','使用中','')", ("$o", openid));
         try
@@ -106,7 +98,7 @@ public class MemberShopTests
     [Fact]
     public async Task MemberSeesConsumptionHistory()
     {
-        var phone = NoRedirect();
+        var phone = site.Browser(redirects: false);
         string list = await Location(phone, "/weixin/ucard/consume.aspx?wid=3&code=member1");
         Assert.StartsWith("/weixin/ucard/consumeList.aspx?wid=3&openid=o", list);
         string openid = list.Split("openid=")[1].Split('&')[0];
@@ -143,7 +135,7 @@ public class MemberShopTests
     [Fact]
     public async Task QuestionEntryOpensTheAskPageWithNickname()
     {
-        string asks = await Location(NoRedirect(), "/weixin/ucard/skipPage.aspx?wid=3&code=ask1");
+        string asks = await Location(site.Browser(redirects: false), "/weixin/ucard/skipPage.aspx?wid=3&code=ask1");
         Assert.Matches("^/sytaren/Question/Asks.aspx\\?wid=3&openid=o[^&]+&nickname=微信用户", asks);
         Assert.Contains("咨询科室", await site.Browser().GetStringAsync(asks));
     }

@@ -12,10 +12,6 @@ public class PatientAccountTests(Site site)
 {
     private static string NewOpenid(string prefix) => prefix + Guid.NewGuid().ToString("N")[..8];
 
-    /// <summary>Opens a page and posts its form back with the fields given (a button's name clicks it).</summary>
-    private static async Task<string> Submit(HttpClient browser, string url, Dictionary<string, string> fields) =>
-        await Site.Post(browser, url, await browser.GetStringAsync(url), fields);
-
     private long Registered(string openid, string name, int wid = 3)
     {
         site.Execute("SelraDex", "insert into YY_UserMain(wid,openid,nicheng,sex,xingming,yytel,createtime,isguanzhu) values($w,$o,'n','',$n,'','','1')",
@@ -36,13 +32,13 @@ public class PatientAccountTests(Site site)
         var patient = site.Browser();
         var fields = new Dictionary<string, string> { ["txtName"] = "李四", ["txtTel"] = "13800000002", ["btnPost"] = "注册" };
 
-        string cards = await Submit(patient, url, fields);
+        string cards = await Site.Submit(patient, url, fields);
         Assert.Contains("[就诊卡]</font>10000002", cards);
         Assert.Contains("[住院号]</font>ZY0001", cards);
         // the nickname is what WeChat answers (its stand-in: 微信用户 and the openid's last four)
         Assert.Equal("微信用户" + openid[^4..], site.Scalar("SelraDex", "select nicheng from YY_UserMain where openid=$o", ("$o", openid)));
 
-        Assert.Contains("您的微信已经注册！", await Submit(patient, url, fields));
+        Assert.Contains("您的微信已经注册！", await Site.Submit(patient, url, fields));
         Assert.Equal(1L, site.Scalar("SelraDex", "select count(*) from YY_UserMain where openid=$o", ("$o", openid)));
     }
 
@@ -55,7 +51,7 @@ public class PatientAccountTests(Site site)
         string list = "/sytaren/grzx/BindCards.aspx?wid=3&openid=" + openid;
 
         Assert.Contains("没有任何记录", await patient.GetStringAsync(list));
-        string form = await Submit(patient, list, new() { ["btnPost"] = "添加卡片" });
+        string form = await Site.Submit(patient, list, new() { ["btnPost"] = "添加卡片" });
         Assert.Contains("name=\"txtCardno\"", form);
         string done = await Site.Post(patient, "/sytaren/grzx/BindCardsForm.aspx?openid=" + openid + "&wid=3", form,
             Card("就诊卡", "10000003", "王五", "", "13800000003"));
@@ -69,12 +65,12 @@ public class PatientAccountTests(Site site)
         string edit = "/sytaren/grzx/BindCardsForm.aspx?openid=" + openid + "&id=" + id + "&wid=3";
         var changed = Card("就诊卡", "10000003", "王五", "", "13800000003");
         changed["guanxiid"] = "子女";
-        Assert.Contains("[就诊卡]</font>10000003", await Submit(patient, edit, changed));
+        Assert.Contains("[就诊卡]</font>10000003", await Site.Submit(patient, edit, changed));
         Assert.Equal("子女", site.Scalar("SelraDex", "select relation from YY_UserDetail where id=$i", ("$i", id)));
-        Assert.Contains("解除绑定信息成功!", await Submit(patient, edit, new() { ["btnDel"] = "解除绑定" }));
+        Assert.Contains("解除绑定信息成功!", await Site.Submit(patient, edit, new() { ["btnDel"] = "解除绑定" }));
         Assert.DoesNotContain("10000003", await patient.GetStringAsync(list));
 
-        Assert.Contains("绑定信息成功!", await Submit(patient, "/sytaren/grzx/BindCardsForm.aspx?openid=" + openid + "&wid=3",
+        Assert.Contains("绑定信息成功!", await Site.Submit(patient, "/sytaren/grzx/BindCardsForm.aspx?openid=" + openid + "&wid=3",
             Card("就诊卡", "10000003", "王五", "", "13800000003")));
         Assert.Equal("0", site.Scalar("SelraDex", "select group_concat(isdel) from YY_UserDetail where mainid=$m", ("$m", mainid)));
     }
@@ -100,7 +96,7 @@ public class PatientAccountTests(Site site)
         };
         foreach (var (fields, message) in cases)
         {
-            Assert.Contains(message, await Submit(patient, url, fields));
+            Assert.Contains(message, await Site.Submit(patient, url, fields));
         }
         Assert.Equal(2L, site.Scalar("SelraDex", "select count(*) from YY_UserDetail d join YY_UserMain m on m.id=d.mainid where m.openid=$o", ("$o", openid)));
     }
@@ -125,7 +121,7 @@ public class PatientAccountTests(Site site)
     {
         string openid = NewOpenid("arch");
         var patient = site.Browser();
-        string register = await Submit(patient, "/sytaren/jkda/RegisterXZ.aspx?wid=68&openid=" + openid, new() { ["btnPost"] = "同意并继续" });
+        string register = await Site.Submit(patient, "/sytaren/jkda/RegisterXZ.aspx?wid=68&openid=" + openid, new() { ["btnPost"] = "同意并继续" });
         Assert.Contains("CheckCode.ashx", register);
 
         await SendCode(patient, "13800000001", "482913");
@@ -135,7 +131,7 @@ public class PatientAccountTests(Site site)
 
         string url = "/sytaren/jkda/CreateArch.aspx?openid=" + openid + "&wid=68&strName=" + Uri.EscapeDataString("张三") + "&strsfzh=110101199001011234&phonum=13800000001";
         Assert.Contains("档案创建成功[本次共为您查找到1个就诊卡和0个住院号]!", await Site.Post(patient, url, create, new() { ["btnPost"] = "创建档案" }));
-        Assert.Contains("档案已经存在，不需要重复创建！", await Submit(patient, url, new() { ["btnPost"] = "创建档案" }));
+        Assert.Contains("档案已经存在，不需要重复创建！", await Site.Submit(patient, url, new() { ["btnPost"] = "创建档案" }));
         Assert.Contains("[张三]的健康档案", await patient.GetStringAsync("/sytaren/jkda/SELJKDA.aspx?wid=68&openid=" + openid));
     }
 
@@ -146,15 +142,15 @@ public class PatientAccountTests(Site site)
         var patient = site.Browser();
         await SendCode(patient, "13800000003", "111222");
         Assert.Equal("2", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=111223&phoNum=13800000003"));
-        Assert.Contains("输入验证码有误(一分钟内有效)!", await Submit(patient, url, Applicant("王五", "13800000003", "111223")));
+        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "111223")));
 
         site.Execute("DX", "update T_DX_SSCONTENT set fssj=$t where lxdh='13800000003'", ("$t", DateTime.Now.AddSeconds(-61).ToString("yyyy-MM-dd HH:mm:ss.fff")));
         Assert.Equal("0", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=111222&phoNum=13800000003"));
-        Assert.Contains("输入验证码有误(一分钟内有效)!", await Submit(patient, url, Applicant("王五", "13800000003", "111222")));
+        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "111222")));
 
         await SendCode(patient, "13700000000", "333444");
-        Assert.Contains("该手机号码未在我院查找到登记记录", await Submit(patient, url, Applicant("王五", "13700000000", "333444")));
-        Assert.Contains("验证码不能为空!", await Submit(patient, url, Applicant("王五", "13800000003", "")));
+        Assert.Contains("该手机号码未在我院查找到登记记录", await Site.Submit(patient, url, Applicant("王五", "13700000000", "333444")));
+        Assert.Contains("验证码不能为空!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "")));
         Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_JKDA where openid=$o", ("$o", openid)));
     }
 

@@ -1,5 +1,4 @@
 using System.Net;
-using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -16,9 +15,6 @@ namespace SelraDex.Tests;
 [Collection("site")]
 public class PaymentTests(Site site)
 {
-    private static readonly string Key = XDocument.Load(Path.Combine(Root(), "src", "web.config")).Descendants("appSettings").Elements("add")
-        .Single(e => (string)e.Attribute("key") == "WxPayKey").Attribute("value").Value;
-
     private static int next = Random.Shared.Next(1000, 9000) * 100;
 
     private static string NewOpenid() => "oPay" + Guid.NewGuid().ToString("N")[..8];
@@ -48,16 +44,13 @@ public class PaymentTests(Site site)
 
     private decimal Money(string catalog, string sql, params (string, object)[] p) => Convert.ToDecimal(site.Scalar(catalog, sql, p));
 
-    private static async Task<string> Submit(HttpClient browser, string url, Dictionary<string, string> fields) =>
-        await Site.Post(browser, url, await browser.GetStringAsync(url), fields);
-
     private static string Query(string cardno, string cardname, string openid) =>
         "openid=" + openid + "&cardno=" + cardno + "&wid=3&cardname=" + Uri.EscapeDataString(cardname);
 
     /// <summary>Tops the card up through JZKCZ → JsApiPayPage; returns the (unpaid) order.</summary>
     private async Task<JsonObject> OrderTopUp(string openid, string cardno, string cardname, int yuan)
     {
-        string page = await Submit(site.Browser(), "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query(cardno, cardname, openid) + "&cardtype=1",
+        string page = await Site.Submit(site.Browser(), "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query(cardno, cardname, openid) + "&cardtype=1",
             new() { ["txtSFZ"] = yuan.ToString(), ["btnPost"] = "充值" });
         Assert.Contains(yuan + "元", page);
         return Orders().Last(o => (string)o["sub_openid"] == openid);
@@ -84,8 +77,7 @@ public class PaymentTests(Site site)
         {
             notify[key] = stored[key].ToString();
         }
-        string text = string.Join("&", notify.Where(p => p.Value != "").OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "=" + p.Value));
-        notify["sign"] = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text + "&key=" + Key)));
+        notify["sign"] = Site.Sign(notify);
         string xml = new XElement("xml", notify.Select(p => new XElement(p.Key, p.Value))).ToString();
         var response = await site.Browser("pay server").PostAsync(new Uri((string)stored["notify_url"]).PathAndQuery, new StringContent(xml, Encoding.UTF8, "text/xml"));
         return XElement.Parse(await response.Content.ReadAsStringAsync()).Element("return_code").Value;
@@ -127,9 +119,9 @@ public class PaymentTests(Site site)
         string openid = NewOpenid(), card = NewCard("周二", 10m);
         var patient = site.Browser();
         string url = "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query(card, "周二", openid);
-        Assert.Contains("单次缴费金额不能大于1000元!", await Submit(patient, url, new() { ["txtSFZ"] = "1001", ["btnPost"] = "充值" }));
-        Assert.Contains("缴费金额必须为整数!", await Submit(patient, url, new() { ["txtSFZ"] = "12.5", ["btnPost"] = "充值" }));
-        Assert.Contains("卡已不存在，请确认卡信息!", await Submit(patient, "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query("89999999", "无名", openid),
+        Assert.Contains("单次缴费金额不能大于1000元!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "1001", ["btnPost"] = "充值" }));
+        Assert.Contains("缴费金额必须为整数!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "12.5", ["btnPost"] = "充值" }));
+        Assert.Contains("卡已不存在，请确认卡信息!", await Site.Submit(patient, "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query("89999999", "无名", openid),
             new() { ["txtSFZ"] = "10", ["btnPost"] = "充值" }));
         Assert.DoesNotContain(Orders(), o => (string)o["sub_openid"] == openid);
 
@@ -149,7 +141,7 @@ public class PaymentTests(Site site)
         Assert.Contains("病区分床", list);
         decimal last = Money("THIS4_HIS", "select yje from ZYB_BRYJK where syxh=1 order by xh desc limit 1");
 
-        string pay = await Submit(site.Browser(), "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid) + "&cardtype=4",
+        string pay = await Site.Submit(site.Browser(), "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid) + "&cardtype=4",
             new() { ["txtSFZ"] = "200.5", ["btnPost"] = "交费" });
         Assert.Contains("内科一病区", pay);
         Assert.Contains("200.5元", pay);
@@ -171,9 +163,9 @@ public class PaymentTests(Site site)
         Assert.DoesNotContain("ZY0002", await site.Browser().GetStringAsync("/sytaren/jiaofeiguanli/SelZYH.aspx?wid=3&openid=" + openid));
 
         var patient = site.Browser();
-        Assert.Contains("没有查询到此病人的当前在院信息!", await Submit(patient, "/chengshifuwu/zyhcz.aspx?" + Query("ZY0002", "王五", openid),
+        Assert.Contains("没有查询到此病人的当前在院信息!", await Site.Submit(patient, "/chengshifuwu/zyhcz.aspx?" + Query("ZY0002", "王五", openid),
             new() { ["txtSFZ"] = "100", ["btnPost"] = "交费" }));
-        Assert.Contains("缴费金额必须为数字!", await Submit(patient, "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid),
+        Assert.Contains("缴费金额必须为数字!", await Site.Submit(patient, "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid),
             new() { ["txtSFZ"] = "abc", ["btnPost"] = "交费" }));
         Assert.DoesNotContain(Orders(), o => (string)o["sub_openid"] == openid);
     }
@@ -188,7 +180,7 @@ public class PaymentTests(Site site)
         await PayAndNotify(newer);
         var patient = site.Browser();
 
-        string refund = await Submit(patient, "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid, new() { ["txtCardno"] = card, ["btnPost"] = "退费" });
+        string refund = await Site.Submit(patient, "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid, new() { ["txtCardno"] = card, ["btnPost"] = "退费" });
         Assert.Contains("当 前 余 额：70.00", refund);
         Assert.Contains("微信充值累计余额：70.00", refund);
         string confirm = await Site.Post(patient, "/chengshifuwu/jzktf.aspx?cardno=" + card + "&cardname=" + Uri.EscapeDataString("周三") + "&openid=" + openid + "&wid=3",
@@ -214,9 +206,9 @@ public class PaymentTests(Site site)
         await PayAndNotify(await OrderTopUp(openid, card, "周四", 30));
         var patient = site.Browser();
         string url = "/chengshifuwu/jzktf.aspx?cardno=" + card + "&cardname=" + Uri.EscapeDataString("周四") + "&openid=" + openid + "&wid=3";
-        Assert.Contains("微信退费金额不能大于微信累计充值金额!", await Submit(patient, url, new() { ["txtSFZ"] = "40", ["btnPost"] = "退费" }));
-        Assert.Contains("退费金额不能大于就诊卡余额!", await Submit(patient, url, new() { ["txtSFZ"] = "200", ["btnPost"] = "退费" }));
-        Assert.Contains("输入卡号有误,请重新输入!", await Submit(patient, "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid,
+        Assert.Contains("微信退费金额不能大于微信累计充值金额!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "40", ["btnPost"] = "退费" }));
+        Assert.Contains("退费金额不能大于就诊卡余额!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "200", ["btnPost"] = "退费" }));
+        Assert.Contains("输入卡号有误,请重新输入!", await Site.Submit(patient, "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid,
             new() { ["txtCardno"] = "89999999", ["btnPost"] = "退费" }));
 
         // a top-up that WeChat Pay does not know: its refund fails and the hospital's rows are rolled back
@@ -239,7 +231,7 @@ public class PaymentTests(Site site)
         site.Execute("THIS4_HIS", "insert into YY_JZBRYJK(jzxh,czyh,czym,lrrq,jje,dje,yje,czlb,jlzt,memo) select xh,'00','收费员','2025010108:00:00',50,0,50,0,0,'' from YY_JZBRK where cardno=$c", ("$c", card));
         site.Execute("THIS4_HIS", "insert into YY_JZBRYJK(jzxh,czyh,czym,lrrq,jje,dje,yje,czlb,jlzt,memo) select xh,'888888','微信支付','2025020108:00:00',38.5,0,88.5,0,0,'' from YY_JZBRK where cardno=$c", ("$c", card));
 
-        string page = await Submit(site.Browser(), "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid, new() { ["txtCardno"] = card, ["btnReset"] = "缴费记录" });
+        string page = await Site.Submit(site.Browser(), "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid, new() { ["txtCardno"] = card, ["btnReset"] = "缴费记录" });
 
         Assert.Contains("[当前卡余额]88.50", page);
         Assert.Contains("[微信支付]</font>2025020108:00 金额:38.50", page);
@@ -288,15 +280,5 @@ public class PaymentTests(Site site)
         Assert.Equal(-2, (int)(await Pull("{\"medOrgOrd\":\"1\",\"orgCodg\":\"H0001\",\"appId\":\"APP1\"}"))["status"]);
         Assert.Equal("定点机构编码不能为空", (string)(await Pull("{\"medOrgOrd\":\"11\",\"orgCodg\":\"\",\"appId\":\"APP1\"}"))["msg"]);
         Assert.Equal(-1, (int)JsonNode.Parse(await platform.GetStringAsync("/IHospital/OnlineService/getfeeList.ashx"))["code"]);
-    }
-
-    private static string Root()
-    {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "run.sh")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        return root;
     }
 }

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace SelraDex.Tests;
@@ -16,34 +14,12 @@ public class QueryTests
 
     public QueryTests(Site site) => this.site = site;
 
-    /// <summary>Binds the cards (type, number, name) to a new WeChat user, as the card binding of the personal centre leaves them.</summary>
-    private HttpClient Patient(string openid, params (string Type, string No, string Name)[] cards)
-    {
-        site.Execute("SelraDex", "insert into YY_UserMain(wid,openid,nicheng,xingming,yytel,createtime,isguanzhu) values(3,$o,'n','n','',$t,'1')",
-            ("$o", openid), ("$t", DateTime.Now.ToString()));
-        long mainid = (long)site.Scalar("SelraDex", "select id from YY_UserMain where openid=$o", ("$o", openid));
-        foreach (var (type, no, name) in cards)
-        {
-            site.Execute("SelraDex", "insert into YY_UserDetail(mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) values($m,'本人',$t,$c,$n,'','','','0')",
-                ("$m", mainid), ("$t", type), ("$c", no), ("$n", name));
-        }
-        return site.Browser();
-    }
-
-    /// <summary>The first link (data-href or href) of the page that starts with the given text.</summary>
-    private static string Link(string html, string start)
-    {
-        var m = Regex.Match(html, "(?:data-href|href)=\"(" + Regex.Escape(start) + "[^\"]*)\"");
-        Assert.True(m.Success, "no link " + start);
-        return WebUtility.HtmlDecode(m.Groups[1].Value);
-    }
-
     private static string Today(int days = 0) => DateTime.Now.AddDays(days).ToString("yyyyMMdd");
 
     [Fact]
     public async Task SelectorsRouteTheBoundCardsByQueryType()
     {
-        var patient = Patient("q-sel", ("就诊卡", "10000001", "张三"), ("住院号", "ZY0001", "李四"));
+        var patient = site.Patient("q-sel", ("就诊卡", "10000001", "张三"), ("住院号", "ZY0001", "李四"));
         string outpatient = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-sel&cardtype=1");
         Assert.Contains("SearchData.aspx?openid=q-sel&cardno=10000001", outpatient);
         Assert.DoesNotContain("ZY0001", outpatient);
@@ -54,7 +30,7 @@ public class QueryTests
 
         // the menu page of the examinations leads to the selector of cardtype 7, which lists every card to the RIS reports
         string menu = await patient.GetStringAsync(Chaxun + "YJJCList.aspx?wid=3&openid=q-sel");
-        string exams = await patient.GetStringAsync(Chaxun + Link(menu, "CardSel.aspx"));
+        string exams = await patient.GetStringAsync(Chaxun + Site.Link(menu, "CardSel.aspx"));
         Assert.Contains("JJList.aspx?openid=q-sel&cardno=10000001", exams);
         Assert.Contains("JJList.aspx?openid=q-sel&cardno=ZY0001", exams);
 
@@ -66,7 +42,7 @@ public class QueryTests
     [Fact]
     public async Task PendingPrescriptionsThroughTheDateForm()
     {
-        var patient = Patient("q-p14", ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p14", ("就诊卡", "10000001", "张三"));
         string form = await patient.GetStringAsync(Chaxun + "SearchData.aspx?openid=q-p14&cardno=10000001&wid=3&cardtype=1");
         Assert.Contains("value=\"张三\"", form);
         string list = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-p14&cardno=10000001&wid=3&cardtype=1", form, new() { ["btnPost"] = "查询" });
@@ -74,7 +50,7 @@ public class QueryTests
         Assert.Contains("<td>处方金额</td><td>37.50</td>", list);
 
         // the detail page asks WeChat for the openid (OAuth code)
-        string detail = await patient.GetStringAsync(Chaxun + Link(list, "MZCFNewDetail.aspx") + "&code=q-p14");
+        string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZCFNewDetail.aspx") + "&code=q-p14");
         Assert.Contains("布洛芬缓释胶囊", detail);
         Assert.Contains("血常规", detail);
         Assert.Contains(">25.00<", detail);
@@ -83,13 +59,13 @@ public class QueryTests
     [Fact]
     public async Task PaymentRecordsAndTheirDateRange()
     {
-        var patient = Patient("q-p15", ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p15", ("就诊卡", "10000001", "张三"));
         string cards = await patient.GetStringAsync(Chaxun + "SelMZKF.aspx?wid=3&openid=q-p15");
-        string list = await patient.GetStringAsync(Chaxun + Link(cards, "MZJFJL.aspx"));
+        string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZJFJL.aspx"));
         Assert.Contains("<td>挂号</td><td>13.50</td><td>正常</td>", list);
         Assert.Contains("<td>收费</td><td>25.02</td><td>正常</td>", list);
 
-        string detail = await patient.GetStringAsync(Chaxun + Link(list, "MZJFJLDetail.aspx"));
+        string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZJFJLDetail.aspx"));
         Assert.Contains("S0002", detail);
         Assert.Contains("微信支付", detail);
 
@@ -102,10 +78,10 @@ public class QueryTests
     [Fact]
     public async Task PaidPrescriptionsAndTheirLines()
     {
-        var patient = Patient("q-p16", ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p16", ("就诊卡", "10000001", "张三"));
         string list = await patient.GetStringAsync(Chaxun + $"CFLSJLList.aspx?openid=q-p16&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}");
         Assert.Contains("处方科室:<font color=\"#63B8FF\">内科</font>", list);
-        string detail = await patient.GetStringAsync(Chaxun + Link(list, "CFLSJLDetail.aspx"));
+        string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "CFLSJLDetail.aspx"));
         Assert.Contains("阿莫西林胶囊", detail);
         Assert.Contains("<td>药品</td><td>2.00</td><td>25.00</td>", detail);
     }
@@ -113,7 +89,7 @@ public class QueryTests
     [Fact]
     public async Task InpatientStaysFeesAndDeposits()
     {
-        var patient = Patient("q-zy", ("住院号", "ZY0001", "李四"));
+        var patient = site.Patient("q-zy", ("住院号", "ZY0001", "李四"));
         string form = await patient.GetStringAsync(Chaxun + "SearchData.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=4");
         string stays = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=4", form, new() { ["btnPost"] = "查询" });
         Assert.Contains("内科一病区(<font color=\"#339ee2\">300.00</font>)", stays);
@@ -122,9 +98,9 @@ public class QueryTests
         // fees: the stay's days, one day's charges by kind with the total
         string cards = await patient.GetStringAsync(Chaxun + "SelFYQD.aspx?wid=3&openid=q-zy");
         Assert.Contains("病区分床", cards);
-        string days = await patient.GetStringAsync(Chaxun + Link(cards, "ZYFYList.aspx"));
+        string days = await patient.GetStringAsync(Chaxun + Site.Link(cards, "ZYFYList.aspx"));
         Assert.Contains("汇总：300.00", days);
-        string day = await patient.GetStringAsync(Chaxun + Link(days, "ZYFYDetail.aspx?openid=q-zy&cardno=1&wid=3&StartDate=" + Today(-2)));
+        string day = await patient.GetStringAsync(Chaxun + Site.Link(days, "ZYFYDetail.aspx?openid=q-zy&cardno=1&wid=3&StartDate=" + Today(-2)));
         Assert.Contains("<h4>[床位费]</h4></div><div class=\"ui-list-action\">50.00", day);
         Assert.Contains("<h4>[合计：]</h4></div><div class=\"ui-list-action\">100.00", day);
 
@@ -138,7 +114,7 @@ public class QueryTests
 
         // deposits: the 住院号's stays, then the deposits of the one in hospital
         string list = await patient.GetStringAsync(Chaxun + "ZYYJJList.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=5");
-        string deposits = await patient.GetStringAsync(Chaxun + Link(list, "ZYYJJCX.aspx"));
+        string deposits = await patient.GetStringAsync(Chaxun + Site.Link(list, "ZYYJJCX.aspx"));
         Assert.Contains("<td>1000.0000</td><td>预交金收</td><td>正常</td><td>入院预交</td>", deposits);
         Assert.Contains("<td>500.0000</td><td>预交金收</td><td>正常</td><td>续交</td>", deposits);
         string notIn = await patient.GetStringAsync(Chaxun + "ZYYJJCX.aspx?openid=q-zy&syxh=99&wid=3");
@@ -148,12 +124,12 @@ public class QueryTests
     [Fact]
     public async Task ExaminationReportsOnlyWhenPublished()
     {
-        var patient = Patient("q-p20", ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p20", ("就诊卡", "10000001", "张三"));
         string cards = await patient.GetStringAsync(Chaxun + "SelJCBG.aspx?wid=3&openid=q-p20");
-        string list = await patient.GetStringAsync(Chaxun + Link(cards, "JJList.aspx"));
+        string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JJList.aspx"));
         Assert.Contains("彩超检查", list);
         Assert.DoesNotContain("5002", list);
-        string report = await patient.GetStringAsync(Chaxun + Link(list, "JJDetail.aspx"));
+        string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JJDetail.aspx"));
         Assert.Contains("肝胆脾胰未见明显异常。", report);
         Assert.Contains("超声报告", report);
     }
@@ -161,12 +137,12 @@ public class QueryTests
     [Fact]
     public async Task LabReportsWithFlagsPendingResultsAndUnknownReport()
     {
-        var patient = Patient("q-p21", ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p21", ("就诊卡", "10000001", "张三"));
         string cards = await patient.GetStringAsync(Chaxun + "SelJYBG.aspx?wid=3&openid=q-p21");
-        string list = await patient.GetStringAsync(Chaxun + Link(cards, "JYList.aspx"));
+        string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JYList.aspx"));
         Assert.Contains("血常规报告", list);
         Assert.DoesNotContain("6003", list);
-        string report = await patient.GetStringAsync(Chaxun + Link(list, "JYDetail.aspx?jcid=6001"));
+        string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JYDetail.aspx?jcid=6001"));
         Assert.Contains("<td>白细胞计数</td><td><font color=\"#339ee2\">11.210^9/L↑</font></td>", report);
         Assert.Contains("9010^9/L↓", report);
 
@@ -177,17 +153,17 @@ public class QueryTests
     [Fact]
     public async Task RecordCopyAndQueuePosition()
     {
-        var patient = Patient("q-p22", ("住院号", "ZY0001", "李四"), ("就诊卡", "10000003", "王五"), ("就诊卡", "10000001", "张三"));
+        var patient = site.Patient("q-p22", ("住院号", "ZY0001", "李四"), ("就诊卡", "10000003", "王五"), ("就诊卡", "10000001", "张三"));
         Assert.Contains("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-p22&cardno=ZY0001&wid=3&cardtype=9"));
         Assert.Contains("<p>不可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-p22&cardno=ZY9999&wid=3&cardtype=9"));
 
         string cards = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-p22&cardtype=10");
-        string queue = await patient.GetStringAsync(Chaxun + Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000003"));
+        string queue = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000003"));
         Assert.Contains("<td>就诊顺序号</td><td><font color=\"#339ee2\">2</font>", queue);
         Assert.Contains("<td>当前时刻排在前面的人数</td><td><font color=\"#339ee2\">1</font>", queue);
         Assert.Contains("<td>预计就诊时间</td><td><font color=\"#339ee2\">10</font>", queue);
         // 张三 has no registration today
-        Assert.Contains("没有查询到未就诊的记录！", await patient.GetStringAsync(Chaxun + Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000001")));
+        Assert.Contains("没有查询到未就诊的记录！", await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000001")));
     }
 
     [Fact]
@@ -198,7 +174,7 @@ public class QueryTests
         string exams = await Site.Post(patient, "/chengshifuwu/JCInput.aspx", input,
             new() { ["keshiid"] = "就诊卡", ["txtCardno"] = "10000001", ["txtTEL"] = "13800000001", ["btnPost"] = "查询" });
         Assert.Contains("彩超检查", exams);
-        string report = await patient.GetStringAsync("/chengshifuwu/" + Link(exams, "JCDetail.aspx"));
+        string report = await patient.GetStringAsync("/chengshifuwu/" + Site.Link(exams, "JCDetail.aspx"));
         Assert.Contains("肝胆脾胰未见明显异常。", report);
         string wrongPhone = await Site.Post(patient, "/chengshifuwu/JCInput.aspx", input,
             new() { ["keshiid"] = "就诊卡", ["txtCardno"] = "10000001", ["txtTEL"] = "13800000009", ["btnPost"] = "查询" });
@@ -211,7 +187,7 @@ public class QueryTests
             new() { ["keshiid"] = "住院号", ["txtCardno"] = "ZY0001", ["txtTEL"] = "110101198505052345", ["btnPost"] = "查询" });
         Assert.Contains("生化报告", labs);
         Assert.DoesNotContain("血常规", labs);
-        string lab = await patient.GetStringAsync("/chengshifuwu/" + Link(labs, "JYDetail.aspx"));
+        string lab = await patient.GetStringAsync("/chengshifuwu/" + Site.Link(labs, "JYDetail.aspx"));
         Assert.Contains("<td>谷丙转氨酶</td><td><font color=\"#339ee2\">62U/L↑</font></td>", lab);
     }
 }

@@ -1,6 +1,9 @@
 using System.Diagnostics;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
@@ -17,17 +20,27 @@ public sealed class Site : IDisposable
 {
     public const string Url = "http://127.0.0.1:8080";
     public const string WeChatAgent = "Mozilla/5.0 (Linux; Android 14) AppleWebKit/537.36 MicroMessenger/8.0.50";
+    /// <summary>The checkout: the folder of run.sh.</summary>
+    public static readonly string Root = FindRoot();
+    /// <summary>The site's appSettings (src/web.config).</summary>
+    public static readonly Dictionary<string, string> Settings = XDocument.Load(Path.Combine(Root, "src", "web.config"))
+        .Descendants("appSettings").Elements("add").ToDictionary(e => (string)e.Attribute("key"), e => (string)e.Attribute("value"));
     public readonly string RunFolder = Path.Combine(Path.GetTempPath(), "selradex-tests-" + Guid.NewGuid().ToString("N"));
     private readonly Process process;
 
-    public Site()
+    private static string FindRoot()
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "run.sh")))
         {
             root = Path.GetDirectoryName(root)!;
         }
-        var start = new ProcessStartInfo("bash", "run.sh") { WorkingDirectory = root, RedirectStandardOutput = true, RedirectStandardError = true };
+        return root;
+    }
+
+    public Site()
+    {
+        var start = new ProcessStartInfo("bash", "run.sh") { WorkingDirectory = Root, RedirectStandardOutput = true, RedirectStandardError = true };
         start.Environment["SELRADEX_RUN"] = RunFolder;
         process = Process.Start(start)!;
         var ready = new TaskCompletionSource();
@@ -44,10 +57,10 @@ public sealed class Site : IDisposable
         ready.Task.GetAwaiter().GetResult();
     }
 
-    /// <summary>A browser with its own cookies; in WeChat unless another user agent is given.</summary>
-    public HttpClient Browser(string userAgent = WeChatAgent)
+    /// <summary>A browser with its own cookies; in WeChat unless another user agent is given; following redirects unless told not to.</summary>
+    public HttpClient Browser(string userAgent = WeChatAgent, bool redirects = true)
     {
-        var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true })
+        var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = redirects })
         {
             BaseAddress = new Uri(Url),
             Timeout = TimeSpan.FromMinutes(3)
@@ -89,6 +102,25 @@ public sealed class Site : IDisposable
         return await response.Content.ReadAsStringAsync();
     }
 
+    /// <summary>Opens a page and posts its form back with the fields given (a button's name clicks it).</summary>
+    public static async Task<string> Submit(HttpClient browser, string url, Dictionary<string, string> fields) =>
+        await Post(browser, url, await browser.GetStringAsync(url), fields);
+
+    /// <summary>The first link (data-href or href) of the page that starts with the given text.</summary>
+    public static string Link(string html, string start)
+    {
+        var m = Regex.Match(html, "(?:data-href|href)=\"(" + Regex.Escape(start) + "[^\"]*)\"");
+        Assert.True(m.Success, "no link " + start);
+        return WebUtility.HtmlDecode(m.Groups[1].Value);
+    }
+
+    /// <summary>WeChat Pay's MD5 signature with the merchant key of web.config.</summary>
+    public static string Sign(IDictionary<string, string> fields)
+    {
+        string text = string.Join("&", fields.Where(p => p.Key != "sign" && p.Value != "").OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "=" + p.Value));
+        return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text + "&key=" + Settings["WxPayKey"])));
+    }
+
     private static string Attribute(string tag, string name)
     {
         var m = Regex.Match(tag, "\\s" + name + "\\s*=\\s*(\"([^\"]*)\"|'([^']*)')", RegexOptions.IgnoreCase);
@@ -105,6 +137,20 @@ public sealed class Site : IDisposable
         connection.Open();
         connection.CreateCollation("TSQL", (a, b) => string.Compare(a.TrimEnd(' '), b.TrimEnd(' '), StringComparison.OrdinalIgnoreCase));
         return connection;
+    }
+
+    /// <summary>Binds the cards (type, number, name) to a new WeChat user, as the card binding of the personal centre leaves them.</summary>
+    public HttpClient Patient(string openid, params (string Type, string No, string Name)[] cards)
+    {
+        Execute("SelraDex", "insert into YY_UserMain(wid,openid,nicheng,xingming,yytel,createtime,isguanzhu) values(3,$o,'n','n','',$t,'1')",
+            ("$o", openid), ("$t", DateTime.Now.ToString()));
+        long mainid = (long)Scalar("SelraDex", "select id from YY_UserMain where openid=$o", ("$o", openid));
+        foreach (var (type, no, name) in cards)
+        {
+            Execute("SelraDex", "insert into YY_UserDetail(mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) values($m,'本人',$t,$c,$n,'','','','0')",
+                ("$m", mainid), ("$t", type), ("$c", no), ("$n", name));
+        }
+        return Browser();
     }
 
     public object Scalar(string catalog, string sql, params (string Name, object Value)[] parameters)

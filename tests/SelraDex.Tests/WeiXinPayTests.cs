@@ -15,9 +15,6 @@ namespace SelraDex.Tests;
 [Collection("site")]
 public class WeiXinPayTests(Site site)
 {
-    private static readonly Dictionary<string, string> Settings = XDocument.Load(Path.Combine(Root(), "src", "web.config"))
-        .Descendants("appSettings").Elements("add").ToDictionary(e => (string)e.Attribute("key"), e => (string)e.Attribute("value"));
-
     [Theory]
     [InlineData("/sytaren/jiaofeiguanli/JsApiPayPage.aspx?total_fee=50&cardno=10000001&wid=3&entertype=1", 5000, "10000001|张三|3|1")]
     [InlineData("/chengshifuwu/jsapipaypage.aspx?total_fee=12345&cardno=ZY1001&wid=3&szbq=A&entertype=2", 12345, "ZY1001|张三|3|2")]
@@ -32,7 +29,7 @@ public class WeiXinPayTests(Site site)
         Assert.Equal("NOTPAY", (string)order["trade_state"]);
         var param = JsonNode.Parse(Regex.Match(html, @"getBrandWCPayRequest', (\{.*?\})").Groups[1].Value).AsObject();
         Assert.Equal("prepay_id=" + order["prepay_id"], (string)param["package"]);
-        Assert.Equal(Sign(param.Where(p => p.Key != "paySign").ToDictionary(p => p.Key, p => (string)p.Value)), (string)param["paySign"]);
+        Assert.Equal(Site.Sign(param.Where(p => p.Key != "paySign").ToDictionary(p => p.Key, p => (string)p.Value)), (string)param["paySign"]);
     }
 
     [Fact]
@@ -45,7 +42,7 @@ public class WeiXinPayTests(Site site)
         string link = Uri.UnescapeDataString(src["MakeQRCode.aspx?data=".Length..]);
         Assert.StartsWith("weixin://wxpay/bizpayurl?", link);
         var fields = link.Split('?')[1].Split('&').ToDictionary(p => p.Split('=')[0], p => p.Split('=')[1]);
-        Assert.Equal(Sign(fields), fields["sign"]);
+        Assert.Equal(Site.Sign(fields), fields["sign"]);
         byte[] png = await browser.GetByteArrayAsync("/sytaren/jiaofeiguanli/" + src);
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, png[..4]);
     }
@@ -58,7 +55,7 @@ public class WeiXinPayTests(Site site)
 
         Assert.Equal("SUCCESS", answer["return_code"]);
         Assert.Equal("SUCCESS", answer["result_code"]);
-        Assert.Equal(Sign(answer), answer["sign"]);
+        Assert.Equal(Site.Sign(answer), answer["sign"]);
         JsonObject order = Orders().Single(o => (string)o["openid"] == openid);
         Assert.Equal(answer["prepay_id"], (string)order["prepay_id"]);
         Assert.Equal(("NATIVE", "1", "NOTPAY"), ((string)order["trade_type"], (string)order["product_id"], (string)order["trade_state"]));
@@ -136,7 +133,7 @@ public class WeiXinPayTests(Site site)
 
     private Dictionary<string, string> NativeCallback(string openid) => new()
     {
-        ["appid"] = Settings["WxPayAppId"], ["mch_id"] = Settings["WxPayMchId"], ["openid"] = openid, ["product_id"] = "1",
+        ["appid"] = Site.Settings["WxPayAppId"], ["mch_id"] = Site.Settings["WxPayMchId"], ["openid"] = openid, ["product_id"] = "1",
         ["is_subscribe"] = "Y", ["nonce_str"] = Guid.NewGuid().ToString("N")
     };
 
@@ -151,16 +148,9 @@ public class WeiXinPayTests(Site site)
     private static string PortalSignature(string timestamp) =>
         Convert.ToHexString(HMACSHA256.HashData(Encoding.UTF8.GetBytes("YOUR_PORTAL_SIGN_KEY"), Encoding.UTF8.GetBytes("YOUR_PORTAL_APP_ID" + timestamp))).ToLowerInvariant();
 
-    /// <summary>WeChat Pay's MD5 signature with the merchant key of web.config.</summary>
-    private static string Sign(IDictionary<string, string> fields)
-    {
-        string text = string.Join("&", fields.Where(p => p.Key != "sign" && p.Value != "").OrderBy(p => p.Key, StringComparer.Ordinal).Select(p => p.Key + "=" + p.Value));
-        return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text + "&key=" + Settings["WxPayKey"])));
-    }
-
     private static Dictionary<string, string> Signed(Dictionary<string, string> fields)
     {
-        fields["sign"] = Sign(fields);
+        fields["sign"] = Site.Sign(fields);
         return fields;
     }
 
@@ -191,15 +181,5 @@ public class WeiXinPayTests(Site site)
         order["time_end"] = DateTime.Now.ToString("yyyyMMddHHmmss");
         File.WriteAllText(path, orders.ToJsonString());
         return order;
-    }
-
-    private static string Root()
-    {
-        string root = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(root, "run.sh")))
-        {
-            root = Path.GetDirectoryName(root);
-        }
-        return root;
     }
 }
