@@ -3,7 +3,8 @@
 <% int rid = SelraDex.Common.MyCommFun.RequestInt("rid");
    string edit = Context.Items["kf"] != null ? "neweditkf.aspx" : "newedit.aspx";
    System.Collections.Generic.List<string> openids = new System.Collections.Generic.List<string>();
-   foreach (System.Data.DataRow u in new SelraDex.BLL.wx_ucard_users().GetList("wid=" + GetWeiXinCode().id).Tables[0].Rows) { openids.Add(u["openid"].ToString()); } %>
+   foreach (System.Data.DataRow u in new SelraDex.BLL.wx_ucard_users().GetList("wid=" + GetWeiXinCode().id).Tables[0].Rows) { openids.Add(u["openid"].ToString()); }
+   string to = HttpUtility.UrlEncode(string.Join(",", openids)); %>
 <!DOCTYPE html>
 <html>
 <head>
@@ -17,7 +18,7 @@
 <% foreach (System.Data.DataRow r in new SelraDex.BLL.wx_requestRuleContent().GetList("rId=" + rid + " order by seq asc").Tables[0].Rows) { %>
         <tr><td><a href="<%= r["detailUrl"] %>"><%= HttpUtility.HtmlEncode(r["rContent"]) %></a></td><td><%= HttpUtility.HtmlEncode(r["rContent2"]) %></td><td><%= r["remark"] %></td>
             <td><a href="<%= edit %>?rid=<%= rid %>&action=Edit&id=<%= r["id"] %>">编辑</a>
-                <a href="dingzhinews.aspx?rid=<%= rid %>&newsid=<%= r["id"] %>&openid=<%= HttpUtility.UrlEncode(string.Join(",", openids)) %>">发送</a></td></tr>
+                <a href="dingzhinews.aspx?rid=<%= rid %>&newsid=<%= r["id"] %>&openid=<%= to %>">发送</a></td></tr>
 <% } %>
     </table>
 </body>

@@ -31,7 +31,11 @@ namespace SelraDex.Web.admin.yymanage
                 foreach (DataRow dr in new BLL.YY_BANCI().GetList("BANCILEIXINGID=" + (ks != null && int.TryParse(ks.bclx, out bclx) ? bclx : 0)).Tables[0].Rows)
                 {
                     ddlBanci.Items.Add(new ListItem(dr["BANCINAME"].ToString(), dr["BANCIID"].ToString()));
-                    ddlBanci.Items[ddlBanci.Items.Count - 1].Selected = dr["BANCINAME"].ToString() == MXRequest.GetQueryString("sjd");
+                }
+                ListItem bc = ddlBanci.Items.FindByText(MXRequest.GetQueryString("sjd"));
+                if (bc != null)
+                {
+                    bc.Selected = true;
                 }
                 ListItem ys = ddlYs.Items.FindByValue(MXRequest.GetQueryString("ysid"));
                 if (ys != null)
