@@ -38,6 +38,11 @@ namespace SelraDex.Web.IHospital.OnlinePay
             string mZFLShowURL = "";
             string sql = "select * from SF_BRXXK   where cardno = '" + cardno.Replace("'", "''") + "'";
             DataTable dtPtList = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(this.wid.ToString()), "HIS").Tables[0];
+            if (dtPtList.Rows.Count == 0)
+            {
+                mZFLShowURL = "../../chengshifuwu/MessageShow.aspx?Msg=未查询到就诊卡信息。";
+                base.Response.Redirect(mZFLShowURL);
+            }
             if (cardno.Length == 8)
             {
                 if (!string.IsNullOrEmpty(dtPtList.Rows[0]["sfzh"].ToString()))
@@ -122,42 +127,47 @@ namespace SelraDex.Web.IHospital.OnlinePay
 
 
 
-                        string Sreturn = PostUrl("http://192.168.8.56:8012/LDService.ashx", inputParams.ToString());
-
-
-                        if (Sreturn.StartsWith("error:"))
-                        {
-                            strsql = "";
-                            strerr = "门诊挂号返回报错，请使用线下方式支付。" + Sreturn;
-                            base.Response.Redirect(mZFLShowURL + strerr);
-                        }
-
-
-                        JObject bacobj = JObject.Parse(Sreturn);
-                        if (bacobj.Property("err_msg") != null)
-                        {
-                            string sErr_msg = bacobj["err_msg"].ToString();
-                            if (!string.IsNullOrEmpty(sErr_msg))
-                            {
-                                strsql = "";
-                                strerr = sErr_msg + "，门诊挂号出参报错，请使用线下方式支付。";
-                                base.Response.Redirect(mZFLShowURL + strerr);
-                            }
-                        }
-
-                        JObject jo = JObject.Parse(bacobj["output"].ToString());
-                        JObject js = JObject.Parse(jo["data"].ToString());
-                        string YBID = js["mdtrt_id"].ToString();
-
-                        Log.Info(this.GetType().ToString(), "mdtrt_id success------------- : " + YBID);
-
                         //2201保存
                         string ghxh = dt.Rows[i]["ghxh"].ToString();
 
                         strsql = "select * from  YY_GH2201 where ghxh='" + ghxh.Replace("'", "''") + "'";
                         DataTable dcmt = DbHelperSQL.Query(strsql).Tables[0];
-                        if (dcmt.Rows.Count == 0)
+                        string YBID = "";
+                        if (dcmt.Rows.Count > 0)
                         {
+                            YBID = dcmt.Rows[0]["mdtrt_id"].ToString();
+                        }
+                        else
+                        {
+                            string Sreturn = PostUrl("http://192.168.8.56:8012/LDService.ashx", inputParams.ToString());
+
+
+                            if (Sreturn.StartsWith("error:"))
+                            {
+                                strsql = "";
+                                strerr = "门诊挂号返回报错，请使用线下方式支付。" + Sreturn;
+                                base.Response.Redirect(mZFLShowURL + strerr);
+                            }
+
+
+                            JObject bacobj = JObject.Parse(Sreturn);
+                            if (bacobj.Property("err_msg") != null)
+                            {
+                                string sErr_msg = bacobj["err_msg"].ToString();
+                                if (!string.IsNullOrEmpty(sErr_msg))
+                                {
+                                    strsql = "";
+                                    strerr = sErr_msg + "，门诊挂号出参报错，请使用线下方式支付。";
+                                    base.Response.Redirect(mZFLShowURL + strerr);
+                                }
+                            }
+
+                            JObject jo = JObject.Parse(bacobj["output"].ToString());
+                            JObject js = JObject.Parse(jo["data"].ToString());
+                            YBID = js["mdtrt_id"].ToString();
+
+                            Log.Info(this.GetType().ToString(), "mdtrt_id success------------- : " + YBID);
+
                             strsql = "INSERT INTO  YY_GH2201  (ghxh,mdtrt_id)      VALUES ('" + ghxh.Replace("'", "''") + "','" + YBID.Replace("'", "''") + "')";
                             DbHelperSQL.ExecuteSql(strsql);
                         }
@@ -240,6 +250,13 @@ namespace SelraDex.Web.IHospital.OnlinePay
                         {
                             strsql = "";
                             strerr = "就诊信息上传返回报错，请使用线下方式支付。" + Sreturn2203A;
+                            base.Response.Redirect(mZFLShowURL + strerr);
+                        }
+                        JObject bacobj2203A = JObject.Parse(Sreturn2203A);
+                        if (bacobj2203A.Property("err_msg") != null && !string.IsNullOrEmpty(bacobj2203A["err_msg"].ToString()))
+                        {
+                            strsql = "";
+                            strerr = bacobj2203A["err_msg"].ToString() + "，就诊信息上传出参报错，请使用线下方式支付。";
                             base.Response.Redirect(mZFLShowURL + strerr);
                         }
                         Log.Info(this.GetType().ToString(), "outParams2203A success------------- : " + Sreturn2203A);
@@ -355,9 +372,9 @@ namespace SelraDex.Web.IHospital.OnlinePay
 
 
 
-                    this.BottomMenu = this.BottomMenu + "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + this.openid + "&wid=" + this.wid + "'\">免费咨询</span></li>";
+                    this.BottomMenu = this.BottomMenu + "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + Uri.EscapeDataString(this.openid) + "&wid=" + this.wid + "'\">免费咨询</span></li>";
                     this.BottomMenu = this.BottomMenu + "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + this.wid + "\">立即通话</a></li>";
-                    this.BottomMenu = this.BottomMenu + "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + this.wid + "&openid=" + this.openid + "\">手机预约</a></li>";
+                    this.BottomMenu = this.BottomMenu + "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + this.wid + "&openid=" + Uri.EscapeDataString(this.openid) + "\">手机预约</a></li>";
                     this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
 
