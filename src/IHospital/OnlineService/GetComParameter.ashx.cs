@@ -70,7 +70,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                     }
                     catch (Exception)
                     {
-
+                        context.Response.Write(JsonConvert.SerializeObject(new AccessRetMsg<int, string>(-1, "请求处理失败")));
                     }
 
                 }
