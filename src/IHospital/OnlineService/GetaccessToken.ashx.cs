@@ -32,7 +32,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                 }
                 catch (Exception)
                 {
-                   
+                    context.Response.Write(JsonConvert.SerializeObject(new AccessRetMsg<int, string>(-1, "获取access_token失败")));
                 }
             }
         }
