@@ -41,6 +41,16 @@ namespace SelraDex.Web.IHospital.OnlineService
                                     left join YY_GZXYB_INSUREINFO inso on inso.psn_no = person.psn_no 
                                     where person.certno='" + dt_feeList.Rows[i]["idNo"].ToString().Replace("'", "''") + "'";
                     DataTable dt_sfz = DbHelperSQL.QueryHIS(sql_sfz,3,"HIS").Tables[0];
+                    if (dt_sfz.Rows.Count == 0)
+                    {
+                        return JsonConvert.SerializeObject(new
+                        {
+                            status = -2,
+                            message = "没有查询到医保人员信息",
+                            success = "fail",
+                        });
+                    }
+                    models = new feeList();
 
                     models.orgCodg = dt_feeList.Rows[i]["orgCodg"].ToString();            //医疗服务机构组织机构代码  
                     models.orgId = dt_feeList.Rows[i]["orgId"].ToString();                //医疗机构编码  线上线下都一样
@@ -134,6 +144,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                     #region 诊断信息列表
                     if (dt_feeList_1.Rows.Count > 0)
                     {
+                        list_diseinfoList = new List<diseinfoList>();
                         for (int j = 0; j < dt_feeList_1.Rows.Count; j++)
                         {
                             diseinfoList models_diseinfoList = new diseinfoList();
@@ -156,6 +167,7 @@ namespace SelraDex.Web.IHospital.OnlineService
                     #region 处方明细列表
                     if (dt_feeList_2.Rows.Count > 0)
                     {
+                        list_feedetailList = new List<feedetailList>();
                         for (int j = 0; j < dt_feeList_2.Rows.Count; j++)
                         {
                             feedetailList models_feedetailList = new feedetailList();
