@@ -31,11 +31,11 @@ namespace SelraDex.Web.IHospital.OnlineService
             string RequestData = Encoding.UTF8.GetString(b);
 
             Dictionary<string, object> mydata = JsonConvert.DeserializeObject<Dictionary<string, object>>(RequestData);
-            if (!string.IsNullOrEmpty(mydata["medOrgOrd"].ToString()))
+            if (!string.IsNullOrEmpty(GetValue(mydata, "medOrgOrd")))
             {
-                if (!string.IsNullOrEmpty(mydata["orgCodg"].ToString()))
+                if (!string.IsNullOrEmpty(GetValue(mydata, "orgCodg")))
                 {
-                    if (!string.IsNullOrEmpty(mydata["appId"].ToString()))
+                    if (!string.IsNullOrEmpty(GetValue(mydata, "appId")))
                     {
                         context.Response.Write(MZCFBLL.GetFeeList(mydata));
                     }
@@ -53,6 +53,12 @@ namespace SelraDex.Web.IHospital.OnlineService
             {
                 context.Response.Write(JsonConvert.SerializeObject(new { code = -2, msg = "院内订单号不能为空", data = "fail" }));
             }
+        }
+
+        private static string GetValue(Dictionary<string, object> data, string key)
+        {
+            object value;
+            return data != null && data.TryGetValue(key, out value) && value != null ? value.ToString() : null;
         }
 
         public bool IsReusable
