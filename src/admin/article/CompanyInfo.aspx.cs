@@ -195,6 +195,16 @@ namespace SelraDex.Web.admin.article
                         return;
                     }
                 }
+                else if (!DoAdd())
+                {
+                    JscriptMsg("保存过程中发生错误啦！", "", "Error");
+                    return;
+                }
+                else
+                {
+                    JscriptMsg("添加信息成功！", "CompanyInfo.aspx?action=" + MXEnums.ActionEnum.Edit.ToString() + "", "Success");
+                    return;
+                }
             }
             else
             {
