@@ -180,7 +180,7 @@ namespace SelraDex.Web.admin.custommanage
                     {
                        for( int i=0;i<ddss.Rows.Count;i++)
                        {
-                           if (!sskstr.Contains(ddss.Rows[i]["ssks"].ToString()))
+                           if (!("," + sskstr + ",").Contains("," + ddss.Rows[i]["ssks"].ToString() + ","))
                            {
                                sskstr = sskstr + ddss.Rows[i]["ssks"].ToString() + ",";
                            }
@@ -200,7 +200,7 @@ namespace SelraDex.Web.admin.custommanage
                     {
                         for (int i = 0; i < ddss.Rows.Count; i++)
                         {
-                            if (!sskstr.Contains(ddss.Rows[i]["ssks"].ToString()))
+                            if (!("," + sskstr + ",").Contains("," + ddss.Rows[i]["ssks"].ToString() + ","))
                             {
                                 sskstr = sskstr + ddss.Rows[i]["ssks"].ToString() + ",";
                             }
