@@ -118,7 +118,10 @@ namespace SelraDex.Web.admin.custommanage
                     ////更新新增节点的类型层次
                     int _class_layer = 1;//层次等级
                     if (model.PARENTID > 0)
-                        _class_layer = 2;
+                    {
+                        DataRow[] drs = bll.GetList2(0).Select("SFLXID=" + model.PARENTID);
+                        _class_layer = drs.Length > 0 ? int.Parse(drs[0]["CLASS_LAYER"].ToString()) + 1 : 2;
+                    }
                     string sqlup = "update YY_SFLX set CLASS_LAYER='" + _class_layer + "' where SFLXID='" + result + "'";
                     DbHelperSQL.ExecuteSql(sqlup);
                     //添加管理日志
@@ -155,7 +158,7 @@ namespace SelraDex.Web.admin.custommanage
                 if (bll.Update(model))
                 {
                     //添加日志
-                    AddAdminLog( MXEnums.ActionEnum.Add.ToString(), "修改收费类型:" + model.SFLXNAME);
+                    AddAdminLog( MXEnums.ActionEnum.Edit.ToString(), "修改收费类型:" + model.SFLXNAME);
                     return true;
                 }
             }
