@@ -144,6 +144,10 @@ namespace SelraDex.Web.admin.custommanage
 
                 model.SFLEID = Convert.ToInt32(ddlSsks.SelectedValue.ToString());
                 model.USERID = Convert.ToInt32(ddlZhuanjia.SelectedValue.ToString());
+                if (model.USERID == 0)
+                {
+                    return false;
+                }
                 model.USERNAME = ddlZhuanjia.SelectedItem.Text;
                 // ISDEL is stored as text: "1" when the box is checked, otherwise "0".
                 model.ISDEL = "0";
