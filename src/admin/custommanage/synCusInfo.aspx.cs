@@ -48,9 +48,14 @@ namespace SelraDex.Web.admin.custommanage
             SelraDex.Model.wx_userweixin userweixin = GetWeiXinCode();
             WeiXinCRMComm weixin = new WeiXinCRMComm();
             string msg = "";
-            // The token is requested for the current account; the message returned in msg is
-            // discarded.
+            // The token is requested for the current account; if none comes back, the message
+            // returned in msg is shown and the sync stops.
             string sToken = weixin.getAccessToken(userweixin.id, out msg);
+            if (string.IsNullOrEmpty(sToken))
+            {
+                JscriptMsg(msg, "", "Error");
+                return;
+            }
             //取到该公众账号下所有关注者的OpenID
             List<string> openids = SelraDex.Common.MyCommFun.GetOpenIDs(sToken);
             // Loads the distinct subscribe rows already stored for this account, to compare them
