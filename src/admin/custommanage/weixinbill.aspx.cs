@@ -32,8 +32,10 @@ namespace SelraDex.Web.admin.custommanage
             enddate = Common.MXRequest.GetQueryString("endtime");
             
             prolistview = Utils.GetCookie("weixin_wxbill_view");
-            if (startdate == "" && enddate == "") {
+            if (startdate == "") {
                 this.startdate = DateTime.Now.ToString("yyyy-MM") + "-01";
+            }
+            if (enddate == "") {
                 this.enddate =DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
             }
 
