@@ -52,6 +52,12 @@ namespace SelraDex.Web.admin.custommanage
             dtt.Columns.Add("hislx", typeof(string));
             dtt.Columns.Add("hisjine", typeof(string));
             BLL.YY_KSGL bll = new BLL.YY_KSGL();
+            if (string.IsNullOrEmpty(datetime) || datetime.Length < 8)
+            {
+                rptList.DataSource = dtt;
+                rptList.DataBind();
+                return;
+            }
 
             DataTable weixind = bll.Getweixinximu(datetime.Substring(0, 4) + "-" + datetime.Substring(4, 2) + "-" + datetime.Substring(6, 2));
             DataTable zhangdand = bll.Getbillximu(datetime.Substring(0, 4) + "-" + datetime.Substring(4, 2) + "-" + datetime.Substring(6, 2));
