@@ -42,6 +42,10 @@ namespace SelraDex.Web.admin.custommanage
             {
                 JscriptMsg("交费金额必须为整数！", "back","Error"); return;
             }
+            if (Convert.ToInt32(txtCZJE.Text.Trim()) <= 0)
+            {
+                JscriptMsg("交费金额必须大于0！", "back","Error"); return;
+            }
             if (Convert.ToInt32(txtCZJE.Text.Trim()) > 1000000)
             {
                 JscriptMsg("单次缴费金额不能大于1000000元！", "back","Error"); return;
