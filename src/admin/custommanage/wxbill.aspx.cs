@@ -24,9 +24,12 @@ namespace SelraDex.Web.admin.custommanage
             startdate = MXRequest.GetQueryString("starttime");
             enddate = MXRequest.GetQueryString("endtime");
             prolistview = SelraDex.Common.Utils.GetCookie("cwk_wxbill_view");
-            if (startdate == "" && enddate=="")
+            if (startdate == "")
             {
                 startdate = DateTime.Now.ToString("yyyy-MM") + "-01";
+            }
+            if (enddate == "")
+            {
                 enddate = DateTime.Now.ToString("yyyy-MM-dd");
             }
             if (!Page.IsPostBack)
@@ -64,7 +67,7 @@ namespace SelraDex.Web.admin.custommanage
             {
                 for (int i = 0; i < WXdt.Rows.Count; i++)
                 {
-                    if (hisdt.Rows.Count > 0)
+                    if (hisdt != null)
                     {
                         bool kflagstatus=false;
                         for (int n = 0; n < hisdt.Rows.Count; n++)
