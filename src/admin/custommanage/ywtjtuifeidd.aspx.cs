@@ -187,7 +187,7 @@ FROM         dbo.YY_JZKCZ WHERE flag='5' and tradeno=@tradeno";
                                 sb.Append("\"url\":\"\",");
                                 sb.Append("\"topcolor\":\"#FF0000\",");
                                 sb.Append("\"data\":{");
-                                sb.Append("\"first\":{\"value\":\"您好:" + jydx + "您已退费成功。 \",\"color\":\"#173177\"},");
+                                sb.Append("\"first\":{\"value\":\"您好:" + jydx.Replace("\\", "\\\\").Replace("\"", "\\\"") + "您已退费成功。 \",\"color\":\"#173177\"},");
                                 sb.Append("\"keyword1\":{\"value\":\"" + txtDDBH.Text.Trim() + "\",\"color\":\"#173177\"},");
                                 sb.Append("\"keyword2\":{\"value\":\"" + this.txtTFJE.Text.Trim() + "元\",\"color\":\"#173177\"},");
                                 sb.Append("\"keyword3\":{\"value\":\"" + DateTime.Now + "\",\"color\":\"#173177\"},");
