@@ -24,7 +24,7 @@ namespace SelraDex.Web.admin.ksgl
                     JscriptMsg("传输参数不正确！", "back", "Error");
                     return;
                 }
-                if (!new BLL.YY_KSGL().Exists(id))
+                if (!new BLL.YY_KSGL().Exists(id) || new BLL.YY_KSGL().GetModel(id).wid != GetWeiXinCode().id)
                 {
                     JscriptMsg("导航不存在或已被删除！", "back", "Error");
                     return;
@@ -187,7 +187,7 @@ namespace SelraDex.Web.admin.ksgl
                 }
                 if (bll.Update(model1))
                 {
-                    AddAdminLog(MXEnums.ActionEnum.Add.ToString(), "修改科室信息:" + model1.ksmc);
+                    AddAdminLog(MXEnums.ActionEnum.Edit.ToString(), "修改科室信息:" + model1.ksmc);
 
                     return true;
                 }
