@@ -4,7 +4,7 @@
  * isguanzhu='1' for that account, and sends the article list to each openid through Send. The
  * model and article JSON set by Start are shared state that every tick reads. A pass that
  * completes disposes the timer, so the broadcast runs once; a missing token or any exception
- * instead schedules another full pass ten minutes later. GetAllUserOnWeixin is a separate helper
+ * instead schedules another pass ten minutes later, which skips followers already sent to. GetAllUserOnWeixin is a separate helper
  * that collects follower openids page by page from the platform API.
  */
 using System.Data;
@@ -30,6 +30,7 @@ namespace SelraDex.Web.admin.news
         SelraDex.Model.wx_userweixin model = null;
 
         private string newStr = "";
+        private HashSet<string> sentOpenids = new HashSet<string>();
         private int sucCount = 0;
         private int errorCount = 0;
         private int allCount = 0;
@@ -80,11 +81,14 @@ namespace SelraDex.Web.admin.news
 
                     if (dt.Rows.Count > 0)
                     {
-                        // A retry after an exception starts again at the first row, so followers
-                        // reached before the failure get the article again.
+                        // A retry after an exception skips followers already reached before the
+                        // failure, so they do not get the article again.
                         for (int i = 0; i < dt.Rows.Count; i++)
                         {
-                            string sMsg = Send(dt.Rows[i]["openid"].ToString(), newStr, token);
+                            string openid = dt.Rows[i]["openid"].ToString();
+                            if (sentOpenids.Contains(openid)) continue;
+                            string sMsg = Send(openid, newStr, token);
+                            sentOpenids.Add(openid);
                         }
                     }
                     Dispose();
