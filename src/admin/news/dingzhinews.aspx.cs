@@ -92,7 +92,7 @@ namespace SelraDex.Web.admin.news
                                 modelrc = rcbll.GetModel(newid);
                                 modelrc.remark = "已发送";
                                 modelrc.createDate = Utils.StrToDateTime(System.DateTime.Now.ToString());
-                                newStr = newStr + "{\"title\":\"" + modelrc.rContent + "\",\"description\":\"" + modelrc.rContent2 + "\",\"url\":\"" + modelrc.detailUrl + "\",\"picurl\":\"" + MyCommFun.getWebSite() + modelrc.picUrl + "\"},";
+                                newStr = newStr + (newStr == "" ? "" : ",") + "{\"title\":\"" + HttpUtility.JavaScriptStringEncode(modelrc.rContent) + "\",\"description\":\"" + HttpUtility.JavaScriptStringEncode(modelrc.rContent2) + "\",\"url\":\"" + HttpUtility.JavaScriptStringEncode(modelrc.detailUrl) + "\",\"picurl\":\"" + HttpUtility.JavaScriptStringEncode(MyCommFun.getWebSite() + modelrc.picUrl) + "\"}";
                                 if (rcbll.Update(modelrc))
                                 {
                                     susAddCount = susAddCount + 1;
