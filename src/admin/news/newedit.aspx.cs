@@ -249,8 +249,10 @@ namespace SelraDex.Web.admin.news
             }
             if (action == "Add")
             {
-                if (bll.Add(model0) > 0)
+                int newId = bll.Add(model0);
+                if (newId > 0)
                 {
+                    hidartid.Value = newId.ToString();
                     result = true;
                 }
             }
@@ -269,12 +271,16 @@ namespace SelraDex.Web.admin.news
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
             //保存文章
-            DoAdd();
+            if (!DoAdd())
+            {
+                JscriptMsg("保存过程中发生错误！", "", "Error");
+                return;
+            }
             int artid = 0;
             SelraDex.Model.article model = new SelraDex.Model.article();
             if (action == "Add")
             {
-                artid = (bll.GetMaxId() - 1);
+                artid = Convert.ToInt32(hidartid.Value.ToString());
             }
             else
             {
@@ -301,7 +307,7 @@ namespace SelraDex.Web.admin.news
             model_c.remark = "未发送";
             SelraDex.Model.wx_userweixin userwx = GetWeiXinCode();
             model_c.detailUrl = SelraDex.Common.MyCommFun.getWebSite() + "/content.aspx?wid=" + MyCommFun.ObjToStr(userwx.id) + "&aid=" + artid + "";
-            model_c.seq = int.Parse(txtSortId.Text.Trim());
+            model_c.seq = SelraDex.Common.Utils.StrToInt(txtSortId.Text.Trim(), 99);
             model_c.extInt = userwx.id;
             model_c.extStr = ddlKSId.SelectedValue.ToString();
             model_c.extstr3 = txtMainContent.Value;
