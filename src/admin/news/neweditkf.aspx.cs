@@ -20,6 +20,7 @@ namespace SelraDex.Web.admin.news
         private int id = 0;
         private SelraDex.BLL.wx_requestRuleContent rcBll = new SelraDex.BLL.wx_requestRuleContent();
         private SelraDex.BLL.article bll = new SelraDex.BLL.article();
+        private int newArtId = 0;
         protected void Page_Load(object sender, EventArgs e)
         {
             string _action = Common.MXRequest.GetQueryString("action");
@@ -66,6 +67,13 @@ namespace SelraDex.Web.admin.news
             hidartid.Value = writemodel.detailUrl.Substring(p, writemodel.detailUrl.Length - p);
             SelraDex.Model.article model = bll.GetModel(System.Convert.ToInt32(hidartid.Value.ToString()));
             txtMainContent.Value = model.content;
+        }
+
+        private int GetStoredArtId()
+        {
+            string url = rcBll.GetModel(id).detailUrl;
+            int p = url.IndexOf("aid=") + 4;
+            return Convert.ToInt32(url.Substring(p));
         }
         #region 设置自定义属性值=========================
         private Dictionary<String, String> SetFieldValues(int _channel_id)
@@ -163,44 +171,52 @@ namespace SelraDex.Web.admin.news
         {
             SelraDex.Model.wx_userweixin writemodel = GetWeiXinCode();
             bool result = false;
-            SelraDex.Model.article model = new SelraDex.Model.article();
-            model.channel_id = 1;
-            model.category_id = 401;
+            SelraDex.Model.article model = action == "Add" ? new SelraDex.Model.article() : bll.GetModel(GetStoredArtId());
+            if (action != "Add" && (model == null || model.wid != writemodel.id))
+            {
+                return false;
+            }
             model.title = txtTitle.Value.Trim();
-            model.link_url = "";
             model.img_url = txtImgUrl.Text;
 
-            model.call_index = rid.ToString();
-            model.wid = writemodel.id;
             model.zhaiyao = txtContent.Value;
             model.content = txtMainContent.Value;
             model.sort_id = Utils.StrToInt(txtSortId.Text.Trim(), 99);
-            model.status = 0;
-            model.is_msg = 0;
-            model.is_top = 0;
-            model.is_red = 0;
-            model.is_hot = 0;
-            model.is_slide = 0;
-            model.is_sys = 1;
-            model.user_name = "admin";
-            model.add_time = Utils.StrToDateTime(DateTime.Now.ToString());
+            if (action == "Add")
+            {
+                model.channel_id = 1;
+                model.category_id = 401;
+                model.link_url = "";
+                model.call_index = rid.ToString();
+                model.wid = writemodel.id;
+                model.status = 0;
+                model.is_msg = 0;
+                model.is_top = 0;
+                model.is_red = 0;
+                model.is_hot = 0;
+                model.is_slide = 0;
+                model.is_sys = 1;
+                model.user_name = "admin";
+                model.add_time = Utils.StrToDateTime(DateTime.Now.ToString());
 
-            //读取自定义属性
-            model.fields = SetFieldValues(5);
+                //读取自定义属性
+                model.fields = SetFieldValues(5);
+            }
             if (txtImgUrl.Text.Trim() == "")
             {
                 model.img_url = txtImgUrl.Text;
             }
             if (action == "Add")
             {
-                if (bll.Add(model) > 0)
+                newArtId = bll.Add(model);
+                if (newArtId > 0)
                 {
                     result = true;
                 }
             }
             else
             {
-                model.id = Convert.ToInt32(hidartid.Value.ToString());
+                model.id = GetStoredArtId();
                 if (bll.Update(model))
                 {
                     result = true;
@@ -216,16 +232,20 @@ namespace SelraDex.Web.admin.news
         /// <param name="e"></param>
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
-            DoAdd();
+            if (!DoAdd())
+            {
+                JscriptMsg("保存过程中发生错误！", "", "Error");
+                return;
+            }
             int artid = 0;
             SelraDex.Model.article artmodel = new SelraDex.Model.article();
             if (action == "Add")
             {
-                artid = bll.GetMaxId() - 1;
+                artid = newArtId;
             }
             else
             {
-                artid = Convert.ToInt32(hidartid.Value.ToString());
+                artid = GetStoredArtId();
             }
 
             SelraDex.Model.manager adminModel = GetAdminInfo();
@@ -246,7 +266,7 @@ namespace SelraDex.Web.admin.news
             model.remark = "未发送";
             SelraDex.Model.wx_userweixin writemodel = GetWeiXinCode();
             model.detailUrl = SelraDex.Common.MyCommFun.getWebSite() + "/content.aspx?wid=" + MyCommFun.ObjToStr(writemodel.id) + "&aid=" + artid;
-            model.seq = int.Parse(txtSortId.Text.Trim());
+            model.seq = Utils.StrToInt(txtSortId.Text.Trim(), 99);
             model.extInt = writemodel.id;
             if (id == 0)
             {
