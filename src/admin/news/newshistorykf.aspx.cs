@@ -47,7 +47,7 @@ namespace SelraDex.Web.admin.news
         {
             this.page = SelraDex.Common.MXRequest.GetQueryInt("page", 1);
             SelraDex.Model.manager modelAdimin = GetAdminInfo();
-            string strWhere = "rId=445 and uid='" + modelAdimin.id + "' and remark='已发送' ";
+            string strWhere = "rId=445 and uid='" + modelAdimin.id + "' and remark='已发送' " + CombSqlTxt(keywords);
             rptList.DataSource = rcbll.GetList(pageSize, page, strWhere, "  id desc", out totalCount);
             rptList.DataBind();
             txtPageNum.Text = this.pageSize.ToString();
@@ -61,7 +61,7 @@ namespace SelraDex.Web.admin.news
             _keywords = _keywords.Replace("'", "");
             if (!string.IsNullOrEmpty(_keywords))
             {
-                strTemp.Append(" and (wx_openid like  '%" + _keywords + "%'  or requestContent like '%" + _keywords + "%' or  reponseContent like '%" + _keywords + "%')");
+                strTemp.Append(" and (rContent like  '%" + _keywords + "%' or rContent2 like '%" + _keywords + "%')");
             }
             return strTemp.ToString();
         }
