@@ -72,7 +72,7 @@ namespace SelraDex.Web.admin.questionreply
                     replyurl = MyCommFun.getWebSite() + "/admin/questionreply/url.aspx?id=" + id + ""; //问题详情链接
 
                     pic = "/weixin/ucard/images/question.jpg";
-                    newStr = "{\"title\":\"" + title + "\",\"description\":\"" + question + "\",\"url\":\"" + replyurl + "\",\"picurl\":\"" + MyCommFun.getWebSite() + pic + "\",\"picurl\":\"" + MyCommFun.getWebSite() + pic + "\"}";
+                    newStr = "{\"title\":\"" + title + "\",\"description\":\"" + question.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t") + "\",\"url\":\"" + replyurl + "\",\"picurl\":\"" + MyCommFun.getWebSite() + pic + "\",\"picurl\":\"" + MyCommFun.getWebSite() + pic + "\"}";
 
                     if (Send(openid, newStr) != "")
                     {
