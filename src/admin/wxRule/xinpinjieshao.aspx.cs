@@ -22,6 +22,7 @@ namespace SelraDex.Web.admin.wxRule
         private string action = SelraDex.Common.MXEnums.ActionEnum.Add.ToString();
         public int rid = 0;
         int id = 0;
+        int newArticleId = 0;
         public string type = "";
         SelraDex.BLL.wx_requestRuleContent rcBll = new SelraDex.BLL.wx_requestRuleContent();
         SelraDex.BLL.article bll = new SelraDex.BLL.article();
@@ -29,7 +30,7 @@ namespace SelraDex.Web.admin.wxRule
 
         protected void Page_Load(object sender, System.EventArgs e)
         {
-            type = Request.QueryString["type"].ToString();
+            type = Request.QueryString["type"] ?? "";
             string _action = SelraDex.Common.MXRequest.GetQueryString("action");
             rid = SelraDex.Common.MyCommFun.RequestInt("rid");
             if (rid == 0)
@@ -209,7 +210,8 @@ namespace SelraDex.Web.admin.wxRule
 
             if (action == SelraDex.Common.MXEnums.ActionEnum.Add.ToString())
             {
-                if (bll.Add(model) > 0)
+                newArticleId = bll.Add(model);
+                if (newArticleId > 0)
                 {                    
                     result = true;                        
                 }
@@ -227,13 +229,17 @@ namespace SelraDex.Web.admin.wxRule
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {   
-            DoAdd();
+            if (!DoAdd())
+            {
+                JscriptMsg("保存过程中发生错误！", "", "Error");
+                return;
+            }
             int aid = 0;
 
             SelraDex.Model.article aModel = new SelraDex.Model.article();
             if (action == SelraDex.Common.MXEnums.ActionEnum.Add.ToString())
             {
-                aid = bll.GetMaxId()-1;
+                aid = newArticleId;
             }
             else
             {
@@ -258,7 +264,7 @@ namespace SelraDex.Web.admin.wxRule
 
             SelraDex.Model.wx_userweixin modelw = GetWeiXinCode();
             model.detailUrl = SelraDex.Common.MyCommFun.getWebSite() + "/content.aspx?wid=" + SelraDex.Common.MyCommFun.ObjToStr(modelw.id) + "&aid=" + aid;
-            model.seq = int.Parse(txtSortId.Text.Trim());
+            model.seq = SelraDex.Common.Utils.StrToInt(txtSortId.Text.Trim(), 99);
 
             if (id == 0)
             {
