@@ -30,7 +30,7 @@ namespace SelraDex.Web.admin.wxRule
                 SelraDex.Model.wx_userweixin modelw = GetWeiXinCode();
                 wid = modelw.id;
                 
-                string UserName = SelraDex.Common.Utils.GetCookie("AdminName").ToString();
+                string UserName = GetAdminInfo().user_name;
                 UserName = UserName.Replace("SelraDex=", "");
                 DataTable dt1 = SelraDex.DBUtility.DbHelperSQL.Query("select * from dt_manager where user_name='" + UserName.Replace("'", "''") + "'").Tables[0];
                 string uid = "";
@@ -113,7 +113,7 @@ namespace SelraDex.Web.admin.wxRule
                 {
                     SelraDex.Model.wx_requestRuleContent model1 = new SelraDex.Model.wx_requestRuleContent();
                     model1 = rcbll.GetModel(id);
-                    if (model1.detailUrl != "" && model1.detailUrl!=null)
+                    if (model1.detailUrl != "" && model1.detailUrl!=null && model1.detailUrl.IndexOf("aid=") >= 0)
                     {
                         int index = model1.detailUrl.IndexOf("aid=") + 4;
                         int aid = Convert.ToInt32(model1.detailUrl.Substring(index, model1.detailUrl.Length - index));
@@ -160,7 +160,7 @@ namespace SelraDex.Web.admin.wxRule
             SelraDex.Model.wx_userweixin modelw = GetWeiXinCode();
             wid = modelw.id;
 
-            string UserName = SelraDex.Common.Utils.GetCookie("AdminName").ToString();
+            string UserName = GetAdminInfo().user_name;
             UserName = UserName.Replace("SelraDex=", "");
             DataTable dt1 = SelraDex.DBUtility.DbHelperSQL.Query("select * from dt_manager where user_name='" + UserName.Replace("'", "''") + "'").Tables[0];
             string uid = "";
@@ -242,16 +242,23 @@ namespace SelraDex.Web.admin.wxRule
                         model1 = rcbll.GetModel(id);
                         model1.remark = "已发送";
                         model1.createDate = SelraDex.Common.Utils.StrToDateTime(DateTime.Now.ToString());
-                        newStr += "{\"title\":\"" + model1.rContent + "\",\"description\":\"" + model1.rContent2 + "\",\"url\":\"" + model1.detailUrl + "\",\"picurl\":\"" + SelraDex.Common.MyCommFun.getWebSite() + model1.picUrl + "\"},";
-                        if (rcbll.Update(model1))
+                        newStr += "{\"title\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(model1.rContent) + "\",\"description\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(model1.rContent2) + "\",\"url\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(model1.detailUrl) + "\",\"picurl\":\"" + System.Web.HttpUtility.JavaScriptStringEncode(SelraDex.Common.MyCommFun.getWebSite() + model1.picUrl) + "\"},";
+                        if (k == 0)
                         {
-                            count += 1;
-                        }
-                        else
-                        {
-                            errorCount += 1;
+                            if (rcbll.Update(model1))
+                            {
+                                count += 1;
+                            }
+                            else
+                            {
+                                errorCount += 1;
+                            }
                         }
                     }
+                }
+                if (newStr.Length == 0)
+                {
+                    break;
                 }
                 newStr = newStr.Substring(0, newStr.Length - 1);
 
