@@ -83,7 +83,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             AddAdminLog(MXEnums.ActionEnum.Delete.ToString(), "删除导航信息"); //记录日志
-            JscriptMsg("删除数据成功！", "leixinglist.aspx", "Success", "parent.loadMenuTree");
+            JscriptMsg("删除数据成功！", "bancilist.aspx", "Success", "parent.loadMenuTree");
         }
 
         #endregion
