@@ -66,7 +66,7 @@ namespace SelraDex.Web.admin.yymanage
                     str8 = str8.Substring(0,str8.Length-1);
                 }
                 string strsql = "SELECT  * FROM    V_YSHYSZ PIVOT( MAX(hys) FOR bcmc IN ( "+str8+" ) ) a where ksid='" + SqlText(KSID) + "' and riqi='" + SqlText(key) + "'";
-                DataTable dt = DbHelperSQL.Query(strsql).Tables[0];
+                DataTable dt = str8 == "" ? new DataTable() : DbHelperSQL.Query(strsql).Tables[0];
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     str2 += " <tr><td align=\"center\"><input name=\"Checkbox\" id=\"Checkbox" + i.ToString() + "\" type=\"checkbox\" /><input id=\"Hidden1\" value=\"" + dt.Rows[i]["ksid"].ToString() + "\" type=\"hidden\" /></td>";
