@@ -126,9 +126,9 @@ namespace SelraDex.Web.admin.yymanage
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                System.Diagnostics.Trace.TraceError(ex.ToString());
             }
             return false;
         }
@@ -153,13 +153,13 @@ namespace SelraDex.Web.admin.yymanage
 
                 if (bll.Update(model))
                 {
-                    AddAdminLog(SelraDex.Common.MXEnums.ActionEnum.Add.ToString(), "修改排班信息信息:" + model.keshiid + model.riqi);//记录日志
+                    AddAdminLog(SelraDex.Common.MXEnums.ActionEnum.Edit.ToString(), "修改排班信息信息:" + model.keshiid + model.riqi);//记录日志
                     return true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                System.Diagnostics.Trace.TraceError(ex.ToString());
             }
 
             return false;
