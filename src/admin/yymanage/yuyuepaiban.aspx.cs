@@ -176,7 +176,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             AddAdminLog(MXEnums.ActionEnum.Delete.ToString(), "删除排版内容成功" + sucCount + "条，失败" + errorCount + "条"); //记录日志
-            JscriptMsg("删除成功" + sucCount + "条，失败" + errorCount + "条！", Utils.CombUrlTxt("kspbblist.aspx", "ksid={0}&keywords={1}", keshi_id.ToString(), keywords.ToString()), "Success");
+            JscriptMsg("删除成功" + sucCount + "条，失败" + errorCount + "条！", Utils.CombUrlTxt("yuyuepaiban.aspx", "ksid={0}&keywords={1}", keshi_id.ToString(), keywords.ToString()), "Success");
         }
 
         #endregion
