@@ -39,9 +39,9 @@ namespace SelraDex.Web.admin.yymanage
                     strHeadHtml += "   <th width=\"12%\">操作</th></tr>";
 
                     strBodyHtml += " <tr><td align=\"center\"><asp:CheckBox ID=\"chkId\" CssClass=\"checkall\" runat=\"server\" Enabled=\"true\" style=\"vertical-align:middle;\" /><asp:HiddenField ID=\"hidId\" Value='<%#Eval(\"id\")%>' runat=\"server\" /></td>";
+                    strBodyHtml += " <td><%# Eval(\"ysmc\")%></td>";
                     for (int i = 0; i < headdt.Rows.Count; i++)
                     {
-                        strBodyHtml += " <td><%# Eval(\"ysmc\")%></td>";
                         strBodyHtml += " <td><%# Eval(\"" + headdt.Rows[i]["BANCINAME"].ToString() + "\")%></td>";
                     }
                     strBodyHtml += " <td align=\"center\" style=\"white-space:nowrap;word-break:break-all;overflow:hidden;\"><a href=\"banciedit.aspx?action=<%#MXEnums.ActionEnum.Edit %>&BANCIID=<%#Eval(\"id\")%>\">修改</a></td> </tr>";
@@ -60,6 +60,8 @@ namespace SelraDex.Web.admin.yymanage
                     strcols = strcols.Substring(0, strcols.Length - 1);
                 }
 
+                if (strcols == "")
+                    return;
                 string sqlstr = "SELECT  * FROM    V_YSHYSZ PIVOT( MAX(hys) FOR bcmc IN ( " + strcols + " ) ) a where ksid='" + safeksid + "' and riqi='" + safekey + "'";
                 DataTable StrData = DbHelperSQL.Query(sqlstr).Tables[0];
                 rptList1.DataSource = StrData;
