@@ -37,7 +37,7 @@ namespace SelraDex.Web.admin.zjpb
                     JscriptMsg("传输参数不正确！", "back", "Error");
                     return;
                 }
-                if (!new BLL.YY_ZJPBB().Exists(id))
+                if (!new BLL.YY_ZJPBB().Exists(id) || new BLL.YY_ZJPBB().GetModel(id).wid != GetWeiXinCode().id)
                 {
                     JscriptMsg("排班信息不存在或已被删除！", "back", "Error");
                     return;
@@ -143,8 +143,8 @@ namespace SelraDex.Web.admin.zjpb
                     return true;
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            { System.Diagnostics.Trace.TraceError(ex.ToString()); }
             return false;
         }
 
@@ -172,8 +172,8 @@ namespace SelraDex.Web.admin.zjpb
                     return true;
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            { System.Diagnostics.Trace.TraceError(ex.ToString()); }
             return false;
         }
 
