@@ -163,7 +163,7 @@ namespace SelraDex.Web.admin.zjpb
                     }
                 }
             }
-            AddAdminLog(MXEnums.ActionEnum.Edit.ToString(), "删除排版内容成功" + sucCount + "条，失败" + errorCount + "条");
+            AddAdminLog(MXEnums.ActionEnum.Delete.ToString(), "删除排版内容成功" + sucCount + "条，失败" + errorCount + "条");
             JscriptMsg("删除成功" + sucCount + "条，失败" + errorCount + "条！", Utils.CombUrlTxt("zjpbblist.aspx", "keshiid={0}&keywords={1}", keshi_id.ToString(), keywords.ToString()), "Success");
         }
     }
