@@ -13,6 +13,7 @@ using SelraDex.DBUtility;
 using SelraDex.Model;
 using SelraDex.API;
 using LitJson;
+using Newtonsoft.Json;
 using System.Text;
 
 namespace SelraDex.Web.api.oauth.sina
@@ -44,11 +45,11 @@ namespace SelraDex.Web.api.oauth.sina
                     jsonstr.Append("{");
                     jsonstr.Append("\"ret\": \"0\", ");
                     jsonstr.Append(string.Format("\"msg\": \"{0}\", ", "获得用户信息成功！"));
-                    jsonstr.Append(string.Format("\"oauth_name\": \"{0}\", ", usernick));
-                    jsonstr.Append(string.Format("\"oauth_access_token\": \"{0}\", ", access_token));
-                    jsonstr.Append(string.Format("\"oauth_openid\": \"{0}\", ", dr["id"]));
-                    jsonstr.Append(string.Format("\"nick\": \"{0}\", ", dr["screen_name"]));
-                    jsonstr.Append(string.Format("\"avatar\": \"{0}\", ", dr["profile_image_url"]));
+                    jsonstr.Append(string.Format("\"oauth_name\": {0}, ", JsonConvert.ToString(usernick)));
+                    jsonstr.Append(string.Format("\"oauth_access_token\": {0}, ", JsonConvert.ToString(access_token)));
+                    jsonstr.Append(string.Format("\"oauth_openid\": {0}, ", JsonConvert.ToString(Convert.ToString(dr["id"]))));
+                    jsonstr.Append(string.Format("\"nick\": {0}, ", JsonConvert.ToString(Convert.ToString(dr["screen_name"]))));
+                    jsonstr.Append(string.Format("\"avatar\": {0}, ", JsonConvert.ToString(Convert.ToString(dr["profile_image_url"]))));
                     if (dr["gender"].ToString() == "m")
                     {
                         jsonstr.Append("\"sex\": \"男\", ");
