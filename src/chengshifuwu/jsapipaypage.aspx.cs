@@ -17,12 +17,11 @@ namespace SelraDex.Web.chengshifuwu
 {
     public partial class jsapipaypage : weixin.WeiXinPage
     {
-        private static string _wxJsApiParam;
 
         public static string wxJsApiParam
         {
-            get { return _wxJsApiParam; }
-            set { _wxJsApiParam = value; }
+            get { return HttpContext.Current.Items["_wxJsApiParam"] as string; }
+            set { HttpContext.Current.Items["_wxJsApiParam"] = value; }
         }
 
 
