@@ -47,6 +47,7 @@ namespace SelraDex.Web.chengshifuwu
                     Response.End();
                     return;
                 }
+                hidopenid.Value = openid;
 
             }
             GetCurYE(cardno);
@@ -99,7 +100,7 @@ namespace SelraDex.Web.chengshifuwu
                 Response.Redirect(url1);
             }
 
-            if (czljMoney == "0")
+            if (czljMoney == "0" || string.IsNullOrEmpty(czljMoney))
             {
                 string url1 = "WarningShow.aspx?Msg=没有微信充值记录!";
                 Response.Redirect(url1);
@@ -114,7 +115,12 @@ namespace SelraDex.Web.chengshifuwu
                 }
                 else
                 {
-                    if (Convert.ToDecimal(tfje) > Convert.ToDecimal(curyejo))
+                    if (Convert.ToDecimal(tfje) <= 0)
+                    {
+                        string url1 = "WarningShow.aspx?Msg=退费金额必须大于0!";
+                        Response.Redirect(url1);
+                    }
+                    else if (Convert.ToDecimal(tfje) > Convert.ToDecimal(curyejo))
                     {
                         string url1 = "WarningShow.aspx?Msg=退费金额不能大于就诊卡余额!";
                         Response.Redirect(url1);

@@ -208,6 +208,7 @@ public class PaymentTests(Site site)
         string url = "/chengshifuwu/jzktf.aspx?cardno=" + card + "&cardname=" + Uri.EscapeDataString("周四") + "&openid=" + openid + "&wid=3";
         Assert.Contains("微信退费金额不能大于微信累计充值金额!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "40", ["btnPost"] = "退费" }));
         Assert.Contains("退费金额不能大于就诊卡余额!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "200", ["btnPost"] = "退费" }));
+        Assert.Contains("退费金额必须大于0!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "-10", ["btnPost"] = "退费" }));
         Assert.Contains("输入卡号有误,请重新输入!", await Site.Submit(patient, "/chengshifuwu/jzktfinput.aspx?wid=3&openid=" + openid,
             new() { ["txtCardno"] = "89999999", ["btnPost"] = "退费" }));
 
