@@ -125,7 +125,7 @@ where a.zxrq between '" + (zxrq ?? "").Replace("'", "''") + "' and '" + (zxrq ??
                             {
                                 if (dt1.Rows[j]["jlzt"].ToString() == "0")
                                 {
-                                    hxinfo += "<div class=\"detail_tb_panel\"><span class=\"price\">NO." + dt1.Rows[j]["ghhx"].ToString() + "</span><span class=\"detail_newPrice\">" + dt1.Rows[j]["kssj"].ToString() + "-" + dt1.Rows[j]["jssj"].ToString() + "</span><a href=\"inputcards.aspx?wid="+ wid +"&openid="+openid+"&pbmxid=" + dt.Rows[i]["pbmxid"].ToString() + "&yscode=" + ysid + "&ghhx=" + dt1.Rows[j]["ghhx"].ToString() + "&ksdm=" + ksdm + "\" class=\"detail_book\">预约</a><br /></div>";
+                                    hxinfo += "<div class=\"detail_tb_panel\"><span class=\"price\">NO." + dt1.Rows[j]["ghhx"].ToString() + "</span><span class=\"detail_newPrice\">" + dt1.Rows[j]["kssj"].ToString() + "-" + dt1.Rows[j]["jssj"].ToString() + "</span><a href=\"inputcards.aspx?wid="+ wid +"&openid="+HttpUtility.UrlEncode(openid)+"&pbmxid=" + dt.Rows[i]["pbmxid"].ToString() + "&yscode=" + HttpUtility.UrlEncode(ysid) + "&ghhx=" + dt1.Rows[j]["ghhx"].ToString() + "&ksdm=" + HttpUtility.UrlEncode(ksdm) + "\" class=\"detail_book\">预约</a><br /></div>";
                                 }
                                 else
                                 {
