@@ -70,6 +70,9 @@ where b.zxrq between '" + safeZxrq + "' and '" + safeZxrq + "'  and a.pbkmlx = 0
         }
         protected void GetYSInfo(string ysdm, string ksmc, string ysxm)
         {
+            string zxrq = HttpUtility.UrlEncode(this.zxrq ?? "");
+            string ksdm = HttpUtility.UrlEncode(this.ksdm ?? "");
+            string openid = HttpUtility.UrlEncode(this.openid ?? "");
             string strSql = @"SELECT     id, wid, zjname, sex, zhicheng, sskeshi, touxiang, iszhuanjia, jianjie, jieshao, shanchanglingyu, isdel, remark, add_time, createid, sort_id
 FROM         YY_Person  where remark='" + (ysdm ?? "").Replace("'", "''") + "'";
             DataTable dt = DbHelperSQL.Query(strSql).Tables[0];
