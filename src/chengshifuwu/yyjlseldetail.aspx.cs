@@ -177,11 +177,13 @@ namespace SelraDex.Web.chengshifuwu
             var requestStream = request.GetRequestStream();
             requestStream.Write(requestData, 0, requestData.Length);
             requestStream.Close();
-            var response = request.GetResponse() as HttpWebResponse;
-            var responseStream = response.GetResponseStream();
-            var streamReader = new StreamReader(responseStream, Encoding.UTF8);
-            var responseHtml = streamReader.ReadToEnd();
-            return responseHtml;
+            using (var response = request.GetResponse() as HttpWebResponse)
+            using (var responseStream = response.GetResponseStream())
+            using (var streamReader = new StreamReader(responseStream, Encoding.UTF8))
+            {
+                var responseHtml = streamReader.ReadToEnd();
+                return responseHtml;
+            }
         }
 
         protected void btnReset_OnClick(object sender, EventArgs e)
