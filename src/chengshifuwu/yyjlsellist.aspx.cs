@@ -99,8 +99,8 @@ begin
                     {
                         if (appt.Rows[i]["jlzt"].ToString() == "0")
                         {
-                            InfoList += " <li class=\"ui-border-t\" data-href=\"yyjlseldetail.aspx?id=" + id + "&openid="
-                                + opid + "&wid=" + wid + "&pbmxid=" + appt.Rows[i]["zjxh"].ToString() + "&yscode=" + appt.Rows[i]["ysdm"].ToString()
+                            InfoList += " <li class=\"ui-border-t\" data-href=\"yyjlseldetail.aspx?id=" + HttpUtility.UrlEncode(id) + "&openid="
+                                + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + appt.Rows[i]["zjxh"].ToString() + "&yscode=" + appt.Rows[i]["ysdm"].ToString()
                                 + "&ghhx=" + appt.Rows[i]["yyhx"].ToString() + "&ksdm=" + appt.Rows[i]["ksdm"].ToString() + "&xh=" + appt.Rows[i]["yyxh"].ToString()
                                 + "\"><font color=\"#63B8FF\">[" + appt.Rows[i]["ksmc"].ToString() + "]" + appt.Rows[i]["ghrq"].ToString() + " "
                                 + appt.Rows[i]["ysmc"].ToString() + " 有效</font>";
