@@ -76,7 +76,7 @@ if not exists(select 1 from ZY_BRSYK(NOLOCK) where syxh = '" + Data.Rows[0]["syx
                 "select top 1  @yjye = yje from ZYB_BRYJK(NOLOCK) where syxh = '" + Data.Rows[0]["syxh"].ToString() + "' order by xh desc  " +
                 "select @zje = zje-yhje,@zfje = zfje from ZY_BRJSK(NOLOCK) WHERE syxh = '" + Data.Rows[0]["syxh"].ToString() + "' and jlzt = 0 and ybjszt <> 2  " +
                 "select @szbq =name from ZY_BQDMK where id=(select bqdm from ZY_BRSYK where syxh='" + Data.Rows[0]["syxh"].ToString() + "')  " +
-                "select isnull(@yjjlj,0) yjjlj,isnull(@yjye,0) - ISNULL(@zfje,0)  yjye,@zje zje,@zfje zfje, @szbq szbq     ";
+                "select isnull(@yjjlj,0) yjjlj,isnull(@yjye,0) - ISNULL(@zfje,0)  yjye,isnull(@zje,0) zje,@zfje zfje, @szbq szbq     ";
 
                 DataTable Data1 = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
                 if (Data1.Columns.Count > 2)

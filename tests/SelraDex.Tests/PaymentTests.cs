@@ -140,6 +140,9 @@ public class PaymentTests(Site site)
         Assert.Contains("../../chengshifuwu/zyhcz.aspx?openid=" + openid + "&cardno=ZY0001&wid=3", list);
         Assert.Contains("病区分床", list);
         decimal last = Money("THIS4_HIS", "select yje from ZYB_BRYJK where syxh=1 order by xh desc limit 1");
+        // admitted today, nothing settled yet: the total is 0.00
+        site.Execute("THIS4_HIS", "insert into ZY_BRSYK(syxh,patid,blh,hzxm,brzt,ryrq,bqdm) values(9301,1002,'ZY9301','李四',1,$r,'01')", ("$r", DateTime.Now.ToString("yyyyMMdd") + "08:30:00"));
+        Assert.Contains("费用总金额：0.00", await site.Browser().GetStringAsync("/chengshifuwu/zyhcz.aspx?" + Query("ZY9301", "李四", openid)));
 
         string pay = await Site.Submit(site.Browser(), "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid) + "&cardtype=4",
             new() { ["txtSFZ"] = "200.5", ["btnPost"] = "交费" });
