@@ -31,7 +31,7 @@ namespace SelraDex.Web.sytaren.Question
             openid = MyCommFun.QueryString("openid");
             Model.wx_userweixin weixin = bll.GetModel(wid);
             if (openid == "" || openid == null)
-                openid = MyCommFun.GetOpenId(weixin.AppId, weixin.AppSecret);
+                openid = weixin == null ? "" : MyCommFun.GetOpenId(weixin.AppId, weixin.AppSecret);
             if (openid == "")
             {
                 Response.Write("<script>alert('参数错误');</script>");
