@@ -40,9 +40,9 @@ namespace SelraDex.Web.sytaren.chaxun
                 hidStartDate.Value = StartDate;
                 hidendData.Value = endData;
                 GetSJH(hidCardNo.Value.ToString(), hidStartDate.Value.ToString(), hidendData.Value.ToString());
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid="+hidopenid.Value.ToString()+"&wid="+hidwid.Value.ToString()+"'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid="+HttpUtility.UrlEncode(hidopenid.Value.ToString())+"&wid="+hidwid.Value.ToString()+"'\">免费咨询</span></li>";
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid="+hidwid.Value.ToString()+"\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }
@@ -81,7 +81,7 @@ namespace SelraDex.Web.sytaren.chaxun
                             {
                                 for (int k = 0; k < dtjsch.Rows.Count; k++)
                                 {
-                                    InfoList += " <li class=\"ui-border-t\" data-href=\"CFLSJLDetail.aspx?wid=" + hidwid.Value.ToString() + "&sjh=" + dtbrxx.Rows[i]["sjh"].ToString() + "&cfxh=" + dtjsch.Rows[k]["cfxh"].ToString() + "&ghxh="+dtjsch.Rows[k]["ghxh"].ToString()+"&openid="+hidopenid.Value.ToString()+"\">时间:<font color=\"#63B8FF\">" + dtjsch.Rows[k]["lrrq"].ToString().Substring(0,8) + "</font>[处方科室:<font color=\"#63B8FF\">" + dtjsch.Rows[k]["kfks"].ToString() + "</font>]</li>";
+                                    InfoList += " <li class=\"ui-border-t\" data-href=\"CFLSJLDetail.aspx?wid=" + hidwid.Value.ToString() + "&sjh=" + dtbrxx.Rows[i]["sjh"].ToString() + "&cfxh=" + dtjsch.Rows[k]["cfxh"].ToString() + "&ghxh="+dtjsch.Rows[k]["ghxh"].ToString()+"&openid="+HttpUtility.UrlEncode(hidopenid.Value.ToString())+"\">时间:<font color=\"#63B8FF\">" + dtjsch.Rows[k]["lrrq"].ToString().Substring(0,8) + "</font>[处方科室:<font color=\"#63B8FF\">" + dtjsch.Rows[k]["kfks"].ToString() + "</font>]</li>";
 
                                 }
 
