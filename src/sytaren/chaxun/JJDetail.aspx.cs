@@ -28,10 +28,10 @@ namespace SelraDex.Web.sytaren.chaxun
                 hidwid.Value = wid.ToString();
                 hidjcid.Value = jcid;
                 GetJJDetail(hidjcid.Value.ToString());
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(hidopenid.Value.ToString()).Replace("'", "%27") + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
 
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + hidwid.Value.ToString() + "&openid=" + hidopenid.Value.ToString() + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + hidwid.Value.ToString() + "&openid=" + HttpUtility.UrlEncode(hidopenid.Value.ToString()).Replace("'", "%27") + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
 
