@@ -40,12 +40,12 @@ namespace SelraDex.Web.sytaren.chaxun
 
                 GetJYDetail(hidjcid.Value.ToString());
 
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + hidopenid.Value.ToString()
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(hidopenid.Value.ToString()))
                                + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
 
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
 
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + hidwid.Value.ToString() + "&openid=" + hidopenid.Value.ToString() + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + hidwid.Value.ToString() + "&openid=" + HttpUtility.UrlEncode(hidopenid.Value.ToString()) + "\">手机预约</a></li>";
 
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
