@@ -43,11 +43,16 @@ namespace SelraDex.Web.sytaren.chaxun
 				hidendData.Value = endData;
 				GetMZCFList(hidCardNo.Value.ToString(), hidStartDate.Value.ToString(), hidendData.Value.ToString());
 
-				BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+				BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + UrlArg(hidopenid.Value.ToString()) + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
 				BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
-				BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+				BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + UrlArg(openid) + "\">手机预约</a></li>";
 				BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
 			}
+		}
+
+		private static string UrlArg(string s)
+		{
+			return HttpUtility.UrlEncode(s ?? "").Replace("'", "%27");
 		}
 
 		protected void GetMZCFList(string cadno, string start, string end)
@@ -87,8 +92,8 @@ namespace SelraDex.Web.sytaren.chaxun
 			            for (int i = 0; i < m_cf.Rows.Count; i++)
                         {
                             InfoList += " <table class=\"ui-table ui-border-tb\"><thead><tr><th><font color=\"#339ee2\">收据号</font></th><th colspan=\"2\"><a href=\"MZJFJLDetail.aspx?wid="
-                                       + hidwid.Value.ToString() + "&cardno=" + hidCardNo.Value.ToString() + "&StartDate=" + hidStartDate.Value.ToString() + "&endData=" + hidendData.Value.ToString() + "&sjh=" + m_cf.Rows[i]["sjh"].ToString()
-                                       + "&openid=" + hidopenid.Value.ToString() + "\">" + m_cf.Rows[i]["sjh"].ToString() + "</a></th></tr>";
+                                       + hidwid.Value.ToString() + "&cardno=" + UrlArg(hidCardNo.Value.ToString()) + "&StartDate=" + UrlArg(hidStartDate.Value.ToString()) + "&endData=" + UrlArg(hidendData.Value.ToString()) + "&sjh=" + m_cf.Rows[i]["sjh"].ToString()
+                                       + "&openid=" + UrlArg(hidopenid.Value.ToString()) + "\">" + m_cf.Rows[i]["sjh"].ToString() + "</a></th></tr>";
                             InfoList += "<tr><th><font color=\"#339ee2\">收费类型</font></th><th><font color=\"#339ee2\">总金额</font></th><th><font color=\"#339ee2\">收费状态</font></th></tr>";
                             InfoList += " </thead><tbody><tr>";
                             InfoList += "<td>" + m_cf.Rows[i]["sflx"].ToString() + "</td><td>" + m_cf.Rows[i]["zje"].ToString() + "</td><td>" + m_cf.Rows[i]["sfzt"].ToString() + "</td></tr></tbody></table>";
