@@ -60,10 +60,10 @@ namespace SelraDex.Web.sytaren.chaxun
 
                     GetMZCFList(hidCardNo.Value.ToString(), hidStartDate.Value.ToString(), hidendData.Value.ToString(), hidsjh.Value.ToString());
 
-                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
 
-                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "\">手机预约</a></li>";
 
                     BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
