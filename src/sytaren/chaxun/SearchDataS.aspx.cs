@@ -44,9 +44,9 @@ namespace SelraDex.Web.sytaren.chaxun
             if (!IsPostBack)
             {
                 startDate.Value = DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd");
-                BottomMenu+="<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid="+hidopenid.Value.ToString()+"&wid="+hidwid.Value.ToString()+"'\">免费咨询</span></li>";
+                BottomMenu+="<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid="+HttpUtility.UrlEncode(hidopenid.Value.ToString()).Replace("'", "%27")+"&wid="+hidwid.Value.ToString()+"'\">免费咨询</span></li>";
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid="+hidwid.Value.ToString()+"\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }
