@@ -23,7 +23,7 @@ namespace SelraDex.Web.sytaren.chaxun
             this.openid = MyCommFun.QueryString("openid");
             SelraDex.Model.wx_userweixin mode_userweixin = bll.GetModel(wid);
             if (openid == "" || openid == null)
-                openid = MyCommFun.GetOpenId(mode_userweixin.AppId, mode_userweixin.AppSecret);
+                openid = mode_userweixin == null ? "" : MyCommFun.GetOpenId(mode_userweixin.AppId, mode_userweixin.AppSecret);
 
             if (openid == "")
             {
@@ -34,9 +34,10 @@ namespace SelraDex.Web.sytaren.chaxun
             {             
                 if (!IsPostBack)
                 {
-                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid.ToString() + "'\">免费咨询</span></li>";
+                    string encOpenid = HttpUtility.UrlEncode(openid).Replace("'", "%27");
+                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + encOpenid + "&wid=" + wid.ToString() + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid.ToString() + "\">立即通话</a></li>";
-                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid.ToString() + "&openid=" + openid + "\">手机预约</a></li>";
+                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid.ToString() + "&openid=" + encOpenid + "\">手机预约</a></li>";
                     BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
             }
