@@ -34,9 +34,9 @@ namespace SelraDex.Web.sytaren.chaxun
                 this.hidcardtype.Value = cardtype;
 
                 GetFYInfo(this.hidCardNo.Value.ToString());
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + this.hidopenid.Value.ToString() + "&wid=" + this.hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(this.hidopenid.Value.ToString())) + "&wid=" + this.hidwid.Value.ToString() + "'\">免费咨询</span></li>";
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + this.hidwid.Value.ToString() + "\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid.ToString() + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid.ToString() + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }
