@@ -112,6 +112,13 @@ public class QueryTests
         string noCharges = await patient.GetStringAsync(Chaxun + $"ZYFYDetail.aspx?openid=q-zy&cardno=1&wid=3&StartDate={Today(-30)}");
         Assert.Contains("没有找到此次住院的费用明细！", noCharges);
 
+        // a readmission under one 住院号: each stay sums its own days
+        site.Execute("THIS4_HIS", "insert into ZY_BRSYK(syxh,patid,blh,hzxm,brzt,ryrq) values(901,1002,'ZYT1','李四',3,$r),(902,1002,'ZYT1','李四',1,$r)", ("$r", Today(-9) + "08:30:00"));
+        site.Execute("THIS4_HIS", "insert into ZY_BRFYMXK(syxh,zxrq,ypmc,zje) values(901,$r,'床位费',100.0),(902,$r,'床位费',40.0)", ("$r", Today(-9) + "10:00:00"));
+        string readmitted = await patient.GetStringAsync(Chaxun + "ZYFYList.aspx?openid=q-zy&cardno=ZYT1&wid=3");
+        Assert.Contains("汇总：40.00", readmitted);
+        Assert.Contains("汇总：100.00", readmitted);
+
         // deposits: the 住院号's stays, then the deposits of the one in hospital
         string list = await patient.GetStringAsync(Chaxun + "ZYYJJList.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=5");
         string deposits = await patient.GetStringAsync(Chaxun + Site.Link(list, "ZYYJJCX.aspx"));

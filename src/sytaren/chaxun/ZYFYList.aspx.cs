@@ -81,6 +81,7 @@ namespace SelraDex.Web.sytaren.chaxun
                     DataTable dsepass1 = DbHelperSQL.QueryHIS(epassql1, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
                     if (dsepass1.Rows.Count > 0)
                     {
+                        hj = new decimal(0);
                         for (int j = 0; j < dsepass1.Rows.Count; j++)
                         {
                             hj = hj + Convert.ToDecimal(dsepass1.Rows[j]["feiyong"].ToString());
@@ -95,6 +96,7 @@ namespace SelraDex.Web.sytaren.chaxun
                     DataTable dsepass = DbHelperSQL.QueryHIS(epassql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
                     if (dsepass.Rows.Count > 0)
                     {
+                        hj = new decimal(0);
                         for (int j = 0; j < dsepass.Rows.Count; j++)
                         {
                             hj = hj + Convert.ToDecimal(dsepass.Rows[j]["feiyong"].ToString());
