@@ -33,7 +33,7 @@ namespace SelraDex.Web.sytaren.chaxun
             openid = MyCommFun.QueryString("openid");
             SelraDex.Model.wx_userweixin model = bll.GetModel(wid);
             if (openid == "" || openid == null)
-                openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);
             if (openid == "")
             {
                 Response.Write("<script>alert('参数错误');</script>");
@@ -48,9 +48,9 @@ namespace SelraDex.Web.sytaren.chaxun
                     hidsyxh.Value = syxh;
                     GetYYJ(hidsyxh.Value.ToString());
                     //底部菜单
-                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
-                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "\">手机预约</a></li>";
                     BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
             }
