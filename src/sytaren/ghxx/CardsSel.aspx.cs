@@ -31,7 +31,7 @@ namespace SelraDex.Web.sytaren.ghxx
                 ksname = MyCommFun.QueryString("ksname");
 
                 SelraDex.Model.wx_userweixin Weixinmodel = bll.GetModel(wid);
-                if (openid == "" || openid == null)
+                if ((openid == "" || openid == null) && Weixinmodel != null)
                     openid = MyCommFun.GetOpenId(Weixinmodel.AppId, Weixinmodel.AppSecret);
 
                 if (openid == "" )
