@@ -55,9 +55,9 @@ namespace SelraDex.Web.sytaren.ghxx
                 {
                     hidwid.Value = wid.ToString();
                     hidopenid.Value = openid.ToString();
-                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "&wid=" + wid + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
-                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "\">手机预约</a></li>";
                     BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=86'\">微官网</span></li>";
                     GetDeptList(GetAllKS());
                 }
@@ -78,7 +78,7 @@ namespace SelraDex.Web.sytaren.ghxx
 
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    InfoList += @" <li class=""ui-border-t"" data-href=""CardsSel.aspx?kscode=" + dt.Rows[i]["id"].ToString() + @"&ksname="+dt.Rows[i]["name"].ToString()+@"&wid="+wid+@"&openid="+openid+@""">"+dt.Rows[i]["name"].ToString();
+                    InfoList += @" <li class=""ui-border-t"" data-href=""CardsSel.aspx?kscode=" + dt.Rows[i]["id"].ToString() + @"&ksname="+dt.Rows[i]["name"].ToString()+@"&wid="+wid+@"&openid="+HttpUtility.UrlEncode(openid).Replace("'", "%27")+@""">"+dt.Rows[i]["name"].ToString();
                 }
             }
             else
