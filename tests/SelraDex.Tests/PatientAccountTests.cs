@@ -67,6 +67,13 @@ public class PatientAccountTests(Site site)
         changed["guanxiid"] = "子女";
         Assert.Contains("[就诊卡]</font>10000003", await Site.Submit(patient, edit, changed));
         Assert.Equal("子女", site.Scalar("SelraDex", "select relation from YY_UserDetail where id=$i", ("$i", id)));
+        // another user neither takes the card over nor unbinds it
+        string stranger = NewOpenid("bind");
+        Registered(stranger, "李四");
+        string foreign = "/sytaren/grzx/BindCardsForm.aspx?openid=" + stranger + "&id=" + id + "&wid=3";
+        await Site.Submit(patient, foreign, changed);
+        await Site.Submit(patient, foreign, new() { ["btnDel"] = "解除绑定" });
+        Assert.Equal(mainid, site.Scalar("SelraDex", "select mainid from YY_UserDetail where id=$i and isdel='0'", ("$i", id)));
         Assert.Contains("解除绑定信息成功!", await Site.Submit(patient, edit, new() { ["btnDel"] = "解除绑定" }));
         Assert.DoesNotContain("10000003", await patient.GetStringAsync(list));
 

@@ -55,9 +55,9 @@ namespace SelraDex.Web.sytaren.grzx
             }
             if (!IsPostBack)
             {
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
-                BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid+"\">手机预约</a></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(hidopenid.Value.ToString())) + "&wid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(hidwid.Value.ToString())) + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + HttpUtility.UrlEncode(hidwid.Value.ToString()) + "\">立即通话</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid)+"\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }
@@ -200,6 +200,11 @@ namespace SelraDex.Web.sytaren.grzx
                 if (!string.IsNullOrEmpty(id))
                 {
                     userdetail.id = Convert.ToInt32(id);
+                    DataTable dtCard = GetCardDetail(id);
+                    if (dtCard.Rows.Count == 0 || Convert.ToInt32(dtCard.Rows[0]["mainid"].ToString()) != userdetail.mainid)
+                    {
+                        Response.Redirect("BindCardsForm.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString());
+                    }
                     if (blluserdetail.Update(userdetail))
                     {
                         Response.Redirect("BindCards.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString());
@@ -239,8 +244,8 @@ namespace SelraDex.Web.sytaren.grzx
                                 data.Append("\"topcolor\":\"#FF0000\",");
                                 data.Append("\"data\":{");
                                 data.Append("\"first\":{\"value\":\"您好，您的信息绑定成功\",\"color\":\"#173177\"},");
-                                data.Append("\"keyword1\":{\"value\":\"" + txtCardno + "\",\"color\":\"#173177\"},");
-                                data.Append("\"keyword2\":{\"value\":\"" + txtName + "\",\"color\":\"#173177\"},");
+                                data.Append("\"keyword1\":{\"value\":\"" + HttpUtility.JavaScriptStringEncode(txtCardno) + "\",\"color\":\"#173177\"},");
+                                data.Append("\"keyword2\":{\"value\":\"" + HttpUtility.JavaScriptStringEncode(txtName) + "\",\"color\":\"#173177\"},");
                                 data.Append("\"remark\":{\"value\":\"温馨提醒：绑定信息有助于完善您的健康档案\\n 在线预约、在线缴费、报告查询、消费提醒、报告提醒\",\"color\":\"#173177\"}}}");
                                 string jsonData = data.ToString();
                                 string result = Send(access_token, jsonData);
@@ -268,8 +273,8 @@ namespace SelraDex.Web.sytaren.grzx
                                 data.Append("\"topcolor\":\"#FF0000\",");
                                 data.Append("\"data\":{");
                                 data.Append("\"first\":{\"value\":\"您好，您的信息绑定成功\",\"color\":\"#173177\"},");
-                                data.Append("\"keyword1\":{\"value\":\"" + txtCardno + "\",\"color\":\"#173177\"},");
-                                data.Append("\"keyword2\":{\"value\":\"" + txtName + "\",\"color\":\"#173177\"},");
+                                data.Append("\"keyword1\":{\"value\":\"" + HttpUtility.JavaScriptStringEncode(txtCardno) + "\",\"color\":\"#173177\"},");
+                                data.Append("\"keyword2\":{\"value\":\"" + HttpUtility.JavaScriptStringEncode(txtName) + "\",\"color\":\"#173177\"},");
                                 data.Append("\"remark\":{\"value\":\"温馨提醒：绑定信息有助于完善您的健康档案\\n 在线预约、在线缴费、报告查询、消费提醒、报告提醒\",\"color\":\"#173177\"}}}");
                                 string jsonData = data.ToString();
                                 string result = Send(access_token, jsonData);
@@ -317,9 +322,10 @@ namespace SelraDex.Web.sytaren.grzx
 
         protected void btnDel_OnClick(object sender, EventArgs e)
         {
-            if (!string.IsNullOrEmpty(id))
+            DataTable dtMainUser = GetAllUser(openid);
+            if (!string.IsNullOrEmpty(id) && dtMainUser.Rows.Count > 0)
             {
-                string sql = "UPDATE YY_UserDetail SET isdel='1' WHERE id=" + Convert.ToInt32(id);
+                string sql = "UPDATE YY_UserDetail SET isdel='1' WHERE id=" + Convert.ToInt32(id) + " AND mainid=" + Convert.ToInt32(dtMainUser.Rows[0]["id"].ToString());
                 if (DbHelperSQL.ExecuteSql(sql) > 0)
                 {
                     string messageUrl = "../../chengshifuwu/MessageShow.aspx?Msg=解除绑定信息成功!";
