@@ -113,7 +113,7 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                 {
                     if (cardtype == "1")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"JZKCZ.aspx?openid=" + UrlArg(openid) + "&cardno=" + _dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + _dt.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + _dt.Rows[i]["cardtype"].ToString() + "]</font>" + _dt.Rows[i]["cardno"].ToString() + " " + _dt.Rows[i]["cardname"].ToString() + " " + _dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"JZKCZ.aspx?openid=" + UrlArg(openid) + "&cardno=" + UrlArg(_dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + UrlArg(cardtype) + "&cardname=" + UrlArg(_dt.Rows[i]["cardname"].ToString()) + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     if (cardtype == "2")
                     {
