@@ -120,6 +120,7 @@ public class PaymentTests(Site site)
         var patient = site.Browser();
         string url = "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query(card, "周二", openid);
         Assert.Contains("单次缴费金额不能大于1000元!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "1001", ["btnPost"] = "充值" }));
+        Assert.Contains("缴费金额必须大于0!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "0", ["btnPost"] = "充值" }));
         Assert.Contains("缴费金额必须为整数!", await Site.Submit(patient, url, new() { ["txtSFZ"] = "12.5", ["btnPost"] = "充值" }));
         Assert.Contains("卡已不存在，请确认卡信息!", await Site.Submit(patient, "/sytaren/jiaofeiguanli/JZKCZ.aspx?" + Query("89999999", "无名", openid),
             new() { ["txtSFZ"] = "10", ["btnPost"] = "充值" }));

@@ -39,10 +39,10 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                 hidwid.Value = wid.ToString();
                 hidid.Value = cardno;
                 #region 菜单设置
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(hidopenid.Value.ToString()) + "&wid=" + hidwid.Value.ToString() + "'\">免费咨询</span></li>";
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + hidwid.Value.ToString() + "\">立即通话</a></li>";
 
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 #endregion
             }
@@ -88,7 +88,12 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
             }
             else
             {
-                if (Convert.ToInt32(strje) > 1000)
+                if (Convert.ToInt32(strje) <= 0)
+                {
+                    Response.Write("<script>alert('缴费金额必须大于0!');</script>");
+                    Response.End();
+                }
+                else if (Convert.ToInt32(strje) > 1000)
                 {
                     Response.Write("<script>alert('单次缴费金额不能大于1000元!');</script>");
                     Response.End();
