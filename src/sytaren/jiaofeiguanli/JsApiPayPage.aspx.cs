@@ -1,4 +1,5 @@
 using System;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -19,11 +20,10 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
         /// <summary>
         /// 获取、设置wxJsApiParam
         /// </summary>
-        private static string hc;
         public static string wxJsApiParam
         {
-            get { return hc; }
-            set { hc = value; }
+            get { return HttpContext.Current.Items["wxJsApiParam"] as string; }
+            set { HttpContext.Current.Items["wxJsApiParam"] = value; }
         }
 
         protected void Page_Load(object sender, EventArgs e)
@@ -53,9 +53,9 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                     //加载传过来的openid
                     jsApiPay.openid = Request.QueryString["openid"];
 
-                    jsApiPay.total_fee = int.Parse(total_fee) * 100;
                     try
                     {
+                        jsApiPay.total_fee = int.Parse(total_fee) * 100;
                         WxPayData unifiedOrderResult = jsApiPay.GetUnifiedOrderResult(cardno,cardname,wid,"1");
                         wxJsApiParam = jsApiPay.GetJsApiParameters();//获取H5调起JS API参数                        
 
@@ -96,7 +96,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                     }
                     catch (System.Exception ex)
                     {
-                        Response.Write("<span style='color:#FF0000;font-size:20px'>" + ex.ToString() + "</span>");
+                        Response.Write("<span style='color:#FF0000;font-size:20px'>" + Server.HtmlEncode(ex.Message) + "</span>");
                         submit.Visible = false;
                     }
                 }
