@@ -29,10 +29,13 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                 enc.QRCodeVersion = 0;
                 //每个黑点的大小
                 enc.QRCodeScale = 4;
-                System.Drawing.Bitmap bpm = enc.Encode(data, System.Text.Encoding.Default);
-                System.IO.MemoryStream ms = new System.IO.MemoryStream();
-                bpm.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                Response.BinaryWrite(ms.GetBuffer());
+                using (System.Drawing.Bitmap bpm = enc.Encode(data, System.Text.Encoding.Default))
+                using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+                {
+                    bpm.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                    Response.ContentType = "image/png";
+                    Response.BinaryWrite(ms.ToArray());
+                }
                 Response.End();
             }
         }
