@@ -47,7 +47,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                 }
                 catch
                 {
-                    Response.Redirect("https://open.weixin.qq.com/connect/oauth2/authorize?appid=YOUR_APP_ID&redirect_uri=http://hospital.example/sytaren/chaxun/SelMZKF.aspx?wid=3&response_type=code&scope=snsapi_base&state=1#wechat_redirect");
+                    Response.Redirect("https://open.weixin.qq.com/connect/oauth2/authorize?appid=YOUR_APP_ID&redirect_uri=http://hospital.example/sytaren/jiaofeiguanli/SelMZTF.aspx?wid=3&response_type=code&scope=snsapi_base&state=1#wechat_redirect");
                 }
             }
             if (openid == "")
