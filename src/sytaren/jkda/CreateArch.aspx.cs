@@ -132,8 +132,8 @@ namespace SelraDex.Web.sytaren.jkda
                             {
                                 string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','就诊卡','"
-         + dt2.Rows[j]["cardno"].ToString() + "','" + dt2.Rows[j]["hzxm"].ToString() + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + dt2.Rows[j]["lxdh"].ToString() + "','"
-         + dt2.Rows[j]["lxdz"].ToString() + "','1')";
+         + SqlText(dt2.Rows[j]["cardno"].ToString()) + "','" + SqlText(dt2.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(dt2.Rows[j]["lxdh"].ToString()) + "','"
+         + SqlText(dt2.Rows[j]["lxdz"].ToString()) + "','1')";
                                 DbHelperSQL.ExecuteSql(myslq4);
                                 w = w + 1;
                             }
@@ -153,8 +153,8 @@ namespace SelraDex.Web.sytaren.jkda
                             {
                                 string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','就诊卡','"
-         + dt23.Rows[j]["cardno"].ToString() + "','" + dt23.Rows[j]["hzxm"].ToString() + "','" + dt23.Rows[j]["sfzh"].ToString() + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
-         + dt23.Rows[j]["lxdz"].ToString() + "','1')";
+         + SqlText(dt23.Rows[j]["cardno"].ToString()) + "','" + SqlText(dt23.Rows[j]["hzxm"].ToString()) + "','" + SqlText(dt23.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
+         + SqlText(dt23.Rows[j]["lxdz"].ToString()) + "','1')";
                                 DbHelperSQL.ExecuteSql(myslq4);
                                 w = w + 1;
                             }
@@ -174,8 +174,8 @@ namespace SelraDex.Web.sytaren.jkda
                             {
                                 string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','住院号','"
-         + dt22.Rows[j]["blh"].ToString() + "','" + dt22.Rows[j]["hzxm"].ToString() + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + dt22.Rows[j]["lxdh"].ToString() + "','"
-         + dt22.Rows[j]["lxdz"].ToString() + "','1')";
+         + SqlText(dt22.Rows[j]["blh"].ToString()) + "','" + SqlText(dt22.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(dt22.Rows[j]["lxdh"].ToString()) + "','"
+         + SqlText(dt22.Rows[j]["lxdz"].ToString()) + "','1')";
                                 DbHelperSQL.ExecuteSql(myslq4);
                                 v = v + 1;
                             }
@@ -194,8 +194,8 @@ namespace SelraDex.Web.sytaren.jkda
                             {
                                 string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','住院号','"
-         + dt222.Rows[j]["blh"].ToString() + "','" + dt222.Rows[j]["hzxm"].ToString() + "','" + dt222.Rows[j]["sfzh"].ToString() + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
-         + dt222.Rows[j]["lxdz"].ToString() + "','1')";
+         + SqlText(dt222.Rows[j]["blh"].ToString()) + "','" + SqlText(dt222.Rows[j]["hzxm"].ToString()) + "','" + SqlText(dt222.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
+         + SqlText(dt222.Rows[j]["lxdz"].ToString()) + "','1')";
                                 DbHelperSQL.ExecuteSql(myslq4);
                                 v = v + 1;
                             }
