@@ -174,7 +174,7 @@ public class PatientAccountTests(Site site)
         site.Execute("SelraDex", "insert into YY_JKDA(openid,strname,strsfzh,strtel0,createdata,flag) values($o,'张三','','','','1')", ("$o", openid));
         var patient = site.Browser();
 
-        Assert.Contains("JKDALIST.aspx?openid=" + openid + "&cardname=张三&wid=68", await patient.GetStringAsync("/sytaren/jkda/SELJKDA.aspx?wid=68&openid=" + openid));
+        Assert.Contains("JKDALIST.aspx?openid=" + openid + "&cardname=" + System.Web.HttpUtility.UrlEncode("张三") + "&wid=68", await patient.GetStringAsync("/sytaren/jkda/SELJKDA.aspx?wid=68&openid=" + openid));
         string list = await patient.GetStringAsync("/sytaren/jkda/JKDALIST.aspx?openid=" + openid + "&cardname=" + Uri.EscapeDataString("张三") + "&wid=68");
         Assert.Contains("MZCFDetail.aspx?patid=1001&openid=" + openid + "&wid=68&jssjh=S0001&xh=1", list);
         Assert.Contains("MZCFLSDetail.aspx?patid=1001&openid=" + openid + "&wid=68&jssjh=S9001&xh=9001", list);

@@ -53,9 +53,9 @@ namespace SelraDex.Web.sytaren.jkda
             }
             if (!IsPostBack)
             {
-                BottomMenu +="<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                BottomMenu +="<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.UrlEncode(openid).Replace("'", "%27") + "&wid=" + wid + "'\">免费咨询</span></li>";
                 BottomMenu +="<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
-                BottomMenu +="<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu +="<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu+="<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
             GetAllCard(openid);
@@ -70,7 +70,7 @@ FROM         YY_JKDA where openid='" + (opid == null ? opid : opid.Replace("'", 
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"JKDALIST.aspx?openid=" + openid + "&cardname=" + dt.Rows[i]["strname"].ToString() + "&wid=" + wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["strname"].ToString() + "]的健康档案</font></h4></div><div class=\"ui-list-action\"></div></li>";
+                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"JKDALIST.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardname=" + HttpUtility.UrlEncode(dt.Rows[i]["strname"].ToString()) + "&wid=" + wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["strname"].ToString()) + "]的健康档案</font></h4></div><div class=\"ui-list-action\"></div></li>";
                 }
                 InfoList += "<li class=\"ui-border-t\" data-href=\""+GetJKDAUrl()+"\"><font color=\"#FF4500\">[添加新的健康档案]</font></li>";
             }
