@@ -74,9 +74,9 @@ namespace SelraDex.Web.sytaren.yyxx
                     {
                         Response.Redirect("../grzx/Register.aspx?wid=" + wid + "&openid=" + openid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"");
                     }
-                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                    BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(openid)) + "&wid=" + wid + "'\">免费咨询</span></li>";
                     BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
-                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                    BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                     BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
 
                 }
@@ -124,7 +124,7 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYQR.aspx?id=" + dt.Rows[i]["id"].ToString() + "&openid=" + opid + "&wid=" + wid + "&pbmxid=" + pbmxid + "&yscode=" + yscode + "&ghhx=" + ghhx + "&ksdm=" + ksdm+"\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + dt.Rows[i]["cardname"].ToString() + "</div></li>";
+                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYQR.aspx?id=" + dt.Rows[i]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + HttpUtility.UrlEncode(pbmxid) + "&yscode=" + HttpUtility.UrlEncode(yscode) + "&ghhx=" + HttpUtility.UrlEncode(ghhx) + "&ksdm=" + HttpUtility.UrlEncode(ksdm)+"\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + dt.Rows[i]["cardname"].ToString() + "</div></li>";
                 }
                 InfoList += "<li class=\"ui-border-t\" data-href=\"" + GetBindCardsUrl() + "\"><font color=\"#63B8FF\">[添加新的就诊卡]</font></li>";
             }
