@@ -82,7 +82,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 new SqlParameter("@zxrq", zxrq ?? "")).Tables[0];
             if (dt.Rows.Count > 0)
             {
-                if (Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
+                if (dt.Rows[0][0] == DBNull.Value || Convert.ToInt32(dt.Rows[0][0].ToString()) == 0)
                 {
                     syhy += "当日无手机可预约号源";
                 }
