@@ -106,8 +106,8 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
             {
                 for (int i = 0; i < dt1.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELLIST.aspx?id=" + dt1.Rows[i]["id"].ToString() + "&openid=" + UrlParam(opid) + "&wid=" + wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt1.Rows[i]["cardtype"].ToString() + "]</font>" + dt1.Rows[i]["cardno"].ToString()
-                          + "</h4></div><div class=\"ui-list-action\">" + dt1.Rows[i]["cardname"].ToString() + "</div></li>";
+                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYJLSELLIST.aspx?id=" + dt1.Rows[i]["id"].ToString() + "&openid=" + UrlParam(opid) + "&wid=" + wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt1.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt1.Rows[i]["cardno"].ToString())
+                          + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dt1.Rows[i]["cardname"].ToString()) + "</div></li>";
                 }
 
             }
