@@ -42,9 +42,9 @@ namespace SelraDex.Web.sytaren.yyxx
             }
             if (!IsPostBack)
             {
-                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(openid)) + "&wid=" + wid + "'\">免费咨询</span></li>";
                 BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
-                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">手机预约</a></li>";
                 BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }
@@ -65,7 +65,7 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t\" data-href=\"DLYSList.aspx?kscode=" + dt.Rows[i]["id"].ToString() + "&zxrq=" + zxrq + "&wid=" + wid + "&openid=" + openid + "\">" + dt.Rows[i]["ksmc"].ToString() + "";
+                    InfoList += " <li class=\"ui-border-t\" data-href=\"DLYSList.aspx?kscode=" + dt.Rows[i]["id"].ToString() + "&zxrq=" + HttpUtility.UrlEncode(zxrq) + "&wid=" + wid + "&openid=" + HttpUtility.UrlEncode(openid) + "\">" + dt.Rows[i]["ksmc"].ToString() + "";
                 }
             }
             else
