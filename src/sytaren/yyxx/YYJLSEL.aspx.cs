@@ -6,6 +6,7 @@ namespace SelraDex.Web.sytaren.yyxx
     using SelraDex.Model;
     using SelraDex.Web.weixin;
     using System;
+    using System.Web;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
 
@@ -24,6 +25,11 @@ namespace SelraDex.Web.sytaren.yyxx
             return (value == null) ? "" : value.Replace("'", "''");
         }
 
+        private static string UrlText(string value)
+        {
+            return (value == null) ? "" : HttpUtility.UrlEncode(value).Replace("'", "%27");
+        }
+
         protected bool GetAllUser(string opid)
         {
             string strSql = "SELECT     id, openid, nicheng, sex, xingming, yytel, createtime, isguanzhu\r\nFROM         YY_UserMain where isguanzhu='1'  and openid='" + SqlText(opid) + "'";
@@ -39,7 +45,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
                     string infoList = this.InfoList;
-                    this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + opid + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + table.Rows[i]["cardtype"].ToString() + "]</font>" + table.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + table.Rows[i]["cardname"].ToString() + "</div></li>";
+                    this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + UrlText(opid) + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + table.Rows[i]["cardtype"].ToString() + "]</font>" + table.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + table.Rows[i]["cardname"].ToString() + "</div></li>";
                 }
             }
             else
@@ -78,7 +84,7 @@ namespace SelraDex.Web.sytaren.yyxx
                     }
                     YYJLSEL yyjlsel = this;
                     object bottomMenu = this.BottomMenu;
-                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", this.openid, "&wid=", this.wid, "'\">免费咨询</span></li>" };
+                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", UrlText(this.openid), "&wid=", this.wid, "'\">免费咨询</span></li>" };
                     yyjlsel.BottomMenu = string.Concat(objArray1);
                     YYJLSEL yyjlsel2 = this;
                     bottomMenu = yyjlsel2.BottomMenu;
@@ -86,7 +92,7 @@ namespace SelraDex.Web.sytaren.yyxx
                     yyjlsel2.BottomMenu = string.Concat(objArray1);
                     YYJLSEL yyjlsel3 = this;
                     bottomMenu = yyjlsel3.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", this.openid, "\">手机预约</a></li>" };
+                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", UrlText(this.openid), "\">手机预约</a></li>" };
                     yyjlsel3.BottomMenu = string.Concat(objArray1);
                     this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
