@@ -43,6 +43,11 @@ namespace SelraDex.Web.sytaren.yyxx
             return (value == null) ? "" : value.Replace("'", "''");
         }
 
+        private static string UrlPart(string value)
+        {
+            return (value == null) ? "" : Uri.EscapeDataString(value).Replace("'", "%27");
+        }
+
         protected void btnPost_OnClick(object sender, EventArgs e)
         {
             string sql = "delete  from GH_SH_GHYYK where xh='" + SqlText(this.yyxh) + "'";
@@ -133,7 +138,7 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 YYJLSELDetail yyjlseldetail = this;
                 object bottomMenu = this.BottomMenu;
-                object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", this.openid, "&wid=", this.wid, "'\">免费咨询</span></li>" };
+                object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", UrlPart(this.openid), "&wid=", this.wid, "'\">免费咨询</span></li>" };
                 yyjlseldetail.BottomMenu = string.Concat(objArray1);
                 YYJLSELDetail yyjlseldetail2 = this;
                 bottomMenu = yyjlseldetail2.BottomMenu;
@@ -141,7 +146,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 yyjlseldetail2.BottomMenu = string.Concat(objArray1);
                 YYJLSELDetail yyjlseldetail3 = this;
                 bottomMenu = yyjlseldetail3.BottomMenu;
-                objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", this.openid, "\">手机预约</a></li>" };
+                objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", UrlPart(this.openid), "\">手机预约</a></li>" };
                 yyjlseldetail3.BottomMenu = string.Concat(objArray1);
                 this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
@@ -160,8 +165,12 @@ namespace SelraDex.Web.sytaren.yyxx
             System.IO.Stream requestStream = request.GetRequestStream();
             requestStream.Write(bytes, 0, bytes.Length);
             requestStream.Close();
-            System.IO.Stream responseStream = ((HttpWebResponse)request.GetResponse()).GetResponseStream();
-            return new System.IO.StreamReader(responseStream, Encoding.UTF8).ReadToEnd();
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (System.IO.Stream responseStream = response.GetResponseStream())
+            using (System.IO.StreamReader reader = new System.IO.StreamReader(responseStream, Encoding.UTF8))
+            {
+                return reader.ReadToEnd();
+            }
         }
 
         public static string Send(string access_token, string postData)
