@@ -120,6 +120,9 @@ public class AppointmentTests(Site site)
         string cards = await patient.GetStringAsync(Yyxx + "YYJLSEL.aspx?wid=3&openid=" + openid);
         var list = await Tap(patient, Yyxx, cards, "YYJLSELLIST.aspx?id=" + card);
         Assert.Contains("[内科|王医生]", list.Html);
+        string other = "p3o" + Guid.NewGuid().ToString("N")[..8];
+        Bound(other, "10000003", "王五");
+        Assert.DoesNotContain("[内科|王医生]", await patient.GetStringAsync(Yyxx + "YYJLSELLIST.aspx?id=" + card + "&openid=" + other + "&wid=3"));
         var detail = await Tap(patient, Yyxx, list.Html, "YYJLSELDetail.aspx?id=" + card + "&openid=" + openid + "&wid=3&pbmxid=103");
         Assert.Contains("14:00-14:30", detail.Html);
 

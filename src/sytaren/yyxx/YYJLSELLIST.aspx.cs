@@ -7,6 +7,7 @@ namespace SelraDex.Web.sytaren.yyxx
     using SelraDex.Web.weixin;
     using System;
     using System.Data;
+    using System.Data.SqlClient;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
 
@@ -35,8 +36,8 @@ namespace SelraDex.Web.sytaren.yyxx
         protected void GetAllCard(string opid)
         {
             DateTime time = new DateTime(DateTime.Now.Year, 1, 1);
-            string strSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='" + SqlText(this.id) + "'";
-            DataTable table = DbHelperSQL.Query(strSql).Tables[0];
+            string strSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='" + SqlText(this.id) + "' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
+            DataTable table = DbHelperSQL.Query(strSql, new SqlParameter("@openid", opid ?? "")).Tables[0];
             if (table.Rows.Count > 0)
             {
                 string str2 = "SELECT patid FROM SF_BRXXK WHERE cardno='" + SqlText(table.Rows[0]["cardno"].ToString().Trim()) + "'";
@@ -101,7 +102,7 @@ namespace SelraDex.Web.sytaren.yyxx
                     }
                     YYJLSELLIST yyjlselllist = this;
                     object bottomMenu = this.BottomMenu;
-                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", this.openid, "&wid=", this.wid, "'\">免费咨询</span></li>" };
+                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27"), "&wid=", this.wid, "'\">免费咨询</span></li>" };
                     yyjlselllist.BottomMenu = string.Concat(objArray1);
                     YYJLSELLIST yyjlselllist2 = this;
                     bottomMenu = yyjlselllist2.BottomMenu;
@@ -109,7 +110,7 @@ namespace SelraDex.Web.sytaren.yyxx
                     yyjlselllist2.BottomMenu = string.Concat(objArray1);
                     YYJLSELLIST yyjlselllist3 = this;
                     bottomMenu = yyjlselllist3.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", this.openid, "\">手机预约</a></li>" };
+                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27"), "\">手机预约</a></li>" };
                     yyjlselllist3.BottomMenu = string.Concat(objArray1);
                     this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
