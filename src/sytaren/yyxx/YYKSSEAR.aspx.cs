@@ -92,9 +92,15 @@ namespace SelraDex.Web.sytaren.yyxx
         protected void btnPost_OnClick(object sender, EventArgs e)
         {
             string dtime;
+            DateTime inputDate;
             if (startDate.Value != "请选择预约日期" & startDate.Value != "")
             {
-                if (Convert.ToDateTime(startDate.Value) >= Convert.ToDateTime(DateTime.Now.ToShortDateString() + " 00:00:00"))
+                if (!DateTime.TryParse(startDate.Value, out inputDate))
+                {
+                    Response.Write("<script>alert('日期格式错误');</script>");
+                    return;
+                }
+                if (inputDate >= Convert.ToDateTime(DateTime.Now.ToShortDateString() + " 00:00:00"))
                 {
                     // Drops the separators, so a yyyy-MM-dd input becomes eight digits in yyyyMMdd
                     // order.
