@@ -103,8 +103,8 @@ public class AppointmentTests(Site site)
         Assert.Contains("不能重复预约", await Book(card, 7));
         Assert.Equal(0L, His("select jlzt from GH_YY_PBZBMX_HX where pbmxid=202 and ghhx=7 and hxlx='6'"));
 
-        // the number that is taken books nothing: the page stays
-        Assert.Contains("确认预约", await Book(otherCard, 6));
+        // the number that is taken books nothing and says so
+        Assert.Contains("该号源已被预约", await Book(otherCard, 6));
         Assert.Equal(1L, His("select count(*) from GH_SH_GHYYK where zjxh='202'"));
     }
 

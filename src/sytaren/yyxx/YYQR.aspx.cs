@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
+using System.Data.SqlClient;
 using System.IO;
 using System.Net;
 using System.Security.Cryptography;
@@ -72,9 +73,9 @@ namespace SelraDex.Web.sytaren.yyxx
             GetYYInfo();
             if (!IsPostBack)
             {
-                this.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + openid + "&wid=" + wid + "'\">免费咨询</span></li>";
+                this.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + HttpUtility.JavaScriptStringEncode(HttpUtility.UrlEncode(openid)) + "&wid=" + wid + "'\">免费咨询</span></li>";
                  this.BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + wid + "\">立即通话</a></li>";
-                this.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + openid + "\">手机预约</a></li>";
+                this.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + wid + "&openid=" + HttpUtility.HtmlAttributeEncode(HttpUtility.UrlEncode(openid)) + "\">手机预约</a></li>";
                 this.BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
            
@@ -170,6 +171,11 @@ namespace SelraDex.Web.sytaren.yyxx
                             string strGhfZlf = "select a.pbkmlx,b.zxrq,c.xmdj,d.xmdj from GH_YY_PBZB a(nolock), GH_YY_PBZBMX b(nolock),YY_SFXXMK c(nolock),YY_SFXXMK d(nolock)  \r\n"
                                           + "where a.pbzbid=b.pbzbid and b.pbmxid='" + SqlText(pbmxid) + "' and b.ghfdm=c.id and b.zlfdm=d.id ";
                             DataTable dtGhfZlf = DbHelperSQL.QueryHIS(strGhfZlf, wid, "HIS").Tables[0];
+                            if (dtGhfZlf.Rows.Count == 0)
+                            {
+                                Response.Redirect("../../chengshifuwu/WarningShow.aspx?Msg=未找到排班信息!请重新预约");
+                                return;
+                            }
 
                             string str = "";
                             if (dtGhfZlf.Rows[0]["pbkmlx"].ToString() == "0")
@@ -196,7 +202,13 @@ namespace SelraDex.Web.sytaren.yyxx
                             //判断号源是否锁定  
                             string sqlgh1 = "select jlzt from GH_YY_PBZBMX_HX  where pbmxid = '" + SqlText(pbmxid) + "'  and ghhx = '" + SqlText(ghhx) + "'  AND jlzt=0 ";//--未预约的model号
                             DataTable dtgh = DbHelperSQL.QueryHIS(sqlgh1, wid, "HIS").Tables[0];
+                            int rowsLock = 0;
                             if (dtgh.Rows.Count == 1)
+                            {
+                                //锁定号源
+                                rowsLock = DbHelperSQL.ExecuteSqlHIS("update GH_YY_PBZBMX_HX set jlzt = 1 where pbmxid = @pbmxid and ghhx = @ghhx AND jlzt=0", wid, new SqlParameter("@pbmxid", pbmxid), new SqlParameter("@ghhx", ghhx));
+                            }
+                            if (rowsLock == 1)
                             {
                                 //插入挂号表1
                                 string sql3 = @"insert into GH_SH_GHYYK
@@ -245,6 +257,15 @@ namespace SelraDex.Web.sytaren.yyxx
 
                                     #endregion
                                 }
+                                else
+                                {
+                                    DbHelperSQL.ExecuteSqlHIS("update GH_YY_PBZBMX_HX set jlzt = 0 where pbmxid = @pbmxid and ghhx = @ghhx AND jlzt=1", wid, new SqlParameter("@pbmxid", pbmxid), new SqlParameter("@ghhx", ghhx));
+                                    Response.Redirect("../../chengshifuwu/WarningShow.aspx?Msg=预约失败!请重新预约");
+                                }
+                            }
+                            else
+                            {
+                                Response.Redirect("../../chengshifuwu/WarningShow.aspx?Msg=该号源已被预约!请重新选择");
                             }
 
                             #endregion
@@ -293,12 +314,14 @@ namespace SelraDex.Web.sytaren.yyxx
             Stream outstream = request.GetRequestStream();
             outstream.Write(bytes, 0, bytes.Length);
             outstream.Close();
-            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-            Stream instream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(instream, Encoding.UTF8);
-            string content = sr.ReadToEnd();
+            using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+            using (Stream instream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(instream, Encoding.UTF8))
+            {
+                string content = sr.ReadToEnd();
 
-            return content;
+                return content;
+            }
         }
 
         protected void btnReset_OnClick(object sender, EventArgs e)
