@@ -65,7 +65,7 @@ namespace SelraDex.Web.weixin.Reports
 
         protected void btnDone_Click(object sender, EventArgs e)
         {
-            Response.Redirect("Reports_Summary.aspx?wid=" + wid + "&t1=" + DateDeal(startDate.Value) + "&t2=" + DateDeal(endDate.Value) + "&item=" + DropDownListItems.SelectedItem.Text);
+            Response.Redirect("Reports_Summary.aspx?wid=" + wid + "&t1=" + DateDeal(startDate.Value) + "&t2=" + DateDeal(endDate.Value) + "&item=" + HttpUtility.UrlEncode(DropDownListItems.SelectedItem.Text));
         }
 
 
@@ -73,6 +73,10 @@ namespace SelraDex.Web.weixin.Reports
         public string DateDeal(string Date)
         {
             string[] ss = Date.Split('-');
+            if (ss.Length < 3)
+            {
+                return Date;
+            }
             if (ss[1].Length < 2)
             {
                 ss[1] = "0" + ss[1];
