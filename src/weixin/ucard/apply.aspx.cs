@@ -87,7 +87,7 @@ namespace SelraDex.Web.weixin.ucard
                 for (int i = 0; i < codeCount; i++)
                 {
                     rng.GetBytes(buffer);
-                    int index = (int)(BitConverter.ToUInt32(buffer, 0) % 35);
+                    int index = (int)(BitConverter.ToUInt32(buffer, 0) % (uint)arrStr.Length);
                     if (num == index)
                     {
                         return CreateRandomCode(codeCount);
