@@ -43,7 +43,7 @@ namespace SelraDex.Web.chengshifuwu
 
                 SelraDex.Model.wx_userweixin wei = bll.GetModel(wid);
                 if (openid == "" || openid == null)
-                    openid = MyCommFun.GetOpenId(wei.AppId, wei.AppSecret);
+                    openid = wei == null ? "" : MyCommFun.GetOpenId(wei.AppId, wei.AppSecret);
                 if (openid == "")
                 {
                     Response.Write("<script>alert('参数错误');</script>");

@@ -39,7 +39,7 @@ namespace SelraDex.Web.chengshifuwu
                 openid = MyCommFun.QueryString("openid");
                 SelraDex.Model.wx_userweixin wxmodel = bll.GetModel(wid);
                 if (openid == "" || openid == null)
-                    openid = SelraDex.Common.MyCommFun.GetOpenId(wxmodel.AppId, wxmodel.AppSecret);
+                    openid = wxmodel == null ? "" : SelraDex.Common.MyCommFun.GetOpenId(wxmodel.AppId, wxmodel.AppSecret);
                 if (openid == "")
                 {
                     Response.Write(

@@ -34,7 +34,7 @@ namespace SelraDex.Web.sytaren.chaxun
                 SelraDex.Model.wx_userweixin model = bll.GetModel(wid);
                 if (openid == "" || openid == null)
                 {
-                    openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                    openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);
                 }
                 if (openid == "")
                 {

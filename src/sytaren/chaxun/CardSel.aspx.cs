@@ -32,7 +32,7 @@ namespace SelraDex.Web.sytaren.chaxun
             
             SelraDex.Model.wx_userweixin wei = bll.GetModel(wid);
             if (openid == "" || openid == null)
-                openid = MyCommFun.GetOpenId(wei.AppId, wei.AppSecret);
+                openid = wei == null ? "" : MyCommFun.GetOpenId(wei.AppId, wei.AppSecret);
             if (openid == "")
             {
                 Response.Write("<script>alert('参数错误');</script>");

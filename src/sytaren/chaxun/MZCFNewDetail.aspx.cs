@@ -26,7 +26,7 @@ namespace SelraDex.Web.sytaren.chaxun
             wid = MyCommFun.RequestInt("wid");
             SelraDex.Model.wx_userweixin model = bll.GetModel(wid);
             if (openid == "" || openid == null)
-                openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);
             if (openid == "")
             {
                 Response.Write("<script>alert('参数错误');</script>");

@@ -41,7 +41,7 @@ namespace SelraDex.Web.sytaren.chaxun
             SelraDex.Model.wx_userweixin user = bll.GetModel(wid);
             if (openid == "" || openid == null)
             {
-                openid = MyCommFun.GetOpenId(user.AppId, user.AppSecret);
+                openid = user == null ? "" : MyCommFun.GetOpenId(user.AppId, user.AppSecret);
             }
             if (openid == "")
             {

@@ -34,7 +34,7 @@ namespace SelraDex.Web.sytaren.chaxun
             Model.wx_userweixin model = bll.GetModel(wid);
             if (openid == "" || openid == null)
             {
-                openid = Common.MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                openid = model == null ? "" : Common.MyCommFun.GetOpenId(model.AppId, model.AppSecret);
             }
             if (openid == "")
             {

@@ -27,7 +27,7 @@ namespace SelraDex.Web.sytaren.chaxun
             SelraDex.Model.wx_userweixin weixin = bll.GetModel(wid);
             if (openid == "" || openid == null)
             {
-                openid = MyCommFun.GetOpenId(weixin.AppId, weixin.AppSecret);
+                openid = weixin == null ? "" : MyCommFun.GetOpenId(weixin.AppId, weixin.AppSecret);
             }
 
             if (openid == "")

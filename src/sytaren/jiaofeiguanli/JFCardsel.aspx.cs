@@ -35,7 +35,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                 SelraDex.Model.wx_userweixin _user = bll.GetModel(wid);
                 if ((openid == "") || (openid == null))
                 {
-                    openid = MyCommFun.GetOpenId(_user.AppId, _user.AppSecret);
+                    openid = _user == null ? "" : MyCommFun.GetOpenId(_user.AppId, _user.AppSecret);
                 }
                 if (openid == "")
                 {

@@ -37,7 +37,7 @@ namespace SelraDex.Web.sytaren.yuanneichaxun
 
                 // Falls back to MyCommFun.GetOpenId with the account's AppId and AppSecret; an
                 // exception from it propagates out of Page_Load.
-                if (openid == "" || openid == null) openid = MyCommFun.GetOpenId(sm.AppId, sm.AppSecret);
+                if (openid == "" || openid == null) openid = sm == null ? "" : MyCommFun.GetOpenId(sm.AppId, sm.AppSecret);
                 if (openid == "")
                 {
                     Response.Write("<script>alert('参数错误');</script>");

@@ -28,7 +28,7 @@ namespace SelraDex.Web.sytaren.yyxx
             if (openid == "")
             {
                 SelraDex.Model.wx_userweixin model = bll.GetModel(wid);
-                openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);
             }
             if (openid == "")
             {

@@ -47,7 +47,7 @@ namespace SelraDex.Web.sytaren.yyxx
 
                 SelraDex.Model.wx_userweixin model = bll.GetModel(wid);
                 if (openid == "" || openid == null)
-                    openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);//获取用户
+                    openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);//获取用户
 
                 if (openid == "")
                 {

@@ -44,7 +44,7 @@ namespace SelraDex.Web.sytaren.yyxx
 
                 SelraDex.Model.wx_userweixin wx = bll.GetModel(wid);
                 if (openid == "" || openid == null)
-                    openid = Common.MyCommFun.GetOpenId(wx.AppId, wx.AppSecret);
+                    openid = wx == null ? "" : Common.MyCommFun.GetOpenId(wx.AppId, wx.AppSecret);
                 if (openid == "")
                 {
                     Response.Write("<script>alert('参数错误');</script>");

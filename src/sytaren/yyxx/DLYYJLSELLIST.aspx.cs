@@ -33,7 +33,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 id = MyCommFun.QueryString("id");
                 SelraDex.Model.wx_userweixin mo = bll.GetModel(wid);
 
-                if (openid == "" || openid == null) openid = MyCommFun.GetOpenId(mo.AppId,mo.AppSecret);
+                if (openid == "" || openid == null) openid = mo == null ? "" : MyCommFun.GetOpenId(mo.AppId,mo.AppSecret);
                 if (openid == "")
                 {
                     Response.Write("<script>alert('参数错误');</script>");

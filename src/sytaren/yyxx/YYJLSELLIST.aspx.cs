@@ -87,7 +87,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 SelraDex.Model.wx_userweixin model = this.bll.GetModel(this.wid);
                 if ((this.openid == "") || (this.openid == null))
                 {
-                    this.openid = MyCommFun.GetOpenId(model.AppId, model.AppSecret);
+                    this.openid = model == null ? "" : MyCommFun.GetOpenId(model.AppId, model.AppSecret);
                 }
                 if (this.openid == "")
                 {
