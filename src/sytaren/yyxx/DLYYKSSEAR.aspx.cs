@@ -86,14 +86,19 @@ namespace SelraDex.Web.sytaren.yyxx
 
 
             string dtimestr;
+            DateTime inputDate;
             // The placeholder text and an empty field both mean no date, which passes on an empty
             // dtime. The & operator evaluates both tests but gives the same result as && here.
             if (startDate.Value != "请选择预约日期" & startDate.Value != "") //必要判断
             {
                 // Comparing with today's midnight accepts any time today and every later day;
-                // yesterday or earlier shows an alert and stays on the page. Convert.ToDateTime
-                // throws on text it cannot parse.
-                if (Convert.ToDateTime(startDate.Value) >= Convert.ToDateTime(DateTime.Now.ToShortDateString() + " 00:00:00"))
+                // yesterday or earlier shows an alert and stays on the page, as does text that is no date.
+                if (!DateTime.TryParse(startDate.Value, out inputDate))
+                {
+                    Response.Write("<script>alert('日期格式错误');</script>");
+                    return;
+                }
+                if (inputDate >= Convert.ToDateTime(DateTime.Now.ToShortDateString() + " 00:00:00"))
                 {
                     dtimestr = Convert.ToDateTime(startDate.Value).ToString("yyyy-MM-dd");
                 }
