@@ -66,6 +66,12 @@ namespace SelraDex.Web.sytaren.chaxun
                 Response.End();
                 return;
             }
+            DateTime inputDate;
+            if (!DateTime.TryParse(startDate.Value, out inputDate) || !DateTime.TryParse(endData.Value, out inputDate))
+            {
+                Response.Write("<script>alert('日期格式错误');</script>");
+                return;
+            }
             if (cardtype == "1")
             {
                 Response.Redirect("MZCFNewList.aspx?openid=" + hidopenid.Value.ToString() + "&wid=" + hidwid.Value.ToString() + "&cardno=" + txtCardNo.Text.Trim() + "&StartDate=" + Convert.ToDateTime(startDate.Value.ToString()).ToString("yyyyMMdd") + "&endData=" + Convert.ToDateTime(endData.Value.ToString()).ToString("yyyyMMdd") + "");
