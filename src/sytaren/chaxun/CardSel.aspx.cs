@@ -111,31 +111,31 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                 {
                     if (cardtype == "5")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "6")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "7")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "8")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "9")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "10")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchData.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchData.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                 }
             }

@@ -122,34 +122,34 @@ namespace SelraDex.Web.sytaren.chaxun
                 {
                     if (cardtype == "5")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "6")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "7")
                     {
 
-                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"JJList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + dt.Rows[i]["cardname"].ToString() + "</div></li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"JJList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + "</div></li>";
 
                     }
                     else if (cardtype == "8")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "9")
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else if (cardtype == "10")
                     {
                         
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else
                     {
-                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchData.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList = InfoList + " <li class=\"ui-border-t\" data-href=\"SearchData.aspx?openid=" + HttpUtility.UrlEncode(openid) + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
 
                 }

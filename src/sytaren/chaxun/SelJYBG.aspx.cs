@@ -119,36 +119,36 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                 {
                     if (cardtype == "5")
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""ZYYJJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""ZYYJJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                     else if (cardtype == "6")
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""SearchDataS.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""SearchDataS.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                     else if (cardtype == "7")
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""JJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""JJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                     else if (cardtype == "8")
                     {
-                        InfoList += @" <li class=""ui-border-t ui-list-item-link"" data-href=""JYList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + dt.Rows[i]["cardname"].ToString() + "</div></li>";
+                        InfoList += @" <li class=""ui-border-t ui-list-item-link"" data-href=""JYList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + "</div></li>";
                     }
                     else if (cardtype == "9")
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""ZYBLFY.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""ZYBLFY.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                     else if (cardtype == "10")
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""MZHZXX.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""MZHZXX.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                     else
                     {
-                        InfoList += @" <li class=""ui-border-t"" data-href=""SearchData.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += @" <li class=""ui-border-t"" data-href=""SearchData.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
 
                     }
                 }

@@ -127,42 +127,42 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                 {
                     if (cardtype == "5")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     else
                     {
                         if (cardtype == "6")
                         {
-                            InfoList += " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                            InfoList += " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
                         }
                         else
                         {
                             if (cardtype == "7")
                             {
-                                InfoList += " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                                InfoList += " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
 
                             }
                             else
                             {
                                 if (cardtype == "8")
                                 {
-                                    InfoList += " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                                    InfoList += " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
                                 }
                                 else
                                 {
                                     if (cardtype == "9")
                                     {
-                                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
                                     }
                                     else 
                                     {
                                         if (cardtype == "10")
                                         {
-                                            InfoList += " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + " " + dtBL.Rows[i]["cardname"] + " " + dtBL.Rows[i]["sex"] + "</li>";
+                                            InfoList += " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dtBL.Rows[i]["sex"].ToString()) + "</li>";
                                         }
                                         else
                                         {
-                                            InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"MZJFJL.aspx?openid=" + openid + "&cardno=" + dtBL.Rows[i]["cardno"] + "&wid=" + wid + "&StartDate=" + Convert.ToDateTime(DateTime.Now.AddMonths(-3).ToShortDateString()).ToString("yyyyMMdd") + "&endData=" + Convert.ToDateTime(DateTime.Now).ToString("yyyyMMdd") + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dtBL.Rows[i]["cardtype"] + "]</font>" + dtBL.Rows[i]["cardno"] + "</h4></div><div class=\"ui-list-action\">" + dtBL.Rows[i]["cardname"] + "</div></li>";
+                                            InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"MZJFJL.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dtBL.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&StartDate=" + Convert.ToDateTime(DateTime.Now.AddMonths(-3).ToShortDateString()).ToString("yyyyMMdd") + "&endData=" + Convert.ToDateTime(DateTime.Now).ToString("yyyyMMdd") + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dtBL.Rows[i]["cardname"].ToString()) + "</div></li>";
                                         }
                                     }
                                 }

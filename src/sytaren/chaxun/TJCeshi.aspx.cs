@@ -112,31 +112,31 @@ namespace SelraDex.Web.sytaren.chaxun
                 {
                     if (cardtype == "5")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYYJJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else if (cardtype == "6")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"SearchDataS.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else if (cardtype == "7")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"JJList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else if (cardtype == "8")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"JYList.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else if (cardtype == "9")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"ZYBLFY.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else if (cardtype == "10")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"MZHZXX.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                     else
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"http://203.0.113.10:88/Content/PDFFiles/_sample.pdf\"><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + " " + dt.Rows[i]["cardname"].ToString() + " " + dt.Rows[i]["sex"].ToString();
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"http://203.0.113.10:88/Content/PDFFiles/_sample.pdf\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(dt.Rows[i]["sex"].ToString());
                     }
                 }
             }

@@ -117,11 +117,11 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
                     }
                     if (cardtype == "2")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/jfrecord.aspx?openid=" + openid + "&cardno=" + _dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + _dt.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + _dt.Rows[i]["cardtype"].ToString() + "]</font>" + _dt.Rows[i]["cardno"].ToString() + " " + _dt.Rows[i]["cardname"].ToString() + " " + _dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/jfrecord.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(_dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + HttpUtility.UrlEncode(_dt.Rows[i]["cardname"].ToString()) + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                     if (cardtype == "4")
                     {
-                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/zyhcz.aspx?openid=" + openid + "&cardno=" + _dt.Rows[i]["cardno"].ToString() + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + _dt.Rows[i]["cardname"].ToString() + "\"><font color=\"#63B8FF\">[" + _dt.Rows[i]["cardtype"].ToString() + "]</font>" + _dt.Rows[i]["cardno"].ToString() + " " + _dt.Rows[i]["cardname"].ToString() + " " + _dt.Rows[i]["sex"].ToString() + "</li>";
+                        InfoList += " <li class=\"ui-border-t\" data-href=\"../../chengshifuwu/zyhcz.aspx?openid=" + openid + "&cardno=" + HttpUtility.UrlEncode(_dt.Rows[i]["cardno"].ToString()) + "&wid=" + wid + "&cardtype=" + cardtype + "&cardname=" + HttpUtility.UrlEncode(_dt.Rows[i]["cardname"].ToString()) + "\"><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(_dt.Rows[i]["cardno"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["cardname"].ToString()) + " " + HttpUtility.HtmlEncode(_dt.Rows[i]["sex"].ToString()) + "</li>";
                     }
                 }
                 if (cardtype == "1" || cardtype == "2")

@@ -115,10 +115,10 @@ WHERE UM.id=UD.mainid  AND UD.isdel='0' AND UM.openid='" + (opid ?? "").Replace(
             {
                 for (int i = 0; i < myData.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"../../chengshifuwu/jzktf.aspx?cardno=" + myData.Rows[i]["cardno"].ToString() + "&cardname=" + myData.Rows[i]["cardname"].ToString() + "&openid=" + openid + "&wid=" + wid.ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + myData.Rows[i]["cardtype"].ToString() + "]</font>" + myData.Rows[i]["cardno"].ToString() +
+                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"../../chengshifuwu/jzktf.aspx?cardno=" + HttpUtility.UrlEncode(myData.Rows[i]["cardno"].ToString()) + "&cardname=" + HttpUtility.UrlEncode(myData.Rows[i]["cardname"].ToString()) + "&openid=" + openid + "&wid=" + wid.ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(myData.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(myData.Rows[i]["cardno"].ToString()) +
                         "</h4></div>" +
                         "<div class=\"ui-list-action\">" +
-                        myData.Rows[i]["cardname"].ToString() + "</div>" +
+                        HttpUtility.HtmlEncode(myData.Rows[i]["cardname"].ToString()) + "</div>" +
                         "</li>";
                 }
                 InfoList += "<li class=\"ui-border-t\" data-href=\"" + GetBindCardsUrl() + "\"><font color=\"#63B8FF\">[到个人中心绑定新的卡片信息]</font></li>";

@@ -124,7 +124,7 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYQR.aspx?id=" + dt.Rows[i]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + HttpUtility.UrlEncode(pbmxid) + "&yscode=" + HttpUtility.UrlEncode(yscode) + "&ghhx=" + HttpUtility.UrlEncode(ghhx) + "&ksdm=" + HttpUtility.UrlEncode(ksdm)+"\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + dt.Rows[i]["cardtype"].ToString() + "]</font>" + dt.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + dt.Rows[i]["cardname"].ToString() + "</div></li>";
+                    InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"DLYYQR.aspx?id=" + dt.Rows[i]["id"].ToString() + "&openid=" + HttpUtility.UrlEncode(opid) + "&wid=" + wid + "&pbmxid=" + HttpUtility.UrlEncode(pbmxid) + "&yscode=" + HttpUtility.UrlEncode(yscode) + "&ghhx=" + HttpUtility.UrlEncode(ghhx) + "&ksdm=" + HttpUtility.UrlEncode(ksdm)+"\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(dt.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(dt.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dt.Rows[i]["cardname"].ToString()) + "</div></li>";
                 }
                 InfoList += "<li class=\"ui-border-t\" data-href=\"" + GetBindCardsUrl() + "\"><font color=\"#63B8FF\">[添加新的就诊卡]</font></li>";
             }

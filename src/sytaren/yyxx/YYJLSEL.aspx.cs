@@ -45,7 +45,7 @@ namespace SelraDex.Web.sytaren.yyxx
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
                     string infoList = this.InfoList;
-                    this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + UrlText(opid) + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + table.Rows[i]["cardtype"].ToString() + "]</font>" + table.Rows[i]["cardno"].ToString() + "</h4></div><div class=\"ui-list-action\">" + table.Rows[i]["cardname"].ToString() + "</div></li>";
+                    this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + UrlText(opid) + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(table.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(table.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(table.Rows[i]["cardname"].ToString()) + "</div></li>";
                 }
             }
             else
