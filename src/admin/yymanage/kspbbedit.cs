@@ -29,7 +29,7 @@ namespace SelraDex.Web.admin.yymanage
                     JscriptMsg("传输参数不正确！", "back", "Error");
                     return;
                 }
-                if (!new SelraDex.BLL.YY_KSPBB().Exists(id))
+                if (!new SelraDex.BLL.YY_KSPBB().Exists(id) || new SelraDex.BLL.YY_KSPBB().GetModel(id).wid != GetWeiXinCode().id)
                 {
                     JscriptMsg("排班信息不存在或已被删除！", "back", "Error");
                     return;
