@@ -268,6 +268,7 @@ namespace SelraDex.Web.admin.yymanage
         //生成近期日期排班批量生成预约单
         protected void btnAll_Click(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_haoyuanshezhi", MXEnums.ActionEnum.Add.ToString()); //检查权限
             int Suc_num = 0;//影响行数
             int Err_num = 0;
             SelraDex.Model.wx_userweixin info = GetWeiXinCode();
