@@ -138,7 +138,7 @@ namespace SelraDex.Web.admin.news
                     DataTable dt = DbHelperSQL.Query("select * from wx_news where id=" + strId).Tables[0];
                     if (dt.Rows.Count > 0)
                     {
-                        string str = "{\"title\":\"" + dt.Rows[0]["title"].ToString() + "\",\"description\":\"" + dt.Rows[0]["info"].ToString() + "\",\"url\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["url"].ToString() + "\",\"picurl\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["picurl"].ToString() + "\",\"picurl\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["picurl"].ToString() + "\"}";
+                        string str = "{\"title\":\"" + HttpUtility.JavaScriptStringEncode(dt.Rows[0]["title"].ToString()) + "\",\"description\":\"" + HttpUtility.JavaScriptStringEncode(dt.Rows[0]["info"].ToString()) + "\",\"url\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["url"].ToString() + "\",\"picurl\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["picurl"].ToString() + "\",\"picurl\":\"" + SelraDex.Common.MyCommFun.getWebSite() + dt.Rows[0]["picurl"].ToString() + "\"}";
                         for (int i = 0; i < ArrayOpenid.Length; i++)
                         {
                             if (Send(ArrayOpenid[i], str) != "")
