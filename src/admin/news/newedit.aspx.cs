@@ -270,6 +270,11 @@ namespace SelraDex.Web.admin.news
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
+            if (action != "Add")
+            {
+                string url = rcBll.GetModel(id).detailUrl;
+                hidartid.Value = url.Substring(url.IndexOf("aid=") + 4);
+            }
             //保存文章
             if (!DoAdd())
             {

@@ -229,6 +229,11 @@ namespace SelraDex.Web.admin.wxRule
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {   
+            if (action != "Add")
+            {
+                string url = rcBll.GetModel(id).detailUrl;
+                hidartid.Value = url.Substring(url.IndexOf("aid=") + 4);
+            }
             if (!DoAdd())
             {
                 JscriptMsg("保存过程中发生错误！", "", "Error");
