@@ -41,7 +41,7 @@ namespace SelraDex.Web.admin.wxRule
                 int rid = 0;
 
                 string condition = "";
-                string type = Request.QueryString["type"].ToString();
+                string type = Request.QueryString["type"] ?? "";
                 switch (type)
                 {
                     case "xpjs":
@@ -79,7 +79,7 @@ namespace SelraDex.Web.admin.wxRule
                 SelraDex.BLL.wx_requestRule bll = new SelraDex.BLL.wx_requestRule();
                 SelraDex.Model.wx_requestRule model = bll.GetModel(rid);
                 lblKeyWords.Text = SelraDex.Common.MyCommFun.SubStrAddSuffix(model.reqKeywords, 10, "...");
-                hlAddTuWen.NavigateUrl = "xinpinjieshao.aspx?rid=" + rid + "&action=" + SelraDex.Common.MXEnums.ActionEnum.Add + "&type=" + Request.QueryString["type"].ToString();
+                hlAddTuWen.NavigateUrl = "xinpinjieshao.aspx?rid=" + rid + "&action=" + SelraDex.Common.MXEnums.ActionEnum.Add + "&type=" + Request.QueryString["type"];
                 RptBind(Convert.ToInt32(rid), Convert.ToInt32(uid));
             }           
         }
@@ -141,7 +141,7 @@ namespace SelraDex.Web.admin.wxRule
                 }
             }
             AddAdminLog(SelraDex.Common.MXEnums.ActionEnum.Delete.ToString(), "删除图文回复信息" + count + "条，失败" + errorCount + "条");
-            JscriptMsg("删除成功" + count + "条，失败" + errorCount + "条！", "xinpinjieshao1.aspx?type=" + Request.QueryString["type"].ToString(), "Success");
+            JscriptMsg("删除成功" + count + "条，失败" + errorCount + "条！", "xinpinjieshao1.aspx?type=" + Request.QueryString["type"], "Success");
         }
         protected void rptList_ItemCommand(object source, RepeaterCommandEventArgs e)
         {            
@@ -172,7 +172,7 @@ namespace SelraDex.Web.admin.wxRule
             int rid = 0;
 
             string condition = "";
-            string type = Request.QueryString["type"].ToString();
+            string type = Request.QueryString["type"] ?? "";
             switch (type)
             {
                 case "xpjs":
@@ -211,7 +211,7 @@ namespace SelraDex.Web.admin.wxRule
 			{
 				HyperLink hlEdit = (HyperLink)e.Item.FindControl("hlEdit");
 				HiddenField hidId = (HiddenField)e.Item.FindControl("hidId");
-                hlEdit.NavigateUrl = "xinpinjieshao.aspx?rid=" + rid + "&id=" + hidId.Value + "&action=" + SelraDex.Common.MXEnums.ActionEnum.Edit + "&type=" + Request.QueryString["type"].ToString();
+                hlEdit.NavigateUrl = "xinpinjieshao.aspx?rid=" + rid + "&id=" + hidId.Value + "&action=" + SelraDex.Common.MXEnums.ActionEnum.Edit + "&type=" + Request.QueryString["type"];
 			}
 		}
 
@@ -265,8 +265,8 @@ namespace SelraDex.Web.admin.wxRule
                 Send(userDt.Rows[k]["wx_openid"].ToString(),newStr);
             }
 
-            AddAdminLog(SelraDex.Common.MXEnums.ActionEnum.Delete.ToString(), "发送消息" + count + "条，失败" + errorCount + "条");
-            JscriptMsg("发送成功" + count + "条，失败" + errorCount + "条！", "xinpinjieshao1.aspx?type=" + Request.QueryString["type"].ToString(), "Success");
+            AddAdminLog(SelraDex.Common.MXEnums.ActionEnum.Edit.ToString(), "发送消息" + count + "条，失败" + errorCount + "条");
+            JscriptMsg("发送成功" + count + "条，失败" + errorCount + "条！", "xinpinjieshao1.aspx?type=" + Request.QueryString["type"], "Success");
         }
 
         public string Send(string openid,string newStr)
