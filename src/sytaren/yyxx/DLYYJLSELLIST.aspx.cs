@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -83,8 +84,8 @@ namespace SelraDex.Web.sytaren.yyxx
 
         protected void GetAllCard(string opid)
         {
-            string strDep = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='"+SafeSql(id)+"'";
-            DataTable dtInfo = DbHelperSQL.Query(strDep).Tables[0];
+            string strDep = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='"+SafeSql(id)+"' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
+            DataTable dtInfo = DbHelperSQL.Query(strDep, new SqlParameter("@openid", opid ?? "")).Tables[0];
             if (dtInfo.Rows.Count > 0)
             {
                 string str = "select a.id,a.yyxxid,a.cardno,a.cardname,a.lxdh,a.yyshijian,a.openid,a.yystatus,a.yyxh,a.remark,a.confirmshijian,a.confirmperson ,\r\nb.id, b.ksid, (select ksmc from YY_KSGL where id=b.ksid) as ksmc, b.riqi, b.ysid,(select zjname from YY_Person WHERE id=b.ysid) as zjname,( select case zhicheng when '1' then '主任医师'  when '2' then '副主任医生'  when '3' then '普通医生' else '未知' end as 'zhicheng' from YY_Person where id=b.ysid) as 'zhicheng', ( select remark from YY_Person where id=b.ysid) as 'feiyong',b.shijian, b.bcmc,(select BANCINAME from YY_BANCI where BANCIID=b.bcmc) as banciname, b.hys,case b.remark when '' then '0' else b.remark end as 'remark',CAST(b.hys as int)-CAST(b.remark as int) as 'syhys', b.add_time, b.add_id\r\n\r\n from YY_YYJLB as a,YY_YYXXB as b where a.yyxxid=b.id and a.cardno='" + SafeSql(dtInfo.Rows[0]["cardno"].ToString().Trim()) + "'";
