@@ -145,6 +145,11 @@ namespace SelraDex.Web.admin.custommanage
             WeiXinCRMComm _component = new WeiXinCRMComm();
             string token_time = "";
             string Access_token2 = _component.getAccessToken(model.id, out token_time);
+            if (string.IsNullOrEmpty(Access_token2))
+            {
+                JscriptMsg(token_time, "", "Error");
+                return;
+            }
 
             List<string> openids = SelraDex.Common.MyCommFun.GetOpenIDs(Access_token2);
             yy_fsrylist.UpdateIsguanzhu();

@@ -114,6 +114,11 @@ namespace SelraDex.Web.admin.custommanage
             WeiXinCRMComm weixin = new WeiXinCRMComm();
             string msg = "";
             string sToken = weixin.getAccessToken(userweixin.id, out msg);
+            if (string.IsNullOrEmpty(sToken))
+            {
+                JscriptMsg(msg, "", "Error");
+                return;
+            }
             DataTable dt = responsebll.GetList("wid=" + userweixin.id + "and requestContent='subscribe'").Tables[0];
             for (int i = 0; i < dt.Rows.Count; i++)
             {
