@@ -65,7 +65,7 @@ namespace SelraDex.Web.weixin.Reports
         /// <param name="e"></param>
         protected void btnDone_Click(object sender, EventArgs e)
         {
-            Response.Redirect("Reports_Purchase.aspx?wid=" + wid + "&t1=" + DateDeal(startDate.Value) + "&t2=" + DateDeal(endDate.Value) + "&item=" + DropDownListItems.SelectedItem.Text);
+            Response.Redirect("Reports_Purchase.aspx?wid=" + wid + "&t1=" + DateDeal(startDate.Value) + "&t2=" + DateDeal(endDate.Value) + "&item=" + HttpUtility.UrlEncode(DropDownListItems.SelectedItem.Text));
         }
         /// <summary>
         /// 日期转换:将页面获取的日期转换为符合数据库查询的日期
@@ -75,6 +75,10 @@ namespace SelraDex.Web.weixin.Reports
         public string DateDeal(string Date)
         {
             string[] date = Date.Split('-');
+            if (date.Length < 3)
+            {
+                return Date;
+            }
             if (date[1].Length < 2)
             {
                 date[1] = "0" + date[1];
