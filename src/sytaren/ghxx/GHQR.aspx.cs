@@ -285,6 +285,7 @@ namespace SelraDex.Web.sytaren.ghxx
             Stream instream = response.GetResponseStream();
             StreamReader sr = new StreamReader(instream, Encoding.UTF8);
             string content = sr.ReadToEnd();
+            response.Close();
             return content;
         }
         #endregion

@@ -157,6 +157,7 @@ FROM    YY_UserDetail WHERE id=@id";
                 = response.GetResponseStream();
             var recieveStream = new StreamReader(stream1, Encoding.UTF8);
             string content = recieveStream.ReadToEnd();
+            response.Close();
             return content;
         }
 
