@@ -110,7 +110,12 @@ namespace SelraDex.Web.chengshifuwu
             }
             else
             {
-                if (Convert.ToInt32(money) > 1000)
+                if (Convert.ToInt32(money) <= 0)
+                {
+                    string warning = "WarningShow.aspx?Msg=缴费金额必须大于0!";
+                    Response.Redirect(warning);
+                }
+                else if (Convert.ToInt32(money) > 1000)
                 {
                     string warning = "WarningShow.aspx?Msg=单次缴费金额不能大于1000元!";
                     Response.Redirect(warning);

@@ -64,6 +64,11 @@ namespace SelraDex.Web.admin.custommanage
                 return;
             }
 
+            if (Convert.ToInt32(this.txtCZJE.Text.Trim()) <= 0)
+            {
+                JscriptMsg("交费金额必须大于0！", "back", "Error");
+                return;
+            }
             if (Convert.ToInt32(this.txtCZJE.Text.Trim()) > 1000)
             {
                 JscriptMsg("单次缴费金额不能大于1000元！", "back", "Error");
