@@ -192,6 +192,10 @@ namespace SelraDex.Web.admin.custommanage
                 SelraDex.Model.YY_SFLXSQ model = bll.GetModel(_id);
                 model.SFLEID =Convert.ToInt32( ddlSsks.SelectedValue.ToString());
                 model.USERID = Convert.ToInt32(ddlZhuanjia.SelectedValue.ToString());
+                if (model.USERID == 0)
+                {
+                    return false;
+                }
 
                 model.USERNAME = ddlZhuanjia.SelectedItem.Text;
 
