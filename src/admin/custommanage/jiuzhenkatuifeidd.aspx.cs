@@ -306,7 +306,7 @@ namespace SelraDex.Web.admin.custommanage
                             builder.Append("\"url\":\"\",");
                             builder.Append("\"topcolor\":\"#FF0000\",");
                             builder.Append("\"data\":{");
-                            builder.Append("\"first\":{\"value\":\"您好，" + this.txtHZXM.Text.Trim() + "您已退费成功。\\n就诊卡号：" + this.txtZYH.Text.Trim() + "\",\"color\":\"#173177\"},");
+                            builder.Append("\"first\":{\"value\":\"您好，" + this.txtHZXM.Text.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "您已退费成功。\\n就诊卡号：" + this.txtZYH.Text.Trim() + "\",\"color\":\"#173177\"},");
                             builder.Append("\"keyword1\":{\"value\":\"" + str4 + "\",\"color\":\"#173177\"},");
                             builder.Append("\"keyword2\":{\"value\":\"" + (num3 / 100M) + "元\",\"color\":\"#173177\"},");
                             builder.Append("\"keyword3\":{\"value\":\"" + DateTime.Now.ToString() + "\",\"color\":\"#173177\"},");

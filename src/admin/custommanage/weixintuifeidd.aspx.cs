@@ -187,7 +187,7 @@ namespace SelraDex.Web.admin.custommanage
                     datajson.Append("\"url\":\"\",");
                     datajson.Append("\"topcolor\":\"#FF0000\",");
                     datajson.Append("\"data\":{");
-                    datajson.Append("\"first\":{\"value\":\"您好，" + txtHZXM.Text.Trim() + "您已退费成功。\",\"color\":\"#173177\"},");
+                    datajson.Append("\"first\":{\"value\":\"您好，" + txtHZXM.Text.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "您已退费成功。\",\"color\":\"#173177\"},");
                     datajson.Append("\"keyword1\":{\"value\":\"" + tuikuanorderno + "\",\"color\":\"#173177\"},");
                     datajson.Append("\"keyword2\":{\"value\":\"" + irefundfee / 100 + "元\",\"color\":\"#173177\"},");
                     datajson.Append("\"keyword3\":{\"value\":\"" + DateTime.Now + "\",\"color\":\"#173177\"},");

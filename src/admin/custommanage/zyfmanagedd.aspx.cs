@@ -516,7 +516,7 @@ namespace SelraDex.Web.admin.custommanage
                                     post.Append("\"url\":\"\",");
                                     post.Append("\"topcolor\":\"#FF0000\",");
                                     post.Append("\"data\":{");
-                                    post.Append("\"first\":{\"value\":\"您好:" + bingrxingming + "您的住院预交金已退费成功。\\n住院号：" + zhuyuanhao + "\",\"color\":\"#173177\"},");
+                                    post.Append("\"first\":{\"value\":\"您好:" + bingrxingming.Replace("\\", "\\\\").Replace("\"", "\\\"") + "您的住院预交金已退费成功。\\n住院号：" + zhuyuanhao + "\",\"color\":\"#173177\"},");
                                     post.Append("\"keyword1\":{\"value\":\"" + tuifeidingdan + "\",\"color\":\"#173177\"},");
                                     post.Append("\"keyword2\":{\"value\":\"" + ((decimal)(sumtf / 100)).ToString() + "元\",\"color\":\"#173177\"},");
                                     post.Append("\"keyword3\":{\"value\":\"" + System.DateTime.Now.ToString() + "\",\"color\":\"#173177\"},");
