@@ -47,10 +47,10 @@ namespace SelraDex.Web.chengshifuwu
                 {
                     JsApiPay _JsApiPay = new JsApiPay(this);
                     _JsApiPay.openid = openid;
-                    _JsApiPay.total_fee = int.Parse(total_fee);
 
                     try
                     {
+                        _JsApiPay.total_fee = int.Parse(total_fee);
                         WxPayData unifiedOrderResult = _JsApiPay.GetUnifiedOrderResult(cardno, gfcus_name, wid, "2");
                         wxJsApiParam = _JsApiPay.GetJsApiParameters();
                         Log.Debug(this.GetType().ToString(), "wxJsApiParam : " + wxJsApiParam);
