@@ -6,7 +6,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// A19–A27: the back office answers questions, composes and sends news, keeps the keyword news, the hospital introduction and
+/// The back office answers questions, composes and sends news, keeps the keyword news, the hospital introduction and
 /// the notices, and shows the follow QR code, the map and the repair log; the patient reads what is sent.
 /// </summary>
 [Collection("site")]

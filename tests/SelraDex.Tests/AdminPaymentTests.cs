@@ -6,8 +6,8 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// Back office, as a signed-in administrator: followers (A1), counter payments by the customer's pay code (A2, A3),
-/// reconciliation (A8), fee categories and their grants (A9, A10). WeChat Pay answers unpaid (micropay USERPAYING);
+/// Back office, as a signed-in administrator: followers, counter payments by the customer's pay code,
+/// reconciliation, fee categories and their grants. WeChat Pay answers unpaid (micropay USERPAYING);
 /// a test pays or declines the order in the WeChat stand-in's orders.json while the counter page polls it.
 /// </summary>
 [Collection("site")]

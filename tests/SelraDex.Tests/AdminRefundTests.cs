@@ -4,7 +4,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// A4–A7: an administrator with a payment password refunds card top-ups, fee payments, driver physical-exam fees and
+/// An administrator with a payment password refunds card top-ups, fee payments, driver physical-exam fees and
 /// inpatient deposits through WeChat Pay. WeChat Pay answers unpaid; a test marks an order paid in the stand-in's orders.json.
 /// </summary>
 [Collection("site")]

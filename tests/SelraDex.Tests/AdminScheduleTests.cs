@@ -4,7 +4,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// Back office (A11–A18): sign-in and permissions, payment password, departments, shift types and shifts, department and
+/// Back office: sign-in and permissions, payment password, departments, shift types and shifts, department and
 /// expert weekly schedules, doctors' slot templates and the bookable slots made from them, front-desk check-in, HIS doctor link.
 /// </summary>
 [Collection("site")]

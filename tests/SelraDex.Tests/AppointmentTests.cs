@@ -5,7 +5,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// P1–P6, C1, C2: a patient in WeChat books with a doctor on the HIS schedule or on the site's own schedule, sees and cancels
+/// A patient in WeChat books with a doctor on the HIS schedule or on the site's own schedule, sees and cancels
 /// the bookings, registers for today, and books or cancels by card number and phone; on the sample patients and schedules of
 /// THIS4_HIS (doctors D001 王医生 and D003 陈医生, WeChat numbers 6-8 each day from today on).
 /// </summary>

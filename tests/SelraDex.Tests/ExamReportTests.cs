@@ -2,7 +2,7 @@ using Xunit;
 
 namespace SelraDex.Tests;
 
-/// <summary>P24: physical-exam reports of the patient's bound cards (SelTJBG → TJBGJL).</summary>
+/// <summary>Physical-exam reports of the patient's bound cards (SelTJBG → TJBGJL).</summary>
 [Collection("site")]
 public class ExamReportTests
 {

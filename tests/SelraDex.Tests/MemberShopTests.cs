@@ -4,7 +4,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// W1–W5, S1, S2: boss-report seats and reports, member-card pages, the micro-mall and the Weibo user info
+/// Boss-report seats and reports, member-card pages, the micro-mall and the Weibo user info
 /// (sample rows of stubs/SqlServer/SelraDex/59_sample_member_shop.sql; member o-sample-member, account 3).
 /// </summary>
 [Collection("site")]

@@ -4,8 +4,8 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// P7 registration, P8 card binding, P25/P26 health archive, P27/P28 questions and department phones, P29 departments and
-/// experts, P30 hospital address, P31 message pages: a patient in WeChat on the sample patients of THIS4_HIS.
+/// Registration, card binding, health archive, questions and department phones, departments and
+/// experts, hospital address, message pages: a patient in WeChat on the sample patients of THIS4_HIS.
 /// </summary>
 [Collection("site")]
 public class PatientAccountTests(Site site)

@@ -8,8 +8,8 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// P9 card top-up and X1 its booking on the pay notify, P10 inpatient deposit, P11 self-refund, P12 balance and history,
-/// P13 the disabled flows, I1 insurance payment and I2 the insurance platform's fee-list pull. WeChat Pay answers unpaid;
+/// Card top-up and its booking on the pay notify, inpatient deposit, self-refund, balance and history,
+/// the disabled flows, insurance payment and the insurance platform's fee-list pull. WeChat Pay answers unpaid;
 /// the tests pay an order in the WeChat stand-in's orders.json (format: stubs/WeiXin/Program.cs) and post the pay server's notify.
 /// </summary>
 [Collection("site")]

@@ -3,7 +3,7 @@ using Xunit;
 namespace SelraDex.Tests;
 
 /// <summary>
-/// P14–P23, C3, C4: the patient's lookups of prescriptions, payments, stays, fees, reports and the queue, from the card
+/// The patient's lookups of prescriptions, payments, stays, fees, reports and the queue, from the card
 /// selectors of sytaren/chaxun (and chengshifuwu's card + phone forms) through the lists to the details, on the sample patients.
 /// </summary>
 [Collection("site")]
