@@ -64,7 +64,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task HisBookingTakesTheNumberAndSendsTheMessage()
     {
-        string openid = "p2" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "his-book" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000001", "张三");
         var patient = site.Browser();
         string url = Yyxx + "YYKSSEAR.aspx?wid=3&openid=" + openid;
@@ -89,7 +89,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task HisBookingRefusesPastDaysSecondBookingsAndTakenNumbers()
     {
-        string openid = "p2r" + Guid.NewGuid().ToString("N")[..8], other = "p2o" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "his-refused" + Guid.NewGuid().ToString("N")[..8], other = "his-other" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000001", "张三"), otherCard = Bound(other, "10000003", "王五");
         var patient = site.Browser();
         string url = Yyxx + "YYKSSEAR.aspx?wid=3&openid=" + openid;
@@ -111,7 +111,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task HisBookingIsListedAndCancellingFreesTheNumber()
     {
-        string openid = "p3" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "his-list" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000004", "赵六");
         var patient = site.Browser();
         string book = Yyxx + "YYQR.aspx?wid=3&openid=" + openid + "&pbmxid=103&yscode=D001&ksdm=0101&ghhx=6&id=" + card;
@@ -120,7 +120,7 @@ public class AppointmentTests(Site site)
         string cards = await patient.GetStringAsync(Yyxx + "YYJLSEL.aspx?wid=3&openid=" + openid);
         var list = await Tap(patient, Yyxx, cards, "YYJLSELLIST.aspx?id=" + card);
         Assert.Contains("[内科|王医生]", list.Html);
-        string other = "p3o" + Guid.NewGuid().ToString("N")[..8];
+        string other = "his-stranger" + Guid.NewGuid().ToString("N")[..8];
         Bound(other, "10000003", "王五");
         Assert.DoesNotContain("[内科|王医生]", await patient.GetStringAsync(Yyxx + "YYJLSELLIST.aspx?id=" + card + "&openid=" + other + "&wid=3"));
         var detail = await Tap(patient, Yyxx, list.Html, "YYJLSELDetail.aspx?id=" + card + "&openid=" + openid + "&wid=3&pbmxid=103");
@@ -136,7 +136,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task SiteScheduleBookingCountsThePlace()
     {
-        string openid = "p4" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "site-book" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000001", "张三");
         var (dept, doctor, slot) = LocalSlot("本站内科", 2, Day(2, "yyyy-MM-dd"));
         var patient = site.Browser();
@@ -160,7 +160,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task SiteScheduleRefusesSecondBookingsAndFullShifts()
     {
-        string openid = "p4r" + Guid.NewGuid().ToString("N")[..8], other = "p4o" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "site-refused" + Guid.NewGuid().ToString("N")[..8], other = "site-rival" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000001", "张三"), otherCard = Bound(other, "10000003", "王五");
         var (dept, doctor, slot) = LocalSlot("本站外科", 1, Day(3, "yyyy-MM-dd"));
         var patient = site.Browser();
@@ -181,11 +181,11 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task SiteScheduleBookingIsListedAndCancellingGivesThePlaceBack()
     {
-        string openid = "p5" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "site-list" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000004", "赵六");
         var (dept, doctor, slot) = LocalSlot("本站儿科", 3, Day(0, "yyyy-MM-dd"));
         var patient = site.Browser();
-        foreach (var (who, id) in new[] { ("p5o" + openid, Bound("p5o" + openid, "10000003", "王五")), (openid, card) })
+        foreach (var (who, id) in new[] { ("site-other" + openid, Bound("site-other" + openid, "10000003", "王五")), (openid, card) })
         {
             string book = Yyxx + "DLYYQR.aspx?wid=3&openid=" + who + "&pbmxid=" + slot + "&yscode=" + doctor + "&ghhx=1&ksdm=" + dept + "&id=" + id;
             Assert.Contains("预约成功", await Site.Post(patient, book, await patient.GetStringAsync(book), new() { ["btnPost"] = "确认预约" }));
@@ -207,7 +207,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task SameDayRegistrationConfirmsTheQuoteAndQueuesThePatient()
     {
-        string openid = "p6" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "same-day" + Guid.NewGuid().ToString("N")[..8];
         long card = Bound(openid, "10000002", "李四");
         var patient = site.Browser();
         string depts = await patient.GetStringAsync(Ghxx + "GHKS.aspx?wid=3&openid=" + openid);
@@ -241,7 +241,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task CityServiceBooksByCardNumberAndPhone()
     {
-        string openid = "c1" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "city-book" + Guid.NewGuid().ToString("N")[..8];
         var patient = site.Browser();
         string doctors = await patient.GetStringAsync(City + "yslist.aspx?wid=3&openid=" + openid + "&kscode=0101&zxrq=" + Day(4));
         var numbers = await Tap(patient, City, doctors[doctors.IndexOf("<h4>")..doctors.IndexOf("</h4>")], "ysdetail.aspx?ysid=D001"); // the doctor's name
@@ -261,7 +261,7 @@ public class AppointmentTests(Site site)
     [Fact]
     public async Task CityServiceBookingIsListedAndCancelled()
     {
-        string openid = "c2" + Guid.NewGuid().ToString("N")[..8];
+        string openid = "city-list" + Guid.NewGuid().ToString("N")[..8];
         var patient = site.Browser();
         string book = City + "yyqr.aspx?id=10000004&openid=" + openid + "&wid=3&pbmxid=205&yscode=D003&ghhx=8&ksdm=0102";
         Assert.Contains("预约成功", await Site.Post(patient, book, await patient.GetStringAsync(book), new() { ["btnPost"] = "确认预约" }));

@@ -42,15 +42,15 @@ public class QueryTests
     [Fact]
     public async Task PendingPrescriptionsThroughTheDateForm()
     {
-        var patient = site.Patient("q-p14", ("就诊卡", "10000001", "张三"));
-        string form = await patient.GetStringAsync(Chaxun + "SearchData.aspx?openid=q-p14&cardno=10000001&wid=3&cardtype=1");
+        var patient = site.Patient("q-pending", ("就诊卡", "10000001", "张三"));
+        string form = await patient.GetStringAsync(Chaxun + "SearchData.aspx?openid=q-pending&cardno=10000001&wid=3&cardtype=1");
         Assert.Contains("value=\"张三\"", form);
-        string list = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-p14&cardno=10000001&wid=3&cardtype=1", form, new() { ["btnPost"] = "查询" });
+        string list = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-pending&cardno=10000001&wid=3&cardtype=1", form, new() { ["btnPost"] = "查询" });
         Assert.Contains("西药处方", list);
         Assert.Contains("<td>处方金额</td><td>37.50</td>", list);
 
         // the detail page asks WeChat for the openid (OAuth code)
-        string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZCFNewDetail.aspx") + "&code=q-p14");
+        string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZCFNewDetail.aspx") + "&code=q-pending");
         Assert.Contains("布洛芬缓释胶囊", detail);
         Assert.Contains("血常规", detail);
         Assert.Contains(">25.00<", detail);
@@ -59,8 +59,8 @@ public class QueryTests
     [Fact]
     public async Task PaymentRecordsAndTheirDateRange()
     {
-        var patient = site.Patient("q-p15", ("就诊卡", "10000001", "张三"));
-        string cards = await patient.GetStringAsync(Chaxun + "SelMZKF.aspx?wid=3&openid=q-p15");
+        var patient = site.Patient("q-payments", ("就诊卡", "10000001", "张三"));
+        string cards = await patient.GetStringAsync(Chaxun + "SelMZKF.aspx?wid=3&openid=q-payments");
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZJFJL.aspx"));
         Assert.Contains("<td>挂号</td><td>13.50</td><td>正常</td>", list);
         Assert.Contains("<td>收费</td><td>25.02</td><td>正常</td>", list);
@@ -70,7 +70,7 @@ public class QueryTests
         Assert.Contains("微信支付", detail);
 
         // yesterday's payments lie outside a range of today only
-        string today = await patient.GetStringAsync(Chaxun + $"MZJFJL.aspx?openid=q-p15&cardno=10000001&wid=3&StartDate={Today()}&endData={Today()}");
+        string today = await patient.GetStringAsync(Chaxun + $"MZJFJL.aspx?openid=q-payments&cardno=10000001&wid=3&StartDate={Today()}&endData={Today()}");
         Assert.Contains("没有查询到此病人的扣费记录！", today);
         Assert.DoesNotContain("S0001", today);
     }
@@ -78,8 +78,8 @@ public class QueryTests
     [Fact]
     public async Task PaidPrescriptionsAndTheirLines()
     {
-        var patient = site.Patient("q-p16", ("就诊卡", "10000001", "张三"));
-        string list = await patient.GetStringAsync(Chaxun + $"CFLSJLList.aspx?openid=q-p16&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}");
+        var patient = site.Patient("q-paid", ("就诊卡", "10000001", "张三"));
+        string list = await patient.GetStringAsync(Chaxun + $"CFLSJLList.aspx?openid=q-paid&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}");
         Assert.Contains("处方科室:<font color=\"#63B8FF\">内科</font>", list);
         string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "CFLSJLDetail.aspx"));
         Assert.Contains("阿莫西林胶囊", detail);
@@ -131,8 +131,8 @@ public class QueryTests
     [Fact]
     public async Task ExaminationReportsOnlyWhenPublished()
     {
-        var patient = site.Patient("q-p20", ("就诊卡", "10000001", "张三"));
-        string cards = await patient.GetStringAsync(Chaxun + "SelJCBG.aspx?wid=3&openid=q-p20");
+        var patient = site.Patient("q-exams", ("就诊卡", "10000001", "张三"));
+        string cards = await patient.GetStringAsync(Chaxun + "SelJCBG.aspx?wid=3&openid=q-exams");
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JJList.aspx"));
         Assert.Contains("彩超检查", list);
         Assert.DoesNotContain("5002", list);
@@ -144,8 +144,8 @@ public class QueryTests
     [Fact]
     public async Task LabReportsWithFlagsPendingResultsAndUnknownReport()
     {
-        var patient = site.Patient("q-p21", ("就诊卡", "10000001", "张三"));
-        string cards = await patient.GetStringAsync(Chaxun + "SelJYBG.aspx?wid=3&openid=q-p21");
+        var patient = site.Patient("q-labs", ("就诊卡", "10000001", "张三"));
+        string cards = await patient.GetStringAsync(Chaxun + "SelJYBG.aspx?wid=3&openid=q-labs");
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JYList.aspx"));
         Assert.Contains("血常规报告", list);
         Assert.DoesNotContain("6003", list);
@@ -153,24 +153,24 @@ public class QueryTests
         Assert.Contains("<td>白细胞计数</td><td><font color=\"#339ee2\">11.210^9/L↑</font></td>", report);
         Assert.Contains("9010^9/L↓", report);
 
-        Assert.Contains("暂未发布结果", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=6002&openid=q-p21&wid=3"));
-        Assert.Contains("没有查询到检查结果信息！", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=9999&openid=q-p21&wid=3"));
+        Assert.Contains("暂未发布结果", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=6002&openid=q-labs&wid=3"));
+        Assert.Contains("没有查询到检查结果信息！", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=9999&openid=q-labs&wid=3"));
     }
 
     [Fact]
     public async Task RecordCopyAndQueuePosition()
     {
-        var patient = site.Patient("q-p22", ("住院号", "ZY0001", "李四"), ("就诊卡", "10000003", "王五"), ("就诊卡", "10000001", "张三"));
-        Assert.Contains("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-p22&cardno=ZY0001&wid=3&cardtype=9"));
-        Assert.Contains("<p>不可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-p22&cardno=ZY9999&wid=3&cardtype=9"));
+        var patient = site.Patient("q-copy", ("住院号", "ZY0001", "李四"), ("就诊卡", "10000003", "王五"), ("就诊卡", "10000001", "张三"));
+        Assert.Contains("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY0001&wid=3&cardtype=9"));
+        Assert.Contains("<p>不可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY9999&wid=3&cardtype=9"));
 
-        string cards = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-p22&cardtype=10");
-        string queue = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000003"));
+        string cards = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-copy&cardtype=10");
+        string queue = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-copy&cardno=10000003"));
         Assert.Contains("<td>就诊顺序号</td><td><font color=\"#339ee2\">2</font>", queue);
         Assert.Contains("<td>当前时刻排在前面的人数</td><td><font color=\"#339ee2\">1</font>", queue);
         Assert.Contains("<td>预计就诊时间</td><td><font color=\"#339ee2\">10</font>", queue);
         // 张三 has no registration today
-        Assert.Contains("没有查询到未就诊的记录！", await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-p22&cardno=10000001")));
+        Assert.Contains("没有查询到未就诊的记录！", await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-copy&cardno=10000001")));
     }
 
     [Fact]

@@ -1,4 +1,4 @@
--- 退费页面的样例流水（A4–A7）：张三 就诊卡微信充值 100 元、李四 住院预交金微信交 300 元（HIS 里有对应的 微信收金额 行，memo2 为本行 id）、
+-- 退费页面的样例流水：张三 就诊卡微信充值 100 元、李四 住院预交金微信交 300 元（HIS 里有对应的 微信收金额 行，memo2 为本行 id）、
 -- 王五 微信缴费 20 元、驾驶人体检交费 80 元（今天）。微信支付替身里没有这些订单，所以用它们退费会失败（并回滚 HIS）。
 SET IDENTITY_INSERT YY_JZKCZ ON;
 INSERT INTO YY_JZKCZ (id, tradeno, cardno, cardname, totalje, flag, remark, createdate, issender, czyh, czxm, sfxmlx) VALUES
