@@ -143,11 +143,11 @@ namespace SelraDex.Web.admin.custommanage
         {
             Model.wx_userweixin model = base.GetWeiXinCode();
             WeiXinCRMComm _component = new WeiXinCRMComm();
-            string token_time = "";
-            string Access_token2 = _component.getAccessToken(model.id, out token_time);
+            string error = "";
+            string Access_token2 = _component.getAccessToken(model.id, out error);
             if (string.IsNullOrEmpty(Access_token2))
             {
-                JscriptMsg(token_time, "", "Error");
+                JscriptMsg(error, "", "Error");
                 return;
             }
 

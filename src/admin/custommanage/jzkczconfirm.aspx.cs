@@ -236,8 +236,8 @@ namespace SelraDex.Web.admin.custommanage
                                  string message = "1";
                                  string exception = "";
                                  WeiXinCRMComm wc = new WeiXinCRMComm();
-                                 string xiaoxilx = string.Empty;
-                                 string access_token = wc.getAccessToken(_wx_userweixin.id, out xiaoxilx);
+                                 string error = string.Empty;
+                                 string access_token = wc.getAccessToken(_wx_userweixin.id, out error);
                                  StringBuilder sb = new StringBuilder();
                                      if (hidpaytype.Value.ToString() == "7")
                                      {
@@ -434,8 +434,8 @@ namespace SelraDex.Web.admin.custommanage
                                          string message = "1";
                                          string exception = "";
                                          WeiXinCRMComm wc = new WeiXinCRMComm();
-                                         string xiaoxilx = string.Empty;
-                                         string access_token = wc.getAccessToken(_wx_userweixin.id, out xiaoxilx);
+                                         string error = string.Empty;
+                                         string access_token = wc.getAccessToken(_wx_userweixin.id, out error);
                                          StringBuilder sb = new StringBuilder();
 
                                          if (hidpaytype.Value.ToString() == "7")
@@ -493,8 +493,8 @@ namespace SelraDex.Web.admin.custommanage
                                      string message = "1";
                                      string exception = "";
                                      WeiXinCRMComm wc = new WeiXinCRMComm();
-                                     string xiaoxilx = string.Empty;
-                                     string access_token = wc.getAccessToken(_wx_userweixin.id, out xiaoxilx);
+                                     string error = string.Empty;
+                                     string access_token = wc.getAccessToken(_wx_userweixin.id, out error);
                                      StringBuilder sb = new StringBuilder();
                                      if (hidpaytype.Value.ToString() == "7")
                                      {

@@ -507,8 +507,8 @@ namespace SelraDex.Web.admin.custommanage
                                 {
                                     //发送模板消息
                                     var comm = new WeiXinCRMComm();
-                                    string expiresIn = "";
-                                    string access_token = comm.getAccessToken(3, out expiresIn);
+                                    string error = "";
+                                    string access_token = comm.getAccessToken(3, out error);
 
                                     StringBuilder post = new StringBuilder();
                                     post.Append("{\"touser\":\"" + dt_getopenid.Rows[i]["openid"].ToString() + "\",");

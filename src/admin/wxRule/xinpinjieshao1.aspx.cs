@@ -276,9 +276,9 @@ namespace SelraDex.Web.admin.wxRule
             string wxcontent = "{\"touser\":\"" + openid + "\",\"msgtype\":\"news\",\"news\":{\"articles\": [" + newStr + "]}}";
 
             SelraDex.WeiXinComm.WeiXinCRMComm weixin1 = new SelraDex.WeiXinComm.WeiXinCRMComm();
-            string tokencontent;
+            string error;
             
-            string accesstoken1 = weixin1.getAccessToken(modelw.id, out tokencontent);
+            string accesstoken1 = weixin1.getAccessToken(modelw.id, out error);
             string returnText = SelraDex.Common.MyCommFun.SendMsg(accesstoken1, wxcontent);
 
             return returnText;

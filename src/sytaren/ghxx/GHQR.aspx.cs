@@ -218,8 +218,8 @@ namespace SelraDex.Web.sytaren.ghxx
 
                         string returnStr = "";
                         WeiXinCRMComm infoCRM = new WeiXinCRMComm();
-                        string mm = "";
-                        string access_token = infoCRM.getAccessToken(3, out mm);
+                        string error = "";
+                        string access_token = infoCRM.getAccessToken(3, out error);
 
                         StringBuilder sbMessage = new StringBuilder();
                         sbMessage.Append("{\"touser\":\"" + hidopenid.Value.ToString() + "\",");

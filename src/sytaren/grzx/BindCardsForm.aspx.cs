@@ -235,8 +235,8 @@ namespace SelraDex.Web.sytaren.grzx
                             if (blluserdetail.Update(userdetail))
                             {
                                 WeiXinCRMComm cmm = new WeiXinCRMComm();
-                                string secret;
-                                string access_token = cmm.getAccessToken(wid, out secret);
+                                string error;
+                                string access_token = cmm.getAccessToken(wid, out error);
                                 StringBuilder data = new StringBuilder();
                                 data.Append("{\"touser\":\"" + openid + "\",");
                                 data.Append("\"template_id\":\"YOUR_TEMPLATE_ID\",");
@@ -264,8 +264,8 @@ namespace SelraDex.Web.sytaren.grzx
                             {
 
                                 WeiXinCRMComm cmm = new WeiXinCRMComm();
-                                string secret;
-                                string access_token = cmm.getAccessToken(wid, out secret);
+                                string error;
+                                string access_token = cmm.getAccessToken(wid, out error);
                                 StringBuilder data = new StringBuilder();
                                 data.Append("{\"touser\":\"" + openid + "\",");
                                 data.Append("\"template_id\":\"YOUR_TEMPLATE_ID\",");

@@ -56,8 +56,8 @@ namespace SelraDex.Web.sytaren.yyxx
                 string str2 = "update GH_YY_PBZBMX_HX set jlzt = 0 where pbmxid = '" + SqlText(this.pbmxid) + "'  and ghhx = '" + SqlText(this.ghhx) + "'  AND jlzt=1 ";
                 if (DbHelperSQL.ExecuteSqlHIS(str2, this.wid) > 0)
                 {
-                    string tel = "";
-                    string accessToken = new WeiXinCRMComm().getAccessToken(this.wid, out tel);
+                    string error = "";
+                    string accessToken = new WeiXinCRMComm().getAccessToken(this.wid, out error);
                     StringBuilder builder = new StringBuilder();
                     builder.Append("{\"touser\":\"" + this.openid + "\",");
                     builder.Append("\"template_id\":\"YOUR_TEMPLATE_ID\",");
