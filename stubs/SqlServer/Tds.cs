@@ -6,7 +6,7 @@ using System.Numerics;
 using System.Text;
 
 /// <summary>Little-endian writer for the token stream.</summary>
-sealed class W
+sealed class TdsWriter
 {
     public readonly MemoryStream S = new();
     public int LastDone = -1;   // position of the last DONE* status word
@@ -20,7 +20,7 @@ sealed class W
     public int Pos => (int)S.Position;
 }
 
-sealed class R(byte[] b)
+sealed class TdsReader(byte[] b)
 {
     public readonly byte[] B = b; public int P;
     public bool End => P >= B.Length;
@@ -38,7 +38,7 @@ sealed class Session(TcpClient client) : ISink
     // SQL_Latin1_General_CP1_CI_AS: LCID 0x0409 + flags 0x00D0 (ignore case/kana/width), version 0, SortId 52
     public static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
     const int DONE_MORE = 0x01, DONE_ERROR = 0x02, DONE_COUNT = 0x10, DONE_ATTN = 0x20;
-    NetworkStream ns; Engine db; W w;
+    NetworkStream ns; Engine db; TdsWriter w;
     int packetSize = 4096, doneToken = 0xFD;
     long txDescriptor, nextTx = 1;
 
@@ -70,7 +70,7 @@ sealed class Session(TcpClient client) : ISink
         }
     }
 
-    void Send(W w)
+    void Send(TdsWriter w)
     {
         var d = w.S.ToArray(); int max = packetSize - 8, off = 0; byte pid = 1;
         do
@@ -86,7 +86,7 @@ sealed class Session(TcpClient client) : ISink
     {
         if (type == 0x12) { PreLogin(); return; }
         if (type == 0x10) { Login(d); return; }
-        w = new W(); doneToken = 0xFD; db.NewRequest();
+        w = new TdsWriter(); doneToken = 0xFD; db.NewRequest();
         try
         {
             if ((status & 0x18) != 0) db.Reset((status & 0x08) == 0);   // a pooled connection is being reused
@@ -113,7 +113,7 @@ sealed class Session(TcpClient client) : ISink
     void PreLogin()
     {   // VERSION (UL_VERSION BE + US_SUBBUILD), ENCRYPTION=2 (NOT_SUP), INSTOPT=0, MARS=0
         var opts = new (int tok, byte[] v)[] { (0, new byte[] { 16, 0, 0x10, 0, 0, 0 }), (1, new byte[] { 2 }), (2, new byte[] { 0 }), (4, new byte[] { 0 }) };
-        var r = new W(); int o = opts.Length * 5 + 1;
+        var r = new TdsWriter(); int o = opts.Length * 5 + 1;
         foreach (var (tok, v) in opts) { r.U8(tok); r.U8(o >> 8); r.U8(o); r.U8(0); r.U8(v.Length); o += v.Length; }
         r.U8(0xFF); foreach (var (_, v) in opts) r.Bytes(v);
         Send(r);
@@ -121,14 +121,14 @@ sealed class Session(TcpClient client) : ISink
 
     void Login(byte[] d)
     {
-        var r = new R(d);
+        var r = new TdsReader(d);
         r.P = 8; uint psize = r.U32();
         r.P = 36;
         string S() { int o = r.U16(), n = r.U16(); return Encoding.Unicode.GetString(d, o, n * 2); }
         S(); S(); r.P += 4; S(); S(); r.P += 4; S(); S();   // host, user, password, app, server, extension, library, language
         string dbName = S();
         if (dbName == "") dbName = "master";
-        w = new W();
+        w = new TdsWriter();
         try
         {
             var (path, catalog) = Program.Ensure(dbName);
@@ -144,7 +144,7 @@ sealed class Session(TcpClient client) : ISink
         EnvChange(1, BV(dbName), BV("master"));
         EnvChange(7, [5, .. Collation], [0]);   // without the collation the client fails on its first NVARCHAR parameter
         EnvChange(2, BV("us_english"), BV(""));
-        var ack = new W();
+        var ack = new TdsWriter();
         ack.U8(1); ack.Bytes([0x74, 0x00, 0x00, 0x04]); ack.BVar("Microsoft SQL Server"); ack.Bytes([16, 0, 0x10, 0x00]);
         w.U8(0xAD); w.U16(ack.Pos); w.Bytes(ack.S.ToArray());
         EnvChange(4, BV(psize.ToString()), BV("4096"));
@@ -158,14 +158,14 @@ sealed class Session(TcpClient client) : ISink
     void Done(int tok, int status, int curCmd, long count) { w.U8(tok); w.LastDone = w.Pos; w.U16(status); w.U16(curCmd); w.U64(count); }
     void Error(int number, string msg)
     {
-        var b = new W(); b.U32(number); b.U8(1); b.U8(16); b.USVar(msg); b.BVar("localhost"); b.BVar(""); b.U32(1);
+        var b = new TdsWriter(); b.U32(number); b.U8(1); b.U8(16); b.USVar(msg); b.BVar("localhost"); b.BVar(""); b.U32(1);
         w.U8(0xAA); w.U16(b.Pos); w.Bytes(b.S.ToArray());
     }
 
     // ISink: what the engine produces goes straight into the reply
     public void Result(List<OutCol> cols, List<object[]> rows)
     {
-        var r = new W();
+        var r = new TdsWriter();
         var cs = cols.Select((c, i) => Col.From(c, rows, i)).ToArray();
         r.U8(0x81); r.U16(cs.Length);                                         // COLMETADATA
         foreach (var c in cs) { r.U32(0); r.U16(0x0009); c.WriteTypeInfo(r); r.BVar(c.Name); }   // UserType, Flags: nullable, updateable unknown
@@ -177,11 +177,11 @@ sealed class Session(TcpClient client) : ISink
     public void Count(int curCmd, long rows) => Done(doneToken, DONE_MORE | (db.NoCount ? 0 : DONE_COUNT), curCmd, rows);
 
     // SQLBatch and RPC payloads start with ALL_HEADERS (total length incl. itself)
-    static void SkipAllHeaders(R r) => r.P += (int)BinaryPrimitives.ReadUInt32LittleEndian(r.B.AsSpan(r.P));
+    static void SkipAllHeaders(TdsReader r) => r.P += (int)BinaryPrimitives.ReadUInt32LittleEndian(r.B.AsSpan(r.P));
 
     void Batch(byte[] d)
     {
-        var r = new R(d); SkipAllHeaders(r);
+        var r = new TdsReader(d); SkipAllHeaders(r);
         string sql = Encoding.Unicode.GetString(d, r.P, d.Length - r.P);
         if (Program.Verbose) Console.WriteLine("batch: " + sql);
         db.Run(sql);
@@ -189,7 +189,7 @@ sealed class Session(TcpClient client) : ISink
 
     void Rpc(byte[] d)
     {
-        var r = new R(d); SkipAllHeaders(r);
+        var r = new TdsReader(d); SkipAllHeaders(r);
         while (!r.End)
         {
             int nl = r.U16();
@@ -217,7 +217,7 @@ sealed class Session(TcpClient client) : ISink
     // Transaction manager request: begin 5, commit 7, rollback 8; answered with ENVCHANGE 8/9/10 carrying an 8-byte descriptor.
     void TransactionManager(byte[] d)
     {
-        var r = new R(d); SkipAllHeaders(r);
+        var r = new TdsReader(d); SkipAllHeaders(r);
         int req = r.U16();
         var desc = new byte[9]; desc[0] = 8;
         switch (req)
@@ -233,7 +233,7 @@ sealed class Session(TcpClient client) : ISink
 
     // ---- RPC parameter values: TYPE_INFO followed by the value ----
     static readonly DateTime Epoch1900 = new(1900, 1, 1);
-    static object ReadValue(R r)
+    static object ReadValue(TdsReader r)
     {
         int t = r.U8();
         switch (t)
@@ -294,7 +294,7 @@ sealed class Session(TcpClient client) : ISink
         }
     }
 
-    static byte[] ReadPlp(R r)
+    static byte[] ReadPlp(TdsReader r)
     {
         ulong total = r.U64(); if (total == ulong.MaxValue) return null;
         var ms = new MemoryStream();
@@ -348,7 +348,7 @@ sealed class Col
 
     void Set(int t, int l, int p = 0, int s = 0) { type = t; len = l; prec = p; scale = s; }
 
-    public void WriteTypeInfo(W w)
+    public void WriteTypeInfo(TdsWriter w)
     {
         w.U8(type);
         switch (type)
@@ -360,7 +360,7 @@ sealed class Col
         }
     }
 
-    public void WriteValue(W w, object v)
+    public void WriteValue(TdsWriter w, object v)
     {
         if (v == null && type is 0x26 or 0x68 or 0x6D or 0x6A or 0x6F) { w.U8(0); return; }
         switch (type)
