@@ -232,7 +232,6 @@ sealed class Session(TcpClient client) : ISink
     }
 
     // ---- RPC parameter values: TYPE_INFO followed by the value ----
-    static readonly DateTime Epoch1900 = new(1900, 1, 1);
     static object ReadValue(TdsReader r)
     {
         int t = r.U8();
@@ -248,8 +247,8 @@ sealed class Session(TcpClient client) : ISink
                         0x68 => b[0] != 0,
                         0x6D => n == 4 ? BitConverter.ToSingle(b) : BitConverter.ToDouble(b),
                         0x6E => n == 4 ? BitConverter.ToInt32(b) / 10000m : ((long)BitConverter.ToInt32(b) << 32 | BitConverter.ToUInt32(b, 4)) / 10000m,
-                        0x6F => n == 4 ? Epoch1900.AddDays(BitConverter.ToUInt16(b)).AddMinutes(BitConverter.ToUInt16(b, 2))
-                                       : Epoch1900.AddDays(BitConverter.ToInt32(b)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) * 10 / 3.0)),
+                        0x6F => n == 4 ? Val.Epoch1900.AddDays(BitConverter.ToUInt16(b)).AddMinutes(BitConverter.ToUInt16(b, 2))
+                                       : Val.Epoch1900.AddDays(BitConverter.ToInt32(b)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) * 10 / 3.0)),
                         _ => new Guid(b),
                     };
                 }
@@ -378,7 +377,7 @@ sealed class Col
             case 0x6F:
                 {
                     var t = Val.ToDate(v);
-                    long ticks300 = (long)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3); int days = (t.Date - new DateTime(1900, 1, 1)).Days;
+                    long ticks300 = (long)Math.Round(t.TimeOfDay.TotalMilliseconds * 0.3); int days = (t.Date - Val.Epoch1900).Days;
                     if (ticks300 >= 300L * 86400) { ticks300 = 0; days++; }
                     w.U8(8); w.U32(days); w.U32(ticks300); break;
                 }

@@ -98,6 +98,7 @@ sealed record TType(string B, int Len = 0, int P = 0, int S = 0)
 static class Val
 {
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+    public static readonly DateTime Epoch1900 = new(1900, 1, 1);
     public const string DateFmt = "yyyy-MM-dd HH:mm:ss.fff";   // how datetime values are stored in SQLite
     static readonly string[] DateFormats = { DateFmt, "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd HH:mm", "yyyy-MM-dd", "yyyyMMdd", "yyyyMMdd HH:mm:ss", "yyyyMMddHH:mm:ss",
         "yyyy-MM-ddTHH:mm:ss", "yyyy-MM-ddTHH:mm:ss.fff", "yyyy/M/d H:mm:ss", "yyyy/M/d H:mm", "yyyy/M/d", "M/d/yyyy h:mm:ss tt", "M/d/yyyy H:mm:ss", "M/d/yyyy", "yyyy-M-d H:mm:ss", "yyyy-M-d", "yyyy.M.d" };
@@ -108,10 +109,10 @@ static class Val
     public static bool TryDate(object v, out DateTime d)
     {
         d = default;
-        if (v is long or double) { d = new DateTime(1900, 1, 1).AddDays(Convert.ToDouble(v, Inv)); return true; }
+        if (v is long or double) { d = Epoch1900.AddDays(Convert.ToDouble(v, Inv)); return true; }
         if (v is not string s) return false;
         s = s.Trim();
-        if (s == "") { d = new DateTime(1900, 1, 1); return true; }
+        if (s == "") { d = Epoch1900; return true; }
         return DateTime.TryParseExact(s, DateFormats, Inv, DateTimeStyles.AllowWhiteSpaces, out d) || DateTime.TryParse(s, Inv, DateTimeStyles.AllowWhiteSpaces, out d);
     }
 
@@ -173,7 +174,7 @@ static class Val
             {
                 case "int": case "bigint": case "smallint": case "tinyint":
                     {
-                        if (v is string s && LooksDate(s)) v = (ToDate(s) - new DateTime(1900, 1, 1)).TotalDays;
+                        if (v is string s && LooksDate(s)) v = (ToDate(s) - Epoch1900).TotalDays;
                         var n = ToNum(v, t.B);
                         return n is double d ? (long)Math.Truncate(d) : n;
                     }
