@@ -50,7 +50,7 @@ namespace SelraDex.Web.admin.manager
                 }
                 else
                 {
-                    HttpContext.Current.Session["dt_session_admin_info"] = null; //清空admin
+                    HttpContext.Current.Session[SessionAdmin] = null; //清空admin
                     JscriptMsg("支付密码设置成功！", "manager_zfpwd.aspx", "Success");
                 }
             

@@ -53,7 +53,7 @@ namespace SelraDex.Web.admin.news
                 SelraDex.BLL.manager bll = new SelraDex.BLL.manager();
                 SelraDex.Model.manager model = bll.GetModel(user_name, pwd, true);
 
-                Session["dt_session_admin_info"] = model;
+                Session[UI.ManagePage.SessionAdmin] = model;
                 Session.Timeout = 45;
 
                 //检查是否开启登陆记录
