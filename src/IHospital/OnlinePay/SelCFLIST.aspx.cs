@@ -272,11 +272,10 @@ namespace SelraDex.Web.IHospital.OnlinePay
                     }
 
                     string url = "https://ybjxcx.lyybj.linyi.gov.cn/test/mmc/hsa-mms-ui/#/pay-loading?openid=" + hidopenid.Value.ToString() + "&medOrgOrd=" + dt.Rows[i]["cfxh"].ToString() + "&orgCodg=YOUR_ORG_CODE&appId=YOUR_ORG_APP_ID";
-                    IHospital.OnlinePay.MZCFLIST mzCFlist = this;
                     url = System.Web.HttpUtility.UrlEncode(url, System.Text.Encoding.UTF8);
                     string mzurl = "https://mitest.wecity.qq.com/openAuth/info?authType=2&isDepart=2&appid=YOUR_WX_APPID&cityCode=371300&channel=YOUR_CHANNEL&orgChnlCrtfCodg=YOUR_ORG_CHANNEL_CERT_CODE&orgCodg=YOUR_ORG_CODE&bizType=04107&orgAppId=YOUR_ORG_APP_ID&redirectUrl=" + url;
                     this.InfoList = this.InfoList + "<table class=\"ui-table ui-border-tb\"><thead><tr><th colspan=\"2\"><h2 class=\"title ui-border-b\">" + dt.Rows[i]["kfks"].ToString() + " </h2></th> </tr></thead>";
-                    mzCFlist.InfoList = string.Concat(new object[] { this.InfoList, "<tbody><tr><th>就诊医生</th><th>", dt.Rows[i]["kfys"].ToString(), "</th></tr><tr><td>开单时间</td><td>", dt.Rows[i]["lrrq"].ToString(), "</td></tr><tr><td>费用总金额</td><td>", dt.Rows[i]["cfje"].ToString(), "元</td> </tr><tr> <td colspan=\"2\" align=\"center\" ><a   href=\"", mzurl, "\"><font color=\"red\">去结算 </font></a></td></tr></tbody></table>" });
+                    this.InfoList += "<tbody><tr><th>就诊医生</th><th>" + dt.Rows[i]["kfys"].ToString() + "</th></tr><tr><td>开单时间</td><td>" + dt.Rows[i]["lrrq"].ToString() + "</td></tr><tr><td>费用总金额</td><td>" + dt.Rows[i]["cfje"].ToString() + "元</td> </tr><tr> <td colspan=\"2\" align=\"center\" ><a   href=\"" + mzurl + "\"><font color=\"red\">去结算 </font></a></td></tr></tbody></table>";
                 }
             }
             else

@@ -51,10 +51,9 @@ namespace SelraDex.Web.sytaren.jkda
                     hidopenid.Value = openid;
                     hidwid.Value = wid;
                    
-                        ArchRegister page = this;
-                        page.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + ScriptQueryValue(hidopenid.Value.ToString()) + "&wid=" + ScriptQueryValue(hidwid.Value.ToString()) + "'\">免费咨询</span></li>";
+                        BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + ScriptQueryValue(hidopenid.Value.ToString()) + "&wid=" + ScriptQueryValue(hidwid.Value.ToString()) + "'\">免费咨询</span></li>";
                         BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + QueryValue(hidwid.Value.ToString()) + "\">立即通话</a></li>";
-                        page.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + QueryValue(wid) + "&openid=" + QueryValue(openid) + "\">手机预约</a></li>";
+                        BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + QueryValue(wid) + "&openid=" + QueryValue(openid) + "\">手机预约</a></li>";
                         BottomMenu += "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
             }

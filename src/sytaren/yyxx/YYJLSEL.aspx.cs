@@ -44,8 +44,7 @@ namespace SelraDex.Web.sytaren.yyxx
             {
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string infoList = this.InfoList;
-                    this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + UrlText(opid) + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(table.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(table.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(table.Rows[i]["cardname"].ToString()) + "</div></li>";
+                    this.InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELLIST.aspx?id=" + table.Rows[i]["id"].ToString() + "&openid=" + UrlText(opid) + "&wid=" + this.wid + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + HttpUtility.HtmlEncode(table.Rows[i]["cardtype"].ToString()) + "]</font>" + HttpUtility.HtmlEncode(table.Rows[i]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(table.Rows[i]["cardname"].ToString()) + "</div></li>";
                 }
             }
             else
@@ -82,18 +81,9 @@ namespace SelraDex.Web.sytaren.yyxx
                     {
                         this.GetAllCard(this.openid);
                     }
-                    YYJLSEL yyjlsel = this;
-                    object bottomMenu = this.BottomMenu;
-                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", UrlText(this.openid), "&wid=", this.wid, "'\">免费咨询</span></li>" };
-                    yyjlsel.BottomMenu = string.Concat(objArray1);
-                    YYJLSEL yyjlsel2 = this;
-                    bottomMenu = yyjlsel2.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=", this.wid, "\">立即通话</a></li>" };
-                    yyjlsel2.BottomMenu = string.Concat(objArray1);
-                    YYJLSEL yyjlsel3 = this;
-                    bottomMenu = yyjlsel3.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", UrlText(this.openid), "\">手机预约</a></li>" };
-                    yyjlsel3.BottomMenu = string.Concat(objArray1);
+                    this.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + UrlText(this.openid) + "&wid=" + this.wid + "'\">免费咨询</span></li>";
+                    this.BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + this.wid + "\">立即通话</a></li>";
+                    this.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + this.wid + "&openid=" + UrlText(this.openid) + "\">手机预约</a></li>";
                     this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
             }

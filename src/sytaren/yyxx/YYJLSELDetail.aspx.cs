@@ -136,18 +136,9 @@ namespace SelraDex.Web.sytaren.yyxx
             this.GetYYInfo();
             if (!this.IsPostBack)
             {
-                YYJLSELDetail yyjlseldetail = this;
-                object bottomMenu = this.BottomMenu;
-                object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", UrlPart(this.openid), "&wid=", this.wid, "'\">免费咨询</span></li>" };
-                yyjlseldetail.BottomMenu = string.Concat(objArray1);
-                YYJLSELDetail yyjlseldetail2 = this;
-                bottomMenu = yyjlseldetail2.BottomMenu;
-                objArray1 = new object[] { bottomMenu, "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=", this.wid, "\">立即通话</a></li>" };
-                yyjlseldetail2.BottomMenu = string.Concat(objArray1);
-                YYJLSELDetail yyjlseldetail3 = this;
-                bottomMenu = yyjlseldetail3.BottomMenu;
-                objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", UrlPart(this.openid), "\">手机预约</a></li>" };
-                yyjlseldetail3.BottomMenu = string.Concat(objArray1);
+                this.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + UrlPart(this.openid) + "&wid=" + this.wid + "'\">免费咨询</span></li>";
+                this.BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + this.wid + "\">立即通话</a></li>";
+                this.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + this.wid + "&openid=" + UrlPart(this.openid) + "\">手机预约</a></li>";
                 this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
             }
         }

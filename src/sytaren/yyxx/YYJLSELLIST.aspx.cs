@@ -53,13 +53,11 @@ namespace SelraDex.Web.sytaren.yyxx
                         {
                             if (table3.Rows[i]["jlzt"].ToString() == "0")
                             {
-                                string infoList = this.InfoList;
-                                this.InfoList = infoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELDetail.aspx?id=" + table.Rows[0]["id"].ToString() + "&openid=" + opid + "&wid=" + this.wid + "&pbmxid=" + table3.Rows[i]["zjxh"].ToString() + "&yscode=" + table3.Rows[i]["ysdm"].ToString() + "&ghhx=" + table3.Rows[i]["yyhx"].ToString() + "&ksdm=" + table3.Rows[i]["ksdm"].ToString() + "&xh=" + table3.Rows[i]["yyxh"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + table3.Rows[i]["ksmc"].ToString() + "|" + table3.Rows[i]["ysmc"].ToString() + "]</font>" + table3.Rows[i]["ghrq"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
+                                this.InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"YYJLSELDetail.aspx?id=" + table.Rows[0]["id"].ToString() + "&openid=" + opid + "&wid=" + this.wid + "&pbmxid=" + table3.Rows[i]["zjxh"].ToString() + "&yscode=" + table3.Rows[i]["ysdm"].ToString() + "&ghhx=" + table3.Rows[i]["yyhx"].ToString() + "&ksdm=" + table3.Rows[i]["ksdm"].ToString() + "&xh=" + table3.Rows[i]["yyxh"].ToString() + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + table3.Rows[i]["ksmc"].ToString() + "|" + table3.Rows[i]["ysmc"].ToString() + "]</font>" + table3.Rows[i]["ghrq"].ToString() + "</h4></div><div class=\"ui-list-action\">有效</div></li>";
                             }
                             else
                             {
-                                string str6 = this.InfoList;
-                                this.InfoList = str6 + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"#\"><div class=\"ui-list-info\"><h4><font color=\"#CDC9C9\">[" + table3.Rows[i]["ksmc"].ToString() + "|" + table3.Rows[i]["ysmc"].ToString() + "]" + table3.Rows[i]["ghrq"].ToString() + "</font></h4></div><div class=\"ui-list-action\"><font color=\"#CDC9C9\">失效</font></div></li>";
+                                this.InfoList += " <li class=\"ui-border-t ui-list-item-link\" data-href=\"#\"><div class=\"ui-list-info\"><h4><font color=\"#CDC9C9\">[" + table3.Rows[i]["ksmc"].ToString() + "|" + table3.Rows[i]["ysmc"].ToString() + "]" + table3.Rows[i]["ghrq"].ToString() + "</font></h4></div><div class=\"ui-list-action\"><font color=\"#CDC9C9\">失效</font></div></li>";
                             }
                         }
                     }
@@ -100,18 +98,9 @@ namespace SelraDex.Web.sytaren.yyxx
                     {
                         this.GetAllCard(this.openid);
                     }
-                    YYJLSELLIST yyjlselllist = this;
-                    object bottomMenu = this.BottomMenu;
-                    object[] objArray1 = new object[] { bottomMenu, "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=", Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27"), "&wid=", this.wid, "'\">免费咨询</span></li>" };
-                    yyjlselllist.BottomMenu = string.Concat(objArray1);
-                    YYJLSELLIST yyjlselllist2 = this;
-                    bottomMenu = yyjlselllist2.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=", this.wid, "\">立即通话</a></li>" };
-                    yyjlselllist2.BottomMenu = string.Concat(objArray1);
-                    YYJLSELLIST yyjlselllist3 = this;
-                    bottomMenu = yyjlselllist3.BottomMenu;
-                    objArray1 = new object[] { bottomMenu, "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=", this.wid, "&openid=", Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27"), "\">手机预约</a></li>" };
-                    yyjlselllist3.BottomMenu = string.Concat(objArray1);
+                    this.BottomMenu += "<li class=\"zx\"><span onclick=\"javascript:location.href='../Question/skipPage.aspx?openid=" + Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27") + "&wid=" + this.wid + "'\">免费咨询</span></li>";
+                    this.BottomMenu += "<li class=\"tel\"><a href=\"../Question/TXL.aspx?wid=" + this.wid + "\">立即通话</a></li>";
+                    this.BottomMenu += "<li class=\"yy\"><a href=\"../yyxx/YYKSSEAR.aspx?wid=" + this.wid + "&openid=" + Uri.EscapeDataString(this.openid ?? "").Replace("'", "%27") + "\">手机预约</a></li>";
                     this.BottomMenu = this.BottomMenu + "<li class=\"dh\"><span onclick=\"javascript:location.href='../../index.aspx?wid=3'\">微官网</span></li>";
                 }
             }
