@@ -57,7 +57,7 @@ namespace SelraDex.Web.chengshifuwu
         {
             string safeNo = (no ?? "").Replace("'", "''");
             string strSql = "select yjye from YY_JZBRK(nolock) where cardno='" + safeNo + "'";
-            DataTable dt = DbHelperSQL.QueryHIS(strSql, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];
+            DataTable dt = DbHelperSQL.QueryHIS(strSql, wid, "HIS").Tables[0];
             if (dt.Rows.Count > 0)
             {
                 txtCardno.Text = "就 诊 卡 号：" + no;
@@ -70,12 +70,12 @@ namespace SelraDex.Web.chengshifuwu
             else
             {
                 string sql = "select * from SF_BRXXK   where cardno = '" + safeNo + "'";
-                DataTable datat = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];
+                DataTable datat = DbHelperSQL.QueryHIS(sql, wid, "HIS").Tables[0];
                 string SQL = "INSERT INTO YY_JZBRK (patid,hzxm,cardno,cardtype,djrq,czyh,passwd,yjlj,yjye,wb,py,jlzt,djje,kdm,yxq,yhxq,bjje,bjrq,fpbz,tjcs,gsbz,gsrq,zcbz,zkxh,sctjrq,yybdm,dwmc,dbkye,xkrq)\r\n     VALUES ('" + datat.Rows[0]["patid"].ToString() + "','" + datat.Rows[0]["hzxm"].ToString().Replace("'", "''") + "','" + datat.Rows[0]["cardno"].ToString() + "','1','" + DateTime.Now.ToString("yyyyMMddHHmmss") + "','888888','','0.00','0.00','','','0','0.00','','" + DateTime.Now.ToString("yyyyMMdd") + "','" + DateTime.Now.ToString("yyyyMMdd") + "','0.00',null,'0',null,'0',null,'0','0',null,'1','','0.00','" + DateTime.Now.ToString("yyyyMMdd") + "')";
-                if (DbHelperSQL.ExecuteSqlHIS(SQL, Convert.ToInt32(wid.ToString())) > 0)
+                if (DbHelperSQL.ExecuteSqlHIS(SQL, wid) > 0)
                 {
                     string strSql2 = "select yjye from YY_JZBRK where cardno='" + safeNo + "'";
-                    DataTable dt2 = DbHelperSQL.QueryHIS(strSql2, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];
+                    DataTable dt2 = DbHelperSQL.QueryHIS(strSql2, wid, "HIS").Tables[0];
                     if (dt2.Rows.Count > 0)
                     {
                         txtCardno.Text = "就 诊 卡 号：" + no;

@@ -37,7 +37,7 @@ namespace SelraDex.Web.IHospital.OnlinePay
         {
             string mZFLShowURL = "";
             string sql = "select * from SF_BRXXK   where cardno = '" + cardno.Replace("'", "''") + "'";
-            DataTable dtPtList = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(this.wid.ToString()), "HIS").Tables[0];
+            DataTable dtPtList = DbHelperSQL.QueryHIS(sql, this.wid, "HIS").Tables[0];
             if (dtPtList.Rows.Count == 0)
             {
                 mZFLShowURL = "../../chengshifuwu/MessageShow.aspx?Msg=未查询到就诊卡信息。";
@@ -80,7 +80,7 @@ namespace SelraDex.Web.IHospital.OnlinePay
                         strerr = "";
                         strsql = "select top 1 insuplc_admdvs,person.psn_no, inso.insutype,person.mdtrt_cert_type,\r\n                                    case person.mdtrt_cert_type when '01' then person.ectoken when '02' then person.certno when '03' then person.mdtrt_cert_no end mdtrt_cert_no \r\n                                    from YY_GZXYB_PERSONINFO person \r\n                                    left join YY_GZXYB_INSUREINFO inso on inso.psn_no = person.psn_no \r\n                                    where person.certno='" + cardno.Replace("'", "''") + "'";
 
-                        DataTable dtperson = DbHelperSQL.QueryHIS(strsql, Convert.ToInt32(this.wid.ToString()), "HIS").Tables[0];
+                        DataTable dtperson = DbHelperSQL.QueryHIS(strsql, this.wid, "HIS").Tables[0];
                         if (dtperson.Rows.Count == 0)
                         {
                             strsql = "";
@@ -175,7 +175,7 @@ namespace SelraDex.Web.IHospital.OnlinePay
 
                         //查询诊断信息
                         strsql = " select case when a.zdlx='0' then'1' else '2' end diag_type, '1' as diag_srt_no,a.zddm diag_code,a.zdmc diag_name,c.ksmc diag_dept, case when isnull(a.lrrq,'')<>'' then left(a.lrrq,4)+'-'+substring(a.lrrq,5,2)+'-'+substring(a.lrrq,7,2)+' '+substring(a.lrrq,9,8) else '' end diag_time, '1' as vali_flag\r\n                                        from  SF_YS_MZBLZDK a(nolock) \r\n                                        inner join GH_GHZDK c(nolock) on a.ghxh=c.xh   and c.xh='" + ghxh.Replace("'", "''") + "'";
-                        DataTable dt2201Zd = DbHelperSQL.QueryHIS(strsql, Convert.ToInt32(this.wid.ToString()), "HIS").Tables[0];
+                        DataTable dt2201Zd = DbHelperSQL.QueryHIS(strsql, this.wid, "HIS").Tables[0];
                         if (dt2201Zd.Rows.Count == 0)
                         {
                             strsql = "";

@@ -117,11 +117,11 @@ namespace SelraDex.Web.sytaren.chaxun
                 for (int j = 0; j < dataTable.Rows.Count; j++)
                 {
                     string hissql = "select * from EXAM_BRXXK where CARDNO='" + dataTable.Rows[j]["cardno"].ToString().Replace("'", "''") + "'";
-                    DataTable hisExaminationBrxxkData = DbHelperSQL.QueryHIS(hissql, Convert.ToInt32(wid.ToString()), "TJGL").Tables[0];
+                    DataTable hisExaminationBrxxkData = DbHelperSQL.QueryHIS(hissql, wid, "TJGL").Tables[0];
                     if (hisExaminationBrxxkData.Rows.Count > 0)
                     {
                         string hissql2 = "select * from EXAM_TJRYK WHERE TJPATID='" + hisExaminationBrxxkData.Rows[0]["TJPATID"].ToString() + "' ";
-                        DataTable hisExaminationTjrykData = DbHelperSQL.QueryHIS(hissql2, Convert.ToInt32(wid.ToString()), "TJGL").Tables[0];
+                        DataTable hisExaminationTjrykData = DbHelperSQL.QueryHIS(hissql2, wid, "TJGL").Tables[0];
                         if (hisExaminationTjrykData.Rows.Count > 0)
                         {
                         this.InfoList =this.InfoList+ " <li class=\"ui-border-t ui-list-item-link\" data-href=\"TJBGJL.aspx?openid=" + UrlValue(openid) + "&wid=" + wid + "&patid=" + UrlValue(hisExaminationBrxxkData.Rows[0]["TJPATID"].ToString()) + "\"><div class=\"ui-list-info\"><h4><font color=\"#63B8FF\">[" + hisExaminationTjrykData.Rows.Count.ToString() + "次体检记录]</font>" + HttpUtility.HtmlEncode(dataTable.Rows[j]["cardno"].ToString()) + "</h4></div><div class=\"ui-list-action\">" + HttpUtility.HtmlEncode(dataTable.Rows[j]["cardname"].ToString()) + "</div></li>";

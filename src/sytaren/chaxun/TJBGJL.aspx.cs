@@ -45,14 +45,14 @@ namespace SelraDex.Web.sytaren.chaxun
         protected void GetAllCard(string patid)
         {
             string strWhere = "select * from EXAM_TJRYK WHERE TJPATID='" + (patid ?? "").Replace("'", "''") + "' ORDER BY TJRQ DESC ";
-            DataTable dt = DbHelperSQL.QueryHIS(strWhere, Convert.ToInt32(wid.ToString()), "TJGL").Tables[0];
+            DataTable dt = DbHelperSQL.QueryHIS(strWhere, wid, "TJGL").Tables[0];
             if (dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     //报告
                     string strWh = "  SELECT * from TJ_BGFB where TJXH='" + dt.Rows[i]["XH"].ToString() + "' ";
-                    DataTable dtbg = DbHelperSQL.QueryHIS(strWh, Convert.ToInt32(wid.ToString()), "TJWEB").Tables[0];
+                    DataTable dtbg = DbHelperSQL.QueryHIS(strWh, wid, "TJWEB").Tables[0];
                     if (dtbg.Rows.Count > 0)
                     {
                         InfoList += " <li class=\"ui-border-t\" data-href=\"http://203.0.113.10:88/Content/PDFFiles/" + dtbg.Rows[0]["FileName"].ToString() + "\"><font color=\"#63B8FF\">[" + Convert.ToDateTime(dt.Rows[i]["TJRQ"].ToString()).ToShortDateString() + "]</font>" + dtbg.Rows[0]["FileName"].ToString();

@@ -145,23 +145,23 @@ namespace SelraDex.Web.sytaren.ghxx
 
 
                         string swhere_hzxx = "SELECT patid, blh, hzxm, wb, py, cardno, zypatid, sbh, qtkh, sfzh, sex, birth, lxdz, lxdh, yzbm, lxr, ybdm, pzh, dwbm, dwmc, qxdm, zhje, ljje, zhszrq, zjrq, czyh, lrrq, tybz, \r\n                      cardtype, zhbz, memo, csd_s, csd_x, ghbz, ylxm, dyid, centerid, hyzk, ekfmxm, czrq, gms, xgh, cth, mrh, qth, xlmc, brjob, brnldw, brnldw1, email, gjbm, gxybz, \r\n                      gxycbcs, gxyszbz, gzdm, jgsrq, jkdabz, lxr_s, lxsj, mzzyk, qysj, qytt, qyys, spzlx, ssdw, tsbz, tyczyh, tyrq, xl, zcbm, ztqk, zwbm, zydm, rylb, fzid, grxp, tjlb_id, \r\n                      mzdm, bmmc, shhjh, zggh, lxdz_s, lxdz_x, zl, xyclcs, chssid, bkh, mzdblh, zrysdm, ssks, nsccy, gxrq, dahid, empi, fzname, gwydm, jhrsfzh, jhrxm, jhrzjlx, qybrsyid, \r\n                      sfzly, tsbzdmjh, zcbz, zcsq, zjghxh, zjlx, zzid, bjh, ybzxlsh, grbh, dzqbye, ay, birthtime, bmbz, bmdm, bmhm, hfbz, qebzkh, tsts, txfwbz, xxmc, yhdm, yynr FROM SF_BRXXK WHERE cardno='" + SqlSafe(this.hidcardno.Value.ToString()) + "'";
-                        DataTable tableYHBZK = DbHelperSQL.QueryHIS(swhere_hzxx, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];//获取病人信息
+                        DataTable tableYHBZK = DbHelperSQL.QueryHIS(swhere_hzxx, wid, "HIS").Tables[0];//获取病人信息
 
                         //挂号记录日志表
                         string swhere_cfjl = "select *  from GH_GHZDK (nolock) where jssjh='" + sjh + "' and ghhx='" + table.Rows[0]["hzxh"].ToString() + "'";
-                        DataTable tableghjlz = DbHelperSQL.QueryHIS(swhere_cfjl, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];
+                        DataTable tableghjlz = DbHelperSQL.QueryHIS(swhere_cfjl, wid, "HIS").Tables[0];
                         string zd_qybs = "";
                         string zd_qybsdm = "";
                         string zd_qyys = "";
                         string zd_qyysmc = "";
                         string ks_qybsdm = "";
                         string swhere_ks = "select ID, NAME, ZQDM, PY, WB, DPDZ, IPDZ, DISEX, JLZT, MEMO, FZZT, FZSX, YJHWJZSX, SERVERIP, JZFJPX, IPDZ_EX  from OUTP_FZ_ZJK WHERE ID='" + SqlSafe(hidkscode.Value.ToString()) + "'";
-                        DataTable tableKS = DbHelperSQL.QueryHIS(swhere_ks, Convert.ToInt32(wid.ToString()), "MZHSZ").Tables[0];
+                        DataTable tableKS = DbHelperSQL.QueryHIS(swhere_ks, wid, "MZHSZ").Tables[0];
                         if (tableKS.Rows.Count > 0)
                         {
                             ks_qybsdm = tableKS.Rows[0]["ZQDM"].ToString();
                             string swhere_ysqybsdm = "SELECT KSDM, KSMC, CZYH, ZJYSDM, ZJYSMC, IPDZ, WKDZ, DLSJ, ZJDM, ZJMC, DLZT, ZJBZ, SEX, YYPBBZ, KMDM, KMMC  FROM OUTP_FZ_YSDLXX where ZJDM='" + tableKS.Rows[0]["ID"].ToString() + "'";
-                            DataTable tableYsqybsdm = DbHelperSQL.QueryHIS(swhere_ysqybsdm, Convert.ToInt32(wid.ToString()), "MZHSZ").Tables[0];
+                            DataTable tableYsqybsdm = DbHelperSQL.QueryHIS(swhere_ysqybsdm, wid, "MZHSZ").Tables[0];
                             if (tableYsqybsdm.Rows.Count > 0)
                             {
                                 zd_qybsdm = tableYsqybsdm.Rows[0]["ZJYSDM"].ToString();
@@ -184,7 +184,7 @@ namespace SelraDex.Web.sytaren.ghxx
                         //当日该科室排队人数
                         string queryStrToday_YYgh3 = "select COUNT(*) FROM         dbo.OUTP_FZ_ZQJHJL WHERE GHRQ LIKE '%" + System.DateTime.Now.ToString("yyyyMMdd") + "%' and KSDM='" + SqlSafe(hidkscode.Value.ToString()) + "' ";
 
-                        DataTable datatable_Yygh3 = DbHelperSQL.QueryHIS(queryStrToday_YYgh3, Convert.ToInt32(wid.ToString()), "MZHSZ").Tables[0];
+                        DataTable datatable_Yygh3 = DbHelperSQL.QueryHIS(queryStrToday_YYgh3, wid, "MZHSZ").Tables[0];
 
                         string swhere_cf = "INSERT INTO OUTP_FZ_ZQJHJL (GHXH, JSSJH, PATID, BLH, YBDM, CARDNO, YYXH, HZXM, PY, WB, GHRQ, KSDM, KSMC, YSDM, YSMC, GHHX, LYBZ, GHLB, JZYSDM, FZRQ, FZCZYH, ZQDM, \r\n                      ZJDM, ZJMC, CDBZ, FZBZ, ZYDM, ZYMC, SJD, SEX, LXDH, LXDZ, FZHX, DZSJ, YCFZSJ, YYGHLB, JLZT, MEMO, DXTXBZ, DXTXRS, DXTXSJ, BIRTH, DZBZ, DZXH, \r\n                      DYID, DYMC, CAREERID, CAREERNAME, LXDZ_S, LXDZ_X, CSD_S, CSD_X, VIP, ZDJHBZ, KMDM, KMMC,  SJDBZ, SJDMC, CFZBZ, HXQZMC, JZFJPX, \r\n                      JZFJMC, TW, YJDJ, QYYSDM, QYYSMC, JHBZ, CARDTYPE)  \r\n                       VALUES ('" + tableghjlz.Rows[0]["ghhx"].ToString() + "','" + sjh + "','" + tableYHBZK.Rows[0]["patid"].ToString() + "','" + tableYHBZK.Rows[0]["blh"].ToString() + "','1','" + SqlSafe(this.hidcardno.Value.ToString()) + "','0','" + SqlSafe(tableYHBZK.Rows[0]["hzxm"].ToString()) + "'," + "'" + tableYHBZK.Rows[0]["py"].ToString() + "','" + tableYHBZK.Rows[0]["wb"].ToString() + "','" + System.DateTime.Now.ToString("yyyyMMddHH:mm:ss") + "','" + SqlSafe(hidkscode.Value.ToString()) + "','" + SqlSafe(this.hidksname.Value.ToString()) + "',";
                         swhere_cf += "'','','" + ghxh + "','1','0','" + zd_qybsdm + "','" + System.DateTime.Now.ToString("yyyyMMddHH:mm:ss") + "','888888','" + ks_qybsdm + "',";
@@ -198,11 +198,11 @@ namespace SelraDex.Web.sytaren.ghxx
                             //判断日志队列表有没有这个记录
                             string queryStrToday_YY3 = "select COUNT(*) from OUTP_FZ_ZJJHJL WHERE JLRQ  LIKE '%" + System.DateTime.Now.ToString("yyyyMMdd") + "%' AND ZJDM='" + zd_qyys + "' AND BRZT='0'";
 
-                            DataTable datatable_Yyjlp3 = DbHelperSQL.QueryHIS(queryStrToday_YY3, Convert.ToInt32(wid.ToString()), "MZHSZ").Tables[0];
+                            DataTable datatable_Yyjlp3 = DbHelperSQL.QueryHIS(queryStrToday_YY3, wid, "MZHSZ").Tables[0];
 
                             //可获取到日志队列的XH
                             string queryStrToday_YY4 = "select MAX(XH) from OUTP_FZ_ZJJHJL";
-                            DataTable datatable_Yyjlpxp3 = DbHelperSQL.QueryHIS(queryStrToday_YY4, Convert.ToInt32(wid.ToString()), "MZHSZ").Tables[0];
+                            DataTable datatable_Yyjlpxp3 = DbHelperSQL.QueryHIS(queryStrToday_YY4, wid, "MZHSZ").Tables[0];
 
 
                             string swhere_cf2 = "INSERT INTO OUTP_FZ_ZJJHJL (XH, PATID, HZXM, ZJDLXH, GHXH, GHHX, KSDM, KSMC, YSDM, YSXM, ZQDM, ZJDM, ZJMC, GHLB, BRZT, SJSJ, ZHJHSJ, JHCS, GHCS, ZQDPSXBZ, ZJBZ, ZYDM, \r\n                      ZYMC, JLRQ, CZYH, MEMO, GHDXTXBZ, GHDXTXCS, SDYSDM, KMDM, KMMC,  CFZBZ, CDBZ) \r\n                      VALUES ('" + (Convert.ToInt32(datatable_Yyjlpxp3.Rows[0][0].ToString()) + 1).ToString() + "','" + tableYHBZK.Rows[0]["patid"].ToString() + "','" + tableYHBZK.Rows[0]["hzxm"].ToString() + "','" + (Convert.ToInt32(datatable_Yyjlp3.Rows[0][0].ToString()) + 1).ToString() + "'," +

@@ -107,7 +107,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli
                         //验证卡是否平台里是否存在
                         string strcard = "select * from SF_BRXXK   where cardno = '" + (cardno ?? "").Replace("'", "''") + "'";
                         DataTable dt = new DataTable();
-                        dt = DbHelperSQL.QueryHIS(strcard, Convert.ToInt32(wid.ToString()), "HIS").Tables[0];
+                        dt = DbHelperSQL.QueryHIS(strcard, wid, "HIS").Tables[0];
                         if (dt.Rows.Count > 0)
                         {
                             string url = "JsApiPayPage.aspx?openid=" + hidopenid.Value.ToString() + "&total_fee=" + tj_fee + "&cardno=" + cardno + "&cardname=" + cardname + "&wid=" + hidwid.Value.ToString() + "&entertype=0";
