@@ -33,116 +33,116 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
-            SelraDex.Model.wx_userweixin modelByID = base.GetWeiXinCode();
+            SelraDex.Model.wx_userweixin weixin = base.GetWeiXinCode();
             this.admin_info = base.GetAdminInfo();
-            string s = this.txtTFJE.Text.Trim();
-            decimal d = Convert.ToDecimal(this.txtTFJE.Text.Trim()) * 100M;
-            string s2 = DateTime.Now.ToShortDateString();
-            string commandText = "SELECT  * FROM YY_JZKCZ WHERE cardno='" + this.txtZYH.Text.Trim().Replace("'", "''") + "' and flag in ('1','7') and issender!='0' and CAST(createdate as datetime) <= cast('" + s2 + " 23:59:59' as datetime) order by id desc";
-            DataTable table = DbHelperSQL.Query(commandText).Tables[0];
-            string str4 = DateTime.Now.ToString("yyyyMMddHHmmss");
-            if (table.Rows.Count <= 0)
+            string refundText = this.txtTFJE.Text.Trim();
+            decimal leftFen = Convert.ToDecimal(this.txtTFJE.Text.Trim()) * 100M;
+            string today = DateTime.Now.ToShortDateString();
+            string commandText = "SELECT  * FROM YY_JZKCZ WHERE cardno='" + this.txtZYH.Text.Trim().Replace("'", "''") + "' and flag in ('1','7') and issender!='0' and CAST(createdate as datetime) <= cast('" + today + " 23:59:59' as datetime) order by id desc";
+            DataTable topUps = DbHelperSQL.Query(commandText).Tables[0];
+            string refundTradeNo = DateTime.Now.ToString("yyyyMMddHHmmss");
+            if (topUps.Rows.Count <= 0)
             {
                 this.JscriptMsg("没有微信充值记录!", "jiuzhenkatuifeilist.aspx", "Error");
             }
             else
             {
-                int num2 = 0;
-                decimal num3 = 0M;
-                for (int i = 0; i < table.Rows.Count; i++)
+                int refundCount = 0;
+                decimal refundedFen = 0M;
+                for (int i = 0; i < topUps.Rows.Count; i++)
                 {
-                    if (d > 0M)
+                    if (leftFen > 0M)
                     {
-                        decimal num4 = Convert.ToDecimal(table.Rows[i]["totalje"].ToString()) * 100M;
-                        decimal num5 = Convert.ToDecimal(table.Rows[i]["issender"].ToString()) * 100M;
-                        decimal num6 = d - num5;
-                        if (num6 >= 0M)
+                        decimal paidFen = Convert.ToDecimal(topUps.Rows[i]["totalje"].ToString()) * 100M;
+                        decimal refundableFen = Convert.ToDecimal(topUps.Rows[i]["issender"].ToString()) * 100M;
+                        decimal remainderFen = leftFen - refundableFen;
+                        if (remainderFen >= 0M)
                         {
-                            string str5 = "select * from SF_BRXXK(nolock)   where cardno = '" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
-                            DataTable table3 = DbHelperSQL.QueryHIS(str5, modelByID.id, "HIS").Tables[0];
-                            if (table3.Rows.Count <= 0)
+                            string patientSql = "select * from SF_BRXXK(nolock)   where cardno = '" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
+                            DataTable patient = DbHelperSQL.QueryHIS(patientSql, weixin.id, "HIS").Tables[0];
+                            if (patient.Rows.Count <= 0)
                             {
                                 this.JscriptMsg("就诊卡信息已经不存在无法进行退款，请到门诊收款处咨询!", "jiuzhenkatuifeilist.aspx", "Error");
                                 return;
                             }
-                            string str6 = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + table3.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
-                            DataTable table4 = DbHelperSQL.QueryHIS(str6, modelByID.id, "HIS").Tables[0];
-                            decimal num7 = 0M;
-                            if (table4.Rows.Count > 0)
+                            string cardAccountSql = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + patient.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
+                            DataTable cardAccount = DbHelperSQL.QueryHIS(cardAccountSql, weixin.id, "HIS").Tables[0];
+                            decimal balanceAfter = 0M;
+                            if (cardAccount.Rows.Count > 0)
                             {
-                                num7 = Convert.ToDecimal(table4.Rows[0]["yjye"].ToString()) - (Convert.ToDecimal(num5) / 100M);
+                                balanceAfter = Convert.ToDecimal(cardAccount.Rows[0]["yjye"].ToString()) - (Convert.ToDecimal(refundableFen) / 100M);
                             }
-                            if (num7 >= 0M)
+                            if (balanceAfter >= 0M)
                             {
-                                if (table4.Rows.Count > 0)
+                                if (cardAccount.Rows.Count > 0)
                                 {
-                                    object[] objArray2 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table4.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,0,", num5 / 100M, ",", num7, ",'1','',0,'1',null,0,'微信支付退费','4',0) " };
-                                    string str7 = string.Concat(objArray2);
-                                    if (DbHelperSQL.ExecuteSqlHIS(str7, modelByID.id) > 0)
+                                    object[] sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,0,", refundableFen / 100M, ",", balanceAfter, ",'1','',0,'1',null,0,'微信支付退费','4',0) " };
+                                    string depositSql = string.Concat(sqlParts);
+                                    if (DbHelperSQL.ExecuteSqlHIS(depositSql, weixin.id) > 0)
                                     {
-                                        objArray2 = new object[] { "update YY_JZBRK set yjlj=yjlj-", num5 / 100M, ",yjye=yjye-", num5 / 100M, "   where xh =  '", table4.Rows[0]["xh"].ToString(), "' " };
-                                        string str8 = string.Concat(objArray2);
-                                        if (DbHelperSQL.ExecuteSqlHIS(str8, modelByID.id) > 0)
+                                        sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj-", refundableFen / 100M, ",yjye=yjye-", refundableFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                        string accountSql = string.Concat(sqlParts);
+                                        if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                         {
                                             try
                                             {
                                                 string out_refund_no = "";
-                                                if (table.Rows[i]["remark"].ToString().Contains("刷卡支付"))
+                                                if (topUps.Rows[i]["remark"].ToString().Contains("刷卡支付"))
                                                 {
-                                                    out_refund_no = table.Rows[i]["remark"].ToString().Replace("刷卡支付就诊卡充值，财付通订单号：", "").Trim();
+                                                    out_refund_no = topUps.Rows[i]["remark"].ToString().Replace("刷卡支付就诊卡充值，财付通订单号：", "").Trim();
                                                 }
                                                 else
                                                 {
-                                                    out_refund_no = table.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
+                                                    out_refund_no = topUps.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
                                                 }
-                                                string transaction_id = table.Rows[i]["tradeno"].ToString();
-                                                string str11 = Refund.Run(out_refund_no, transaction_id, num4.ToString(), num5.ToString());
-                                                string str12 = "";
-                                                string str13 = "";
-                                                string str14 = "";
-                                                string str15 = "";
-                                                foreach (string str16 in Regex.Split(str11.ToString(), "<br>", RegexOptions.IgnoreCase))
+                                                string transaction_id = topUps.Rows[i]["tradeno"].ToString();
+                                                string refundReply = Refund.Run(out_refund_no, transaction_id, paidFen.ToString(), refundableFen.ToString());
+                                                string returnCode = "";
+                                                string resultCode = "";
+                                                string returnMsg = "";
+                                                string refundId = "";
+                                                foreach (string field in Regex.Split(refundReply.ToString(), "<br>", RegexOptions.IgnoreCase))
                                                 {
-                                                    if (str16.Contains("return_code"))
+                                                    if (field.Contains("return_code"))
                                                     {
-                                                        str12 = str16.Replace("return_code=", "");
+                                                        returnCode = field.Replace("return_code=", "");
                                                     }
-                                                    if (str16.Contains("result_code"))
+                                                    if (field.Contains("result_code"))
                                                     {
-                                                        str13 = str16.Replace("result_code=", "");
+                                                        resultCode = field.Replace("result_code=", "");
                                                     }
-                                                    if (str16.Contains("return_msg"))
+                                                    if (field.Contains("return_msg"))
                                                     {
-                                                        str14 = str16.Replace("return_msg=", "");
+                                                        returnMsg = field.Replace("return_msg=", "");
                                                     }
-                                                    if (str16.Contains("refund_id"))
+                                                    if (field.Contains("refund_id"))
                                                     {
-                                                        str15 = str16.Replace("refund_id=", "");
+                                                        refundId = field.Replace("refund_id=", "");
                                                     }
                                                 }
-                                                if (((str12 == "SUCCESS") && (str13 == "SUCCESS")) && (str14 == "OK"))
+                                                if (((returnCode == "SUCCESS") && (resultCode == "SUCCESS")) && (returnMsg == "OK"))
                                                 {
                                                     if (DbHelperSQL.ExecuteSql("update YY_JZKCZ set issender='0' where tradeno='" + transaction_id + "'") > 0)
                                                     {
-                                                        string[] textArray3 = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", str4, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", s.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", transaction_id.Replace("'", "''"), "，退款单号：", str15.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (num5 / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
-                                                        string str17 = string.Concat(textArray3);
-                                                        if (DbHelperSQL.ExecuteSql(str17) > 0)
+                                                        string[] ledgerParts = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", refundTradeNo, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", refundText.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", transaction_id.Replace("'", "''"), "，退款单号：", refundId.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (refundableFen / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
+                                                        string ledgerSql = string.Concat(ledgerParts);
+                                                        if (DbHelperSQL.ExecuteSql(ledgerSql) > 0)
                                                         {
-                                                            num2++;
-                                                            num3 += num5;
+                                                            refundCount++;
+                                                            refundedFen += refundableFen;
                                                         }
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    decimal num13 = num7 + (Convert.ToDecimal(num5) / 100M);
-                                                    objArray2 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table4.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", num5 / 100M, ",0,", num13, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
-                                                    string str18 = string.Concat(objArray2);
-                                                    if (DbHelperSQL.ExecuteSqlHIS(str18, modelByID.id) > 0)
+                                                    decimal balanceRestored = balanceAfter + (Convert.ToDecimal(refundableFen) / 100M);
+                                                    sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", refundableFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
+                                                    string rollbackDepositSql = string.Concat(sqlParts);
+                                                    if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                     {
-                                                        objArray2 = new object[] { "update YY_JZBRK set yjlj=yjlj+", num5 / 100M, ",yjye=yjye+", num5 / 100M, "   where xh =  '", table4.Rows[0]["xh"].ToString(), "' " };
-                                                        str8 = string.Concat(objArray2);
-                                                        if (DbHelperSQL.ExecuteSqlHIS(str8, modelByID.id) > 0)
+                                                        sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", refundableFen / 100M, ",yjye=yjye+", refundableFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                                        accountSql = string.Concat(sqlParts);
+                                                        if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                                         {
                                                             this.JscriptMsg("退款失败，请返回重试!", "jiuzhenkatuifeilist.aspx", "Error");
                                                             return;
@@ -152,14 +152,14 @@ namespace SelraDex.Web.admin.custommanage
                                             }
                                             catch (Exception)
                                             {
-                                                decimal num14 = num7 + (Convert.ToDecimal(num5) / 100M);
-                                                objArray2 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table4.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", num5 / 100M, ",0,", num14, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
-                                                string str19 = string.Concat(objArray2);
-                                                if (DbHelperSQL.ExecuteSqlHIS(str19, modelByID.id) > 0)
+                                                decimal balanceRestored = balanceAfter + (Convert.ToDecimal(refundableFen) / 100M);
+                                                sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", refundableFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
+                                                string rollbackDepositSql = string.Concat(sqlParts);
+                                                if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                 {
-                                                    objArray2 = new object[] { "update YY_JZBRK set yjlj=yjlj+", num5 / 100M, ",yjye=yjye+", num5 / 100M, "   where xh =  '", table4.Rows[0]["xh"].ToString(), "' " };
-                                                    str8 = string.Concat(objArray2);
-                                                    if (DbHelperSQL.ExecuteSqlHIS(str8, modelByID.id) > 0)
+                                                    sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", refundableFen / 100M, ",yjye=yjye+", refundableFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                                    accountSql = string.Concat(sqlParts);
+                                                    if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                                     {
                                                         this.JscriptMsg("退款失败，请返回重试!", "jiuzhenkatuifeilist.aspx", "Error");
                                                         return;
@@ -173,91 +173,91 @@ namespace SelraDex.Web.admin.custommanage
                         }
                         else
                         {
-                            string str21 = "select * from SF_BRXXK(nolock)   where cardno = '" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
-                            DataTable table5 = DbHelperSQL.QueryHIS(str21, modelByID.id, "HIS").Tables[0];
-                            if (table5.Rows.Count <= 0)
+                            string patientSql = "select * from SF_BRXXK(nolock)   where cardno = '" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
+                            DataTable patient = DbHelperSQL.QueryHIS(patientSql, weixin.id, "HIS").Tables[0];
+                            if (patient.Rows.Count <= 0)
                             {
                                 this.JscriptMsg("就诊卡信息已经不存在无法进行退款，请到门诊收款处咨询!", "jiuzhenkatuifeilist.aspx", "Error");
                                 return;
                             }
-                            string str22 = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + table5.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
-                            DataTable table6 = DbHelperSQL.QueryHIS(str22, modelByID.id, "HIS").Tables[0];
-                            decimal num22 = 0M;
-                            if (table6.Rows.Count > 0)
+                            string cardAccountSql = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + patient.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
+                            DataTable cardAccount = DbHelperSQL.QueryHIS(cardAccountSql, weixin.id, "HIS").Tables[0];
+                            decimal balanceAfter = 0M;
+                            if (cardAccount.Rows.Count > 0)
                             {
-                                num22 = Convert.ToDecimal(table6.Rows[0]["yjye"].ToString()) - (Convert.ToDecimal(d) / 100M);
+                                balanceAfter = Convert.ToDecimal(cardAccount.Rows[0]["yjye"].ToString()) - (Convert.ToDecimal(leftFen) / 100M);
                             }
-                            if (num22 >= 0M)
+                            if (balanceAfter >= 0M)
                             {
-                                if (table6.Rows.Count > 0)
+                                if (cardAccount.Rows.Count > 0)
                                 {
-                                    object[] objArray4 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table6.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,0,", d / 100M, ",", num22, ",'1','',0,'1',null,0,'微信支付退费','4',0) " };
-                                    string str23 = string.Concat(objArray4);
-                                    if (DbHelperSQL.ExecuteSqlHIS(str23, modelByID.id) > 0)
+                                    object[] sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,0,", leftFen / 100M, ",", balanceAfter, ",'1','',0,'1',null,0,'微信支付退费','4',0) " };
+                                    string depositSql = string.Concat(sqlParts);
+                                    if (DbHelperSQL.ExecuteSqlHIS(depositSql, weixin.id) > 0)
                                     {
-                                        objArray4 = new object[] { "update YY_JZBRK set yjlj=yjlj-", d / 100M, ",yjye=yjye-", d / 100M, "   where xh =  '", table6.Rows[0]["xh"].ToString(), "' " };
-                                        string str24 = string.Concat(objArray4);
-                                        if (DbHelperSQL.ExecuteSqlHIS(str24, modelByID.id) > 0)
+                                        sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj-", leftFen / 100M, ",yjye=yjye-", leftFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                        string accountSql = string.Concat(sqlParts);
+                                        if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                         {
                                             try
                                             {
-                                                string str25 = "";
-                                                if (table.Rows[i]["remark"].ToString().Contains("刷卡支付"))
+                                                string outRefundNo = "";
+                                                if (topUps.Rows[i]["remark"].ToString().Contains("刷卡支付"))
                                                 {
-                                                    str25 = table.Rows[i]["remark"].ToString().Replace("刷卡支付就诊卡充值，财付通订单号：", "").Trim();
+                                                    outRefundNo = topUps.Rows[i]["remark"].ToString().Replace("刷卡支付就诊卡充值，财付通订单号：", "").Trim();
                                                 }
                                                 else
                                                 {
-                                                    str25 = table.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
+                                                    outRefundNo = topUps.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
                                                 }
-                                                string str26 = table.Rows[i]["tradeno"].ToString();
-                                                string str27 = Refund.Run(str25, str26, num4.ToString(), d.ToString());
-                                                string str28 = "";
-                                                string str29 = "";
-                                                string str30 = "";
-                                                string str31 = "";
-                                                foreach (string str32 in Regex.Split(str27.ToString(), "<br>", RegexOptions.IgnoreCase))
+                                                string transactionId = topUps.Rows[i]["tradeno"].ToString();
+                                                string refundReply = Refund.Run(outRefundNo, transactionId, paidFen.ToString(), leftFen.ToString());
+                                                string returnCode = "";
+                                                string resultCode = "";
+                                                string returnMsg = "";
+                                                string refundId = "";
+                                                foreach (string field in Regex.Split(refundReply.ToString(), "<br>", RegexOptions.IgnoreCase))
                                                 {
-                                                    if (str32.Contains("return_code"))
+                                                    if (field.Contains("return_code"))
                                                     {
-                                                        str28 = str32.Replace("return_code=", "");
+                                                        returnCode = field.Replace("return_code=", "");
                                                     }
-                                                    if (str32.Contains("result_code"))
+                                                    if (field.Contains("result_code"))
                                                     {
-                                                        str29 = str32.Replace("result_code=", "");
+                                                        resultCode = field.Replace("result_code=", "");
                                                     }
-                                                    if (str32.Contains("return_msg"))
+                                                    if (field.Contains("return_msg"))
                                                     {
-                                                        str30 = str32.Replace("return_msg=", "");
+                                                        returnMsg = field.Replace("return_msg=", "");
                                                     }
-                                                    if (str32.Contains("refund_id"))
+                                                    if (field.Contains("refund_id"))
                                                     {
-                                                        str31 = str32.Replace("refund_id=", "");
+                                                        refundId = field.Replace("refund_id=", "");
                                                     }
                                                 }
-                                                if (((str28 == "SUCCESS") && (str29 == "SUCCESS")) && (str30 == "OK"))
+                                                if (((returnCode == "SUCCESS") && (resultCode == "SUCCESS")) && (returnMsg == "OK"))
                                                 {
-                                                    if (DbHelperSQL.ExecuteSql("update YY_JZKCZ set issender='" + ((num5 - d) / 100M).ToString() + "' where tradeno='" + str26 + "'") > 0)
+                                                    if (DbHelperSQL.ExecuteSql("update YY_JZKCZ set issender='" + ((refundableFen - leftFen) / 100M).ToString() + "' where tradeno='" + transactionId + "'") > 0)
                                                     {
-                                                        string[] textArray5 = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", str4, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", s.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", str26.Replace("'", "''"), "，退款单号：", str31.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (d / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
-                                                        string str33 = string.Concat(textArray5);
-                                                        if (DbHelperSQL.ExecuteSql(str33) > 0)
+                                                        string[] ledgerParts = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", refundTradeNo, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", refundText.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", transactionId.Replace("'", "''"), "，退款单号：", refundId.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (leftFen / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
+                                                        string ledgerSql = string.Concat(ledgerParts);
+                                                        if (DbHelperSQL.ExecuteSql(ledgerSql) > 0)
                                                         {
-                                                            num2++;
-                                                            num3 += d;
+                                                            refundCount++;
+                                                            refundedFen += leftFen;
                                                         }
                                                     }
                                                 }
                                                 else
                                                 {
-                                                    decimal num23 = num22 + (Convert.ToDecimal(d) / 100M);
-                                                    objArray4 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table6.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", d / 100M, ",0,", num23, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
-                                                    string str35 = string.Concat(objArray4);
-                                                    if (DbHelperSQL.ExecuteSqlHIS(str35, modelByID.id) > 0)
+                                                    decimal balanceRestored = balanceAfter + (Convert.ToDecimal(leftFen) / 100M);
+                                                    sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", leftFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
+                                                    string rollbackDepositSql = string.Concat(sqlParts);
+                                                    if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                     {
-                                                        objArray4 = new object[] { "update YY_JZBRK set yjlj=yjlj+", d / 100M, ",yjye=yjye+", d / 100M, "   where xh =  '", table6.Rows[0]["xh"].ToString(), "' " };
-                                                        str24 = string.Concat(objArray4);
-                                                        if (DbHelperSQL.ExecuteSqlHIS(str24, modelByID.id) > 0)
+                                                        sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", leftFen / 100M, ",yjye=yjye+", leftFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                                        accountSql = string.Concat(sqlParts);
+                                                        if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                                         {
                                                             this.JscriptMsg("退款失败，请返回重试!", "jiuzhenkatuifeilist.aspx", "Error");
                                                             return;
@@ -267,14 +267,14 @@ namespace SelraDex.Web.admin.custommanage
                                             }
                                             catch (Exception)
                                             {
-                                                decimal num24 = num22 + (Convert.ToDecimal(d) / 100M);
-                                                objArray4 = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", table6.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", d / 100M, ",0,", num24, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
-                                                string str36 = string.Concat(objArray4);
-                                                if (DbHelperSQL.ExecuteSqlHIS(str36, modelByID.id) > 0)
+                                                decimal balanceRestored = balanceAfter + (Convert.ToDecimal(leftFen) / 100M);
+                                                sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", leftFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
+                                                string rollbackDepositSql = string.Concat(sqlParts);
+                                                if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                 {
-                                                    objArray4 = new object[] { "update YY_JZBRK set yjlj=yjlj+", d / 100M, ",yjye=yjye+", d / 100M, "   where xh =  '", table6.Rows[0]["xh"].ToString(), "' " };
-                                                    str24 = string.Concat(objArray4);
-                                                    if (DbHelperSQL.ExecuteSqlHIS(str24, modelByID.id) > 0)
+                                                    sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", leftFen / 100M, ",yjye=yjye+", leftFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
+                                                    accountSql = string.Concat(sqlParts);
+                                                    if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                                     {
                                                         this.JscriptMsg("退款失败，请返回重试!", "jiuzhenkatuifeilist.aspx", "Error");
                                                         return;
@@ -286,32 +286,32 @@ namespace SelraDex.Web.admin.custommanage
                                 }
                             }
                         }
-                        d -= Convert.ToDecimal(table.Rows[i]["issender"].ToString()) * 100M;
+                        leftFen -= Convert.ToDecimal(topUps.Rows[i]["issender"].ToString()) * 100M;
                     }
                 }
-                if (num3 == (Convert.ToDecimal(s) * 100M))
+                if (refundedFen == (Convert.ToDecimal(refundText) * 100M))
                 {
-                    string str37 = "select  M.openid from YY_UserDetail as D,YY_UserMain as M where D.mainid=m.id and D.cardno='" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
-                    DataTable table7 = DbHelperSQL.Query(str37).Tables[0];
-                    if (table7.Rows.Count > 0)
+                    string followerSql = "select  M.openid from YY_UserDetail as D,YY_UserMain as M where D.mainid=m.id and D.cardno='" + this.txtZYH.Text.Trim().Replace("'", "''") + "'";
+                    DataTable followers = DbHelperSQL.Query(followerSql).Tables[0];
+                    if (followers.Rows.Count > 0)
                     {
-                        for (int j = 0; j < table7.Rows.Count; j++)
+                        for (int j = 0; j < followers.Rows.Count; j++)
                         {
                             WeiXinCRMComm comm = new WeiXinCRMComm();
                             string err = "";
-                            string accToken = comm.getAccessToken(modelByID.id, out err);
+                            string accToken = comm.getAccessToken(weixin.id, out err);
                             StringBuilder builder = new StringBuilder();
-                            builder.Append("{\"touser\":\"" + table7.Rows[j]["openid"].ToString() + "\",");
+                            builder.Append("{\"touser\":\"" + followers.Rows[j]["openid"].ToString() + "\",");
                             builder.Append("\"template_id\":\"YOUR_TEMPLATE_ID\",");
                             builder.Append("\"url\":\"\",");
                             builder.Append("\"topcolor\":\"#FF0000\",");
                             builder.Append("\"data\":{");
                             builder.Append("\"first\":{\"value\":\"您好，" + this.txtHZXM.Text.Trim().Replace("\\", "\\\\").Replace("\"", "\\\"") + "您已退费成功。\\n就诊卡号：" + this.txtZYH.Text.Trim() + "\",\"color\":\"#173177\"},");
-                            builder.Append("\"keyword1\":{\"value\":\"" + str4 + "\",\"color\":\"#173177\"},");
-                            builder.Append("\"keyword2\":{\"value\":\"" + (num3 / 100M) + "元\",\"color\":\"#173177\"},");
+                            builder.Append("\"keyword1\":{\"value\":\"" + refundTradeNo + "\",\"color\":\"#173177\"},");
+                            builder.Append("\"keyword2\":{\"value\":\"" + (refundedFen / 100M) + "元\",\"color\":\"#173177\"},");
                             builder.Append("\"keyword3\":{\"value\":\"" + DateTime.Now.ToString() + "\",\"color\":\"#173177\"},");
                             builder.Append("\"keyword4\":{\"value\":\"1-3个工作日内，具体时间以银行通知为准。\",\"color\":\"#173177\"},");
-                            builder.Append("\"remark\":{\"value\":\"本次退费按照您的微信支付订单共拆分为" + num2 + "个退费订单,每笔款项将自动退回您的付款账户，请留意账户变化。【示例门诊部】\",\"color\":\"#DC143C\"}}}");
+                            builder.Append("\"remark\":{\"value\":\"本次退费按照您的微信支付订单共拆分为" + refundCount + "个退费订单,每笔款项将自动退回您的付款账户，请留意账户变化。【示例门诊部】\",\"color\":\"#DC143C\"}}}");
                             Send(accToken, builder.ToString());
                         }
                     }
@@ -320,7 +320,7 @@ namespace SelraDex.Web.admin.custommanage
                         this.JscriptMsg("退费成功，但是未找到用户微信ID，无法对其发送消息！", "jiuzhenkatuifeilist.aspx", "Error");
                         return;
                     }
-                    this.JscriptMsg("退费成功!本次退费金额" + s + "元。", "jiuzhenkatuifeilist.aspx", "Error");
+                    this.JscriptMsg("退费成功!本次退费金额" + refundText + "元。", "jiuzhenkatuifeilist.aspx", "Error");
                 }
                 else
                 {

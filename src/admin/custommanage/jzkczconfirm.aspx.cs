@@ -138,21 +138,21 @@ namespace SelraDex.Web.admin.custommanage
 
                                              if (dts.Rows.Count == 0)
                                              {
-                                                 string strDamnPayIn = @"insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  
+                                                 string depositSql = @"insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  
    zffs,khyh,zph,czlb,hcxh,jlzt,memo,sjh,lybz,yytxh)                  
   values(0,0,'" + dtZy.Rows[0]["xh"].ToString() + "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",0," + jzyjz + ",'1','',0,'0',null,0,'微信支付充入','" + dt.Rows[0]["id"].ToString() + "','4',0) ";
 
-                                                 if (DbHelperSQL.ExecuteSqlHIS(strDamnPayIn, _wx_userweixin.id) > 0)
+                                                 if (DbHelperSQL.ExecuteSqlHIS(depositSql, _wx_userweixin.id) > 0)
                                                  {
                                                      string strUpdate = "update YY_JZBRK set yjlj=yjlj+" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",yjye=yjye+" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "   where xh =  '" + dtZy.Rows[0]["xh"].ToString() + "' ";
                                                      if (DbHelperSQL.ExecuteSqlHIS(strUpdate, _wx_userweixin.id) > 0)
                                                      {
-                                                         string strDetailK3 = "{0}{1}";
-                                                         string strDetailKnow3 = DateTime.Now.ToString("yyyyMMddHHmmss");
-                                                         string strDetailKben3 = Guid.NewGuid().ToString();
-                                                         var strslcodeE3 = string.Format(strDetailK3, strDetailKnow3, strDetailKben3.Split('-')[4]);
+                                                         string format = "{0}{1}";
+                                                         string now = DateTime.Now.ToString("yyyyMMddHHmmss");
+                                                         string guid = Guid.NewGuid().ToString();
+                                                         var serialNo = string.Format(format, now, guid.Split('-')[4]);
                                                          string detailK3 = @"insert into YY_PAYDETAILK(patid,jslsh,zflsh,zflb,mzyjxh,jssjh,zyyjxh,zyjsxh,paytype,paymoney,begintime,endtime,czyh,zfzt,jlzt,yxh,ipdz,wkdz,yyxh)      
-  values('" + dtmm.Rows[0]["patid"].ToString() + "','" + strslcodeE3 + "','" + strslcodeE3 + "',0,'" + dtZy.Rows[0]["xh"].ToString() + "',0,0,0,2," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",convert(char(8),getdate(),112)+convert(char(8),getdate(),8),'','888888',1,0,0,'','',0) ";
+  values('" + dtmm.Rows[0]["patid"].ToString() + "','" + serialNo + "','" + serialNo + "',0,'" + dtZy.Rows[0]["xh"].ToString() + "',0,0,0,2," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",convert(char(8),getdate(),112)+convert(char(8),getdate(),8),'','888888',1,0,0,'','',0) ";
                                                          DbHelperSQL.ExecuteSqlHIS(detailK3, _wx_userweixin.id);
                                                      }
                                                  }
@@ -182,15 +182,15 @@ namespace SelraDex.Web.admin.custommanage
                                              {
                                                  //结算病人已经病人交余额
                                                  string skzysqlyu = "select yje from ZYB_BRYJK(nolock) where syxh=" + dtzy.Rows[0]["syxh"].ToString() + " order by xh desc";
-                                                 DataTable dtaa = DbHelperSQL.QueryHIS(skzysqlyu, _wx_userweixin.id, "HIS").Tables[0];
-                                                 decimal aabbcc = 0;
-                                                 if (dtaa.Rows.Count > 0)
+                                                 DataTable lastDeposit = DbHelperSQL.QueryHIS(skzysqlyu, _wx_userweixin.id, "HIS").Tables[0];
+                                                 decimal depositBalance = 0;
+                                                 if (lastDeposit.Rows.Count > 0)
                                                  {
-                                                     aabbcc = Convert.ToDecimal(dtaa.Rows[0][0].ToString());
+                                                     depositBalance = Convert.ToDecimal(lastDeposit.Rows[0][0].ToString());
                                                  }
-                                                 if ((aabbcc + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100)) > 0)
+                                                 if ((depositBalance + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100)) > 0)
                                                  {
-                                                     decimal jidsy = aabbcc + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100); //计算交后结余
+                                                     decimal jidsy = depositBalance + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100); //计算交后结余
 
                                                      String strBR = "select * from ZYB_BRYJK where memo='微信收金额' and memo2='" + dt.Rows[0]["id"].ToString().Trim() + "'";
 
@@ -336,21 +336,21 @@ namespace SelraDex.Web.admin.custommanage
 
                                                      if (dts.Rows.Count == 0)
                                                      {
-                                                         string strDamnPayIn = @"insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  
+                                                         string depositSql = @"insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  
    zffs,khyh,zph,czlb,hcxh,jlzt,memo,sjh,lybz,yytxh)                  
   values(0,0,'" + dtZy.Rows[0]["xh"].ToString() + "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",0," + jzyjz + ",'1','',0,'0',null,0,'微信支付充入','" + dt.Rows[0]["id"].ToString() + "','4',0) ";
 
-                                                         if (DbHelperSQL.ExecuteSqlHIS(strDamnPayIn, _wx_userweixin.id) > 0)
+                                                         if (DbHelperSQL.ExecuteSqlHIS(depositSql, _wx_userweixin.id) > 0)
                                                          {
                                                              string strUpdate = "update YY_JZBRK set yjlj=yjlj+" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",yjye=yjye+" + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + "   where xh =  '" + dtZy.Rows[0]["xh"].ToString() + "' ";
                                                              if (DbHelperSQL.ExecuteSqlHIS(strUpdate, _wx_userweixin.id) > 0)
                                                              {
-                                                                 string strDetailK3 = "{0}{1}";
-                                                                 string strDetailKnow3 = DateTime.Now.ToString("yyyyMMddHHmmss");
-                                                                 string strDetailKben3 = Guid.NewGuid().ToString();
-                                                                 var strslcodeE3 = string.Format(strDetailK3, strDetailKnow3, strDetailKben3.Split('-')[4]);
+                                                                 string format = "{0}{1}";
+                                                                 string now = DateTime.Now.ToString("yyyyMMddHHmmss");
+                                                                 string guid = Guid.NewGuid().ToString();
+                                                                 var serialNo = string.Format(format, now, guid.Split('-')[4]);
                                                                  string detailK3 = @"insert into YY_PAYDETAILK(patid,jslsh,zflsh,zflb,mzyjxh,jssjh,zyyjxh,zyjsxh,paytype,paymoney,begintime,endtime,czyh,zfzt,jlzt,yxh,ipdz,wkdz,yyxh)      
-  values('" + dtmm.Rows[0]["patid"].ToString() + "','" + strslcodeE3 + "','" + strslcodeE3 + "',0,'" + dtZy.Rows[0]["xh"].ToString() + "',0,0,0,2," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",convert(char(8),getdate(),112)+convert(char(8),getdate(),8),'','888888',1,0,0,'','',0) ";
+  values('" + dtmm.Rows[0]["patid"].ToString() + "','" + serialNo + "','" + serialNo + "',0,'" + dtZy.Rows[0]["xh"].ToString() + "',0,0,0,2," + Convert.ToDecimal(hidCzje.Value.ToString()) / 100 + ",convert(char(8),getdate(),112)+convert(char(8),getdate(),8),'','888888',1,0,0,'','',0) ";
                                                                  DbHelperSQL.ExecuteSqlHIS(detailK3, _wx_userweixin.id);
                                                              }
                                                          }
@@ -380,15 +380,15 @@ namespace SelraDex.Web.admin.custommanage
                                                      {
                                                          //结算病人已经病人交余额
                                                          string skzysqlyu = "select yje from ZYB_BRYJK(nolock) where syxh=" + dtzy.Rows[0]["syxh"].ToString() + " order by xh desc";
-                                                         DataTable dtaa = DbHelperSQL.QueryHIS(skzysqlyu, _wx_userweixin.id, "HIS").Tables[0];
-                                                         decimal aabbcc = 0;
-                                                         if (dtaa.Rows.Count > 0)
+                                                         DataTable lastDeposit = DbHelperSQL.QueryHIS(skzysqlyu, _wx_userweixin.id, "HIS").Tables[0];
+                                                         decimal depositBalance = 0;
+                                                         if (lastDeposit.Rows.Count > 0)
                                                          {
-                                                             aabbcc = Convert.ToDecimal(dtaa.Rows[0][0].ToString());
+                                                             depositBalance = Convert.ToDecimal(lastDeposit.Rows[0][0].ToString());
                                                          }
-                                                         if ((aabbcc + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100)) > 0)
+                                                         if ((depositBalance + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100)) > 0)
                                                          {
-                                                             decimal jidsy = aabbcc + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100); //计算交后结余
+                                                             decimal jidsy = depositBalance + (Convert.ToDecimal(hidCzje.Value.ToString()) / 100); //计算交后结余
 
                                                              String strBR = "select * from ZYB_BRYJK where memo='微信收金额' and memo2='" + dt.Rows[0]["id"].ToString().Trim() + "'";
 
@@ -625,9 +625,9 @@ namespace SelraDex.Web.admin.custommanage
             StreamReader sr = new StreamReader(receiveStream, Encoding.UTF8);
 
             //读取响应内容
-            string str1 = sr.ReadToEnd();
+            string reply = sr.ReadToEnd();
             webRES.Close();
-            return str1;
+            return reply;
         }
 
     }

@@ -99,7 +99,7 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void btnSearch_Click(object sender, EventArgs e)
         {
-            SelraDex.Model.wx_userweixin modelaa = GetWeiXinCode();
+            SelraDex.Model.wx_userweixin weixin = GetWeiXinCode();
 
             if (!string.IsNullOrEmpty(txtJYDH.Text.Trim()))
             {

@@ -90,10 +90,10 @@ namespace SelraDex.Web.sytaren.jkda
                     DataTable rs = DbHelperSQL.Query(memss).Tables[0];
                     if (rs.Rows.Count == 0)
                     {
-                        string myslq3 = "INSERT INTO YY_UserMain (wid,openid,nicheng,sex,xingming,yytel,createtime,isguanzhu)" +
+                        string insertMainSql = "INSERT INTO YY_UserMain (wid,openid,nicheng,sex,xingming,yytel,createtime,isguanzhu)" +
                                         "     VALUES (68,'" + SqlText(hidopenid.Value) + "','','','" + SqlText(hidname.Value) + "','" + SqlText(hidsjh.Value) +
                                         "','" + System.DateTime.Now.ToString() + "','1')";
-                        DbHelperSQL.ExecuteSql(myslq3);
+                        DbHelperSQL.ExecuteSql(insertMainSql);
                         rs = DbHelperSQL.Query(memss).Tables[0];
                     }
                     string strwhere = " and lxdh in ('" + SqlText(hidsjh.Value.ToString().Trim()) + "'";
@@ -120,83 +120,83 @@ namespace SelraDex.Web.sytaren.jkda
                     strwhere += ")";
 
                     //就诊卡：
-                    string myslq = "SELECT * FROM  SF_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' " + strwhere;
-                    DataTable dt2 = DbHelperSQL.QueryHIS(myslq, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-                    if (dt2.Rows.Count > 0)
+                    string hisCardsSql = "SELECT * FROM  SF_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' " + strwhere;
+                    DataTable hisCards = DbHelperSQL.QueryHIS(hisCardsSql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
+                    if (hisCards.Rows.Count > 0)
                     {
-                        for (int j = 0; j < dt2.Rows.Count; j++)
+                        for (int j = 0; j < hisCards.Rows.Count; j++)
                         {
-                            string myslq5 = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + dt2.Rows[j]["cardno"].ToString() + "'";
-                            DataTable dt3 = DbHelperSQL.Query(myslq5).Tables[0];
-                            if (dt3.Rows.Count == 0)
+                            string detailSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + hisCards.Rows[j]["cardno"].ToString() + "'";
+                            DataTable existing = DbHelperSQL.Query(detailSql).Tables[0];
+                            if (existing.Rows.Count == 0)
                             {
-                                string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
+                                string insertDetailSql = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','就诊卡','"
-         + SqlText(dt2.Rows[j]["cardno"].ToString()) + "','" + SqlText(dt2.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(dt2.Rows[j]["lxdh"].ToString()) + "','"
-         + SqlText(dt2.Rows[j]["lxdz"].ToString()) + "','1')";
-                                DbHelperSQL.ExecuteSql(myslq4);
+         + SqlText(hisCards.Rows[j]["cardno"].ToString()) + "','" + SqlText(hisCards.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(hisCards.Rows[j]["lxdh"].ToString()) + "','"
+         + SqlText(hisCards.Rows[j]["lxdz"].ToString()) + "','1')";
+                                DbHelperSQL.ExecuteSql(insertDetailSql);
                                 w = w + 1;
                             }
                         }
                     }
 
                     //身份证:
-                    string myslq2 = "SELECT * FROM  SF_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' and sfzh='" + SqlText(hidsfzh.Value.ToString().Trim()) + "'";
-                    DataTable dt23 = DbHelperSQL.QueryHIS(myslq2, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-                    if (dt23.Rows.Count > 0)
+                    string cardsByIdSql = "SELECT * FROM  SF_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' and sfzh='" + SqlText(hidsfzh.Value.ToString().Trim()) + "'";
+                    DataTable cardsById = DbHelperSQL.QueryHIS(cardsByIdSql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
+                    if (cardsById.Rows.Count > 0)
                     {
-                        for (int j = 0; j < dt23.Rows.Count; j++)
+                        for (int j = 0; j < cardsById.Rows.Count; j++)
                         {
-                            string myslq5 = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + dt23.Rows[j]["cardno"].ToString() + "'";
-                            DataTable dt3 = DbHelperSQL.Query(myslq5).Tables[0];
-                            if (dt3.Rows.Count == 0)
+                            string detailSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + cardsById.Rows[j]["cardno"].ToString() + "'";
+                            DataTable existing = DbHelperSQL.Query(detailSql).Tables[0];
+                            if (existing.Rows.Count == 0)
                             {
-                                string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
+                                string insertDetailSql = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','就诊卡','"
-         + SqlText(dt23.Rows[j]["cardno"].ToString()) + "','" + SqlText(dt23.Rows[j]["hzxm"].ToString()) + "','" + SqlText(dt23.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
-         + SqlText(dt23.Rows[j]["lxdz"].ToString()) + "','1')";
-                                DbHelperSQL.ExecuteSql(myslq4);
+         + SqlText(cardsById.Rows[j]["cardno"].ToString()) + "','" + SqlText(cardsById.Rows[j]["hzxm"].ToString()) + "','" + SqlText(cardsById.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
+         + SqlText(cardsById.Rows[j]["lxdz"].ToString()) + "','1')";
+                                DbHelperSQL.ExecuteSql(insertDetailSql);
                                 w = w + 1;
                             }
                         }
                     }
 
                     //住院号
-                    string myslq12 = "SELECT * FROM  ZY_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' " + strwhere;
-                    DataTable dt22 = DbHelperSQL.QueryHIS(myslq12, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-                    if (dt22.Rows.Count > 0)
+                    string inpatientsSql = "SELECT * FROM  ZY_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' " + strwhere;
+                    DataTable inpatients = DbHelperSQL.QueryHIS(inpatientsSql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
+                    if (inpatients.Rows.Count > 0)
                     {
-                        for (int j = 0; j < dt22.Rows.Count; j++)
+                        for (int j = 0; j < inpatients.Rows.Count; j++)
                         {
-                            string myslq5 = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + dt22.Rows[j]["blh"].ToString() + "'";
-                            DataTable dt3 = DbHelperSQL.Query(myslq5).Tables[0];
-                            if (dt3.Rows.Count == 0)
+                            string detailSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + inpatients.Rows[j]["blh"].ToString() + "'";
+                            DataTable existing = DbHelperSQL.Query(detailSql).Tables[0];
+                            if (existing.Rows.Count == 0)
                             {
-                                string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
+                                string insertDetailSql = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','住院号','"
-         + SqlText(dt22.Rows[j]["blh"].ToString()) + "','" + SqlText(dt22.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(dt22.Rows[j]["lxdh"].ToString()) + "','"
-         + SqlText(dt22.Rows[j]["lxdz"].ToString()) + "','1')";
-                                DbHelperSQL.ExecuteSql(myslq4);
+         + SqlText(inpatients.Rows[j]["blh"].ToString()) + "','" + SqlText(inpatients.Rows[j]["hzxm"].ToString()) + "','" + SqlText(hidsfzh.Value.ToString()) + "','" + SqlText(inpatients.Rows[j]["lxdh"].ToString()) + "','"
+         + SqlText(inpatients.Rows[j]["lxdz"].ToString()) + "','1')";
+                                DbHelperSQL.ExecuteSql(insertDetailSql);
                                 v = v + 1;
                             }
                         }
                     }
                     //身份证：
-                    string myslq22 = "SELECT * FROM  ZY_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' and sfzh='" + SqlText(hidsfzh.Value.ToString().Trim()) + "'";
-                    DataTable dt222 = DbHelperSQL.QueryHIS(myslq22, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-                    if (dt222.Rows.Count > 0)
+                    string inpatientsByIdSql = "SELECT * FROM  ZY_BRXXK WHERE hzxm='" + SqlText(hidname.Value.ToString().Trim()) + "' and sfzh='" + SqlText(hidsfzh.Value.ToString().Trim()) + "'";
+                    DataTable inpatientsById = DbHelperSQL.QueryHIS(inpatientsByIdSql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
+                    if (inpatientsById.Rows.Count > 0)
                     {
-                        for (int j = 0; j < dt222.Rows.Count; j++)
+                        for (int j = 0; j < inpatientsById.Rows.Count; j++)
                         {
-                            string myslq5 = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + dt222.Rows[j]["blh"].ToString() + "'";
-                            DataTable dt3 = DbHelperSQL.Query(myslq5).Tables[0];
-                            if (dt3.Rows.Count == 0)
+                            string detailSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM         YY_UserDetail where mainid=" + rs.Rows[0]["id"].ToString() + " and cardno='" + inpatientsById.Rows[j]["blh"].ToString() + "'";
+                            DataTable existing = DbHelperSQL.Query(detailSql).Tables[0];
+                            if (existing.Rows.Count == 0)
                             {
-                                string myslq4 = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
+                                string insertDetailSql = "INSERT INTO YY_UserDetail (mainid,relation,cardtype,cardno,cardname,sfzno,lxdh,lxdz,isdel) "
          + "     VALUES (" + rs.Rows[0]["id"].ToString() + ",'其他','住院号','"
-         + SqlText(dt222.Rows[j]["blh"].ToString()) + "','" + SqlText(dt222.Rows[j]["hzxm"].ToString()) + "','" + SqlText(dt222.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
-         + SqlText(dt222.Rows[j]["lxdz"].ToString()) + "','1')";
-                                DbHelperSQL.ExecuteSql(myslq4);
+         + SqlText(inpatientsById.Rows[j]["blh"].ToString()) + "','" + SqlText(inpatientsById.Rows[j]["hzxm"].ToString()) + "','" + SqlText(inpatientsById.Rows[j]["sfzh"].ToString()) + "','" + SqlText(hidsjh.Value.ToString().Trim()) + "','"
+         + SqlText(inpatientsById.Rows[j]["lxdz"].ToString()) + "','1')";
+                                DbHelperSQL.ExecuteSql(insertDetailSql);
                                 v = v + 1;
                             }
                         }

@@ -132,10 +132,10 @@ namespace SelraDex.Web.sytaren.yyxx
                             }
                             else
                             {
-                                string aa = dt.Rows[i]["banciname"].ToString().Substring(dt.Rows[i]["banciname"].ToString().IndexOf("-") + 1);
-                                DateTime dt1 = Convert.ToDateTime(dt.Rows[i]["shijian"].ToString() + " " + aa + ":00");
-                                DateTime dt2 = System.DateTime.Now;
-                                if (System.DateTime.Compare(dt1, dt2) < 0)
+                                string shiftEnd = dt.Rows[i]["banciname"].ToString().Substring(dt.Rows[i]["banciname"].ToString().IndexOf("-") + 1);
+                                DateTime shiftEndTime = Convert.ToDateTime(dt.Rows[i]["shijian"].ToString() + " " + shiftEnd + ":00");
+                                DateTime now = System.DateTime.Now;
+                                if (System.DateTime.Compare(shiftEndTime, now) < 0)
                                 {
                                     InfoList = InfoList + " <li class=\"ui-border-t ui-list-item-link\" data-href=\"#\"><div class=\"ui-list-info\"><h4><font color=\"#CDC9C9\">[" + dt.Rows[i]["ksmc"].ToString() + "|" + dt.Rows[i]["zjname"].ToString() + "]" + dt.Rows[i]["shijian"].ToString() + "</font></h4></div><div class=\"ui-list-action\"><font color=\"#CDC9C9\">失效</font></div></li>";
                                 }

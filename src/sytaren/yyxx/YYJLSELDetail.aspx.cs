@@ -53,8 +53,8 @@ namespace SelraDex.Web.sytaren.yyxx
             string sql = "delete  from GH_SH_GHYYK where xh='" + SqlText(this.yyxh) + "'";
             if (DbHelperSQL.ExecuteSqlHIS(sql, this.wid) > 0)
             {
-                string str2 = "update GH_YY_PBZBMX_HX set jlzt = 0 where pbmxid = '" + SqlText(this.pbmxid) + "'  and ghhx = '" + SqlText(this.ghhx) + "'  AND jlzt=1 ";
-                if (DbHelperSQL.ExecuteSqlHIS(str2, this.wid) > 0)
+                string freeSlotSql = "update GH_YY_PBZBMX_HX set jlzt = 0 where pbmxid = '" + SqlText(this.pbmxid) + "'  and ghhx = '" + SqlText(this.ghhx) + "'  AND jlzt=1 ";
+                if (DbHelperSQL.ExecuteSqlHIS(freeSlotSql, this.wid) > 0)
                 {
                     string error = "";
                     string accessToken = new WeiXinCRMComm().getAccessToken(this.wid, out error);
@@ -72,14 +72,14 @@ namespace SelraDex.Web.sytaren.yyxx
                     builder.Append("\"remark\":{\"value\":\"就诊科室：" + this.keshimc + "\",\"color\":\"#173177\"}}}");
                     string postData = builder.ToString();
                     Send(accessToken, postData);
-                    string str4 = "../../chengshifuwu/MessageShow.aspx?Msg=预约取消成功!";
-                    base.Response.Redirect(str4);
+                    string url = "../../chengshifuwu/MessageShow.aspx?Msg=预约取消成功!";
+                    base.Response.Redirect(url);
                 }
             }
             else
             {
-                string str5 = "../../chengshifuwu/WarningShow.aspx?Msg=预约信息已经不存在!";
-                base.Response.Redirect(str5);
+                string url = "../../chengshifuwu/WarningShow.aspx?Msg=预约信息已经不存在!";
+                base.Response.Redirect(url);
             }
         }
 
@@ -96,28 +96,28 @@ namespace SelraDex.Web.sytaren.yyxx
             if (table.Rows.Count > 0)
             {
                 this.zxrq = table.Rows[0]["zxrq"].ToString();
-                string str2 = "select distinct c.id,c.name,c.zc_mc,'',c.ks_id,c.ks_mc,c.zglb,c.py,c.wb,e.xmdj+f.xmdj as feiyong,b.zxrq  \r\nfrom GH_YY_PBZB a(nolock) inner join GH_YY_PBZBMX b(nolock)  on a.pbzbid = b.pbzbid  \r\n                          inner join YY_ZGBMK c(nolock) on a.pbkm = c.id  \r\n                          inner join YY_SFXXMK e(nolock) on b.ghfdm=e.id  \r\n                          inner join YY_SFXXMK f(nolock) on b.zlfdm=f.id   \r\n                          inner join GH_YY_PBZBMX_HX g (nolock) on b.pbmxid=g.pbmxid and g.jlzt=0  \r\n                          inner join YY_KSBMK i (nolock) on (c.ks_id=i.id and i.yydm='01')  \r\nwhere b.zxrq between '" + SqlText(this.zxrq) + "' and '" + SqlText(this.zxrq) + "'  and a.pbkmlx = 0 and b.jlzt=0  and ks_id='" + SqlText(this.ksdm) + "'   and c.id='" + SqlText(this.yscode) + "'";
-                DataTable table2 = DbHelperSQL.QueryHIS(str2, this.wid, "HIS").Tables[0];
-                if (table2.Rows.Count > 0)
+                string doctorSql = "select distinct c.id,c.name,c.zc_mc,'',c.ks_id,c.ks_mc,c.zglb,c.py,c.wb,e.xmdj+f.xmdj as feiyong,b.zxrq  \r\nfrom GH_YY_PBZB a(nolock) inner join GH_YY_PBZBMX b(nolock)  on a.pbzbid = b.pbzbid  \r\n                          inner join YY_ZGBMK c(nolock) on a.pbkm = c.id  \r\n                          inner join YY_SFXXMK e(nolock) on b.ghfdm=e.id  \r\n                          inner join YY_SFXXMK f(nolock) on b.zlfdm=f.id   \r\n                          inner join GH_YY_PBZBMX_HX g (nolock) on b.pbmxid=g.pbmxid and g.jlzt=0  \r\n                          inner join YY_KSBMK i (nolock) on (c.ks_id=i.id and i.yydm='01')  \r\nwhere b.zxrq between '" + SqlText(this.zxrq) + "' and '" + SqlText(this.zxrq) + "'  and a.pbkmlx = 0 and b.jlzt=0  and ks_id='" + SqlText(this.ksdm) + "'   and c.id='" + SqlText(this.yscode) + "'";
+                DataTable doctor = DbHelperSQL.QueryHIS(doctorSql, this.wid, "HIS").Tables[0];
+                if (doctor.Rows.Count > 0)
                 {
-                    this.keshimc = table2.Rows[0]["ks_mc"].ToString();
-                    this.ysname = table2.Rows[0]["name"].ToString();
-                    this.yszhicheng = table2.Rows[0]["zc_mc"].ToString();
-                    string str3 = table2.Rows[0]["feiyong"].ToString();
-                    this.feiyong = decimal.Round(decimal.Parse(str3), 2) + "元";
+                    this.keshimc = doctor.Rows[0]["ks_mc"].ToString();
+                    this.ysname = doctor.Rows[0]["name"].ToString();
+                    this.yszhicheng = doctor.Rows[0]["zc_mc"].ToString();
+                    string fee = doctor.Rows[0]["feiyong"].ToString();
+                    this.feiyong = decimal.Round(decimal.Parse(fee), 2) + "元";
                 }
-                string str4 = "select ghhx,jlzt,kssj,jssj,sjd,''  from GH_YY_PBZBMX_HX a (nolock)   \r\n  where pbmxid ='" + SqlText(this.pbmxid) + "' and ghhx='" + SqlText(this.ghhx) + "'   and a.hxlx='6'";
-                DataTable table3 = DbHelperSQL.QueryHIS(str4, this.wid, "HIS").Tables[0];
-                if (table3.Rows.Count > 0)
+                string slotSql = "select ghhx,jlzt,kssj,jssj,sjd,''  from GH_YY_PBZBMX_HX a (nolock)   \r\n  where pbmxid ='" + SqlText(this.pbmxid) + "' and ghhx='" + SqlText(this.ghhx) + "'   and a.hxlx='6'";
+                DataTable slot = DbHelperSQL.QueryHIS(slotSql, this.wid, "HIS").Tables[0];
+                if (slot.Rows.Count > 0)
                 {
-                    this.guahaoshiduan = table3.Rows[0]["kssj"].ToString() + "-" + table3.Rows[0]["jssj"].ToString();
+                    this.guahaoshiduan = slot.Rows[0]["kssj"].ToString() + "-" + slot.Rows[0]["jssj"].ToString();
                 }
                 string strSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='" + SqlText(this.id) + "'";
-                DataTable table4 = DbHelperSQL.Query(strSql).Tables[0];
-                if (table4.Rows.Count > 0)
+                DataTable card = DbHelperSQL.Query(strSql).Tables[0];
+                if (card.Rows.Count > 0)
                 {
-                    this.guahaoname = table4.Rows[0]["cardname"].ToString();
-                    this.shenfenzheng = table4.Rows[0]["cardno"].ToString();
+                    this.guahaoname = card.Rows[0]["cardname"].ToString();
+                    this.shenfenzheng = card.Rows[0]["cardno"].ToString();
                 }
             }
         }
