@@ -68,13 +68,6 @@ namespace SelraDex.Web.admin.news
             SelraDex.Model.article model = bll.GetModel(System.Convert.ToInt32(hidartid.Value.ToString()));
             txtMainContent.Value = model.content;
         }
-
-        private int GetStoredArtId()
-        {
-            string url = rcBll.GetModel(id).detailUrl;
-            int p = url.IndexOf("aid=") + 4;
-            return Convert.ToInt32(url.Substring(p));
-        }
         #region 设置自定义属性值=========================
         private Dictionary<String, String> SetFieldValues(int _channel_id)
         {
@@ -171,7 +164,7 @@ namespace SelraDex.Web.admin.news
         {
             SelraDex.Model.wx_userweixin writemodel = GetWeiXinCode();
             bool result = false;
-            SelraDex.Model.article model = action == "Add" ? new SelraDex.Model.article() : bll.GetModel(GetStoredArtId());
+            SelraDex.Model.article model = action == "Add" ? new SelraDex.Model.article() : bll.GetModel(Convert.ToInt32(hidartid.Value));
             if (action != "Add" && (model == null || model.wid != writemodel.id))
             {
                 return false;
@@ -216,7 +209,7 @@ namespace SelraDex.Web.admin.news
             }
             else
             {
-                model.id = GetStoredArtId();
+                model.id = Convert.ToInt32(hidartid.Value);
                 if (bll.Update(model))
                 {
                     result = true;
@@ -232,6 +225,11 @@ namespace SelraDex.Web.admin.news
         /// <param name="e"></param>
         protected void btnSubmit_Click(object sender, EventArgs e)
         {
+            if (action != "Add")
+            {
+                string url = rcBll.GetModel(id).detailUrl;
+                hidartid.Value = url.Substring(url.IndexOf("aid=") + 4);
+            }
             if (!DoAdd())
             {
                 JscriptMsg("保存过程中发生错误！", "", "Error");
@@ -245,7 +243,7 @@ namespace SelraDex.Web.admin.news
             }
             else
             {
-                artid = GetStoredArtId();
+                artid = Convert.ToInt32(hidartid.Value);
             }
 
             SelraDex.Model.manager adminModel = GetAdminInfo();
