@@ -219,8 +219,6 @@ namespace SelraDex.Web.sytaren.yyxx
                                 if (rows > 0)
                                 {
                                     #region 更改预约记录表状态，更新挂号序号表
-                                    string sql2 = "update GH_YY_PBZBMX_HX set jlzt = 1 where pbmxid = '" + SqlText(pbmxid) + "'  and ghhx = '" + SqlText(ghhx) + "'  AND jlzt=0 ";//--更改预约记录表状态，更新挂号序号表
-                                    int rows2 = DbHelperSQL.ExecuteSqlHIS(sql2, wid); //--更改预约记录表状态，更新挂号序号表
 
                                     string strSqlHisXh = "select * from  GH_SH_GHYYK  where patid='" + SqlText(dtPatidSql.Rows[0]["patid"].ToString()) + "' and czyh='888888' and jlzt='0'    order by lrrq desc";
                                     DataTable dtHisXh = DbHelperSQL.QueryHIS(strSqlHisXh, wid, "HIS").Tables[0];
