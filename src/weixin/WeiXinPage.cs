@@ -1,5 +1,7 @@
+using System.Data.SqlClient;
 using System.Web.UI;
 using SelraDex.Common;
+using SelraDex.DBUtility;
 
 namespace SelraDex.Web.weixin
 {
@@ -8,6 +10,11 @@ namespace SelraDex.Web.weixin
     /// </summary>
     public class WeiXinPage : Page
     {
+        /// <summary>
+        /// 城市服务本次会话中已用手机号码（或身份证号码）验证过的卡号或住院号
+        /// </summary>
+        public const string SessionCardNo = "dt_session_checked_cardno";
+
         /// <summary>
         /// 不是微信客户端打开时，提示并结束
         /// </summary>
@@ -19,6 +26,15 @@ namespace SelraDex.Web.weixin
                 Response.Write("<script>alert('请在微信客户端打开链接');</script>请在微信客户端打开链接");
                 Response.End();
             }
+        }
+
+        /// <summary>
+        /// 卡号（就诊卡号或住院号）绑在该 openid 的账户下、未解绑时为 true
+        /// </summary>
+        public bool IsOwnCard(string openid, string cardno)
+        {
+            return DbHelperSQL.Query("SELECT UD.id FROM YY_UserDetail AS UD,YY_UserMain AS UM WHERE UM.id=UD.mainid AND UD.isdel='0' AND UM.openid=@openid AND UD.cardno=@cardno",
+                new SqlParameter("@openid", openid ?? ""), new SqlParameter("@cardno", cardno ?? "")).Tables[0].Rows.Count > 0;
         }
 
         public string GetBindCardsUrl()

@@ -267,6 +267,8 @@ public class PaymentTests(Site site)
         Assert.Contains("https://mitest.wecity.qq.com/openAuth/info?", bills);
         Assert.Contains("pay-loading%3fopenid%3d" + openid + "%26medOrgOrd%3d11", bills);
         Assert.StartsWith("MDT", (string)site.Scalar("SelraDex", "select mdtrt_id from YY_GH2201 where ghxh='1'"));
+        Assert.Contains("未查询到就诊卡信息。", await site.Browser().GetStringAsync("/IHospital/OnlinePay/MZCFLIST.aspx?openid=" + NewOpenid() + "&cardno=10000001&wid=3"));
+        Bind(openid, "就诊卡", "10000004", "赵六");
         Assert.Contains("医保支付必须使用实名就诊卡。", await site.Browser().GetStringAsync("/IHospital/OnlinePay/MZCFLIST.aspx?openid=" + openid + "&cardno=10000004&wid=3"));
         Assert.Contains("未查询到就诊卡信息。", await site.Browser().GetStringAsync("/IHospital/OnlinePay/MZCFLIST.aspx?openid=" + openid + "&cardno=89999999&wid=3"));
     }

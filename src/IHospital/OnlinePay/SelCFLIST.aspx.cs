@@ -38,7 +38,7 @@ namespace SelraDex.Web.IHospital.OnlinePay
             string mZFLShowURL = "";
             string sql = "select * from SF_BRXXK   where cardno = '" + cardno.Replace("'", "''") + "'";
             DataTable dtPtList = DbHelperSQL.QueryHIS(sql, this.wid, "HIS").Tables[0];
-            if (dtPtList.Rows.Count == 0)
+            if (dtPtList.Rows.Count == 0 || !IsOwnCard(openid, cardno))
             {
                 mZFLShowURL = "../../chengshifuwu/MessageShow.aspx?Msg=未查询到就诊卡信息。";
                 base.Response.Redirect(mZFLShowURL);

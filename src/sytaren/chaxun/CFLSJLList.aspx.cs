@@ -55,7 +55,7 @@ namespace SelraDex.Web.sytaren.chaxun
             string sqlpatid = "select * from SF_BRXXK   where cardno = '" + (cardno ?? "").Replace("'", "''") + "'";
           
             DataTable dtpat = DbHelperSQL.QueryHIS(sqlpatid,Convert.ToInt32(hidwid.Value.ToString()),"HIS").Tables[0];
-            if (dtpat.Rows.Count > 0)
+            if (dtpat.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
 
                 /*先查询出收费时间为  start  - end  的 病人的结算记录   病人卡号获得唯一病人ID*/

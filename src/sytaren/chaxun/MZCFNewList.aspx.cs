@@ -66,7 +66,7 @@ public partial class MZCFNewList : SelraDex.Web.weixin.WeiXinPage
         //获取病人资料编号
         string getpatidpsql = "select * from SF_BRXXK   where cardno = '" + safeCardNo + "'" ;
         System.Data.DataTable patidpDt = DbHelperSQL.QueryHIS(getpatidpsql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0]; 
-        if (patidpDt.Rows.Count > 0)
+        if (patidpDt.Rows.Count > 0 && IsOwnCard(openid, cardno))
         {
             string sql = @"declare @ypyxrq ut_rq8  --药品有效日期  
   ,@xmyxrq ut_rq8  --项目有效日期  

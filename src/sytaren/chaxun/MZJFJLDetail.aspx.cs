@@ -79,7 +79,7 @@ namespace SelraDex.Web.sytaren.chaxun
         {
             string tstr = "select * from SF_BRXXK   where cardno = '" + SqlSafe(cardno) + "'";
             DataTable dtk = DbHelperSQL.QueryHIS(tstr, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-            if (dtk.Rows.Count > 0)
+            if (dtk.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 string strS = @"create table #brjsk  
 (  

@@ -83,8 +83,8 @@ namespace SelraDex.Web.sytaren.yyxx
                 }
                 guahaoshiduan = dt.Rows[0]["banciname"].ToString();
                 string sqlstr = @"SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel
-FROM    YY_UserDetail WHERE id=@id";
-                DataTable dt1 = DbHelperSQL.Query(sqlstr, new SqlParameter("@id", id)).Tables[0];
+FROM    YY_UserDetail WHERE id=@id AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
+                DataTable dt1 = DbHelperSQL.Query(sqlstr, new SqlParameter("@id", id), new SqlParameter("@openid", openid)).Tables[0];
                 if (dt1.Rows.Count > 0)
                 {
                     guahaoname = dt1.Rows[0]["cardname"].ToString();

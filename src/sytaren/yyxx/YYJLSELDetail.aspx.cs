@@ -8,6 +8,7 @@ namespace SelraDex.Web.sytaren.yyxx
     using SelraDex.WeiXinComm;
     using System;
     using System.Data;
+    using System.Data.SqlClient;
     using System.Net;
     using System.Text;
     using System.Web.UI;
@@ -50,8 +51,8 @@ namespace SelraDex.Web.sytaren.yyxx
 
         protected void btnPost_OnClick(object sender, EventArgs e)
         {
-            string sql = "delete  from GH_SH_GHYYK where xh='" + SqlText(this.yyxh) + "'";
-            if (DbHelperSQL.ExecuteSqlHIS(sql, this.wid) > 0)
+            string sql = "delete  from GH_SH_GHYYK where xh='" + SqlText(this.yyxh) + "' and patid in (select patid from SF_BRXXK where cardno=@cardno)";
+            if (DbHelperSQL.ExecuteSqlHIS(sql, this.wid, new SqlParameter("@cardno", this.shenfenzheng)) > 0)
             {
                 string freeSlotSql = "update GH_YY_PBZBMX_HX set jlzt = 0 where pbmxid = '" + SqlText(this.pbmxid) + "'  and ghhx = '" + SqlText(this.ghhx) + "'  AND jlzt=1 ";
                 if (DbHelperSQL.ExecuteSqlHIS(freeSlotSql, this.wid) > 0)
@@ -112,8 +113,8 @@ namespace SelraDex.Web.sytaren.yyxx
                 {
                     this.guahaoshiduan = slot.Rows[0]["kssj"].ToString() + "-" + slot.Rows[0]["jssj"].ToString();
                 }
-                string strSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='" + SqlText(this.id) + "'";
-                DataTable card = DbHelperSQL.Query(strSql).Tables[0];
+                string strSql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\nFROM    YY_UserDetail WHERE id='" + SqlText(this.id) + "' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
+                DataTable card = DbHelperSQL.Query(strSql, new SqlParameter("@openid", this.openid ?? "")).Tables[0];
                 if (card.Rows.Count > 0)
                 {
                     this.guahaoname = card.Rows[0]["cardname"].ToString();
