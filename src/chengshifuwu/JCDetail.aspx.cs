@@ -70,8 +70,8 @@ namespace SelraDex.Web.chengshifuwu
         CAST(ls.ApplyNo AS VARCHAR) AS id
 FROM    ris_list ls ( NOLOCK )
         INNER JOIN instrument ins ( NOLOCK ) ON ls.ReportID = ins.InstID
-WHERE ls.ApplyNo ='" + jcid.Replace("'", "''") + "' " + @" ORDER BY ls.ApplyNo desc";
-            DataTable dt = DbHelperSQL.QueryHIS(strsql, 3, "RIS").Tables[0];
+WHERE ls.ApplyNo ='" + jcid.Replace("'", "''") + "' AND (ls.CardNo=@cardno OR ls.HospNo=@cardno) " + @" ORDER BY ls.ApplyNo desc";
+            DataTable dt = DbHelperSQL.QueryHIS(strsql, 3, "RIS", new SqlParameter("@cardno", Session[SessionCardNo] ?? DBNull.Value)).Tables[0];
             if (dt.Rows.Count > 0)
             {
                 InfoList = InfoList + @"  <thead><tr><th colspan=""2""><font color=""#339ee2"">检查结果信息</font> </th></tr></thead>";

@@ -59,6 +59,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["sfzh"].ToString() == TEL)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JCList.aspx?cardno=" + cardno + "&cardtype=就诊卡");
                                 }
                                 else
@@ -71,6 +72,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["lxdh"].ToString() == TEL)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JCList.aspx?cardno=" + cardno + "&cardtype=就诊卡");
                                 }
                                 else
@@ -112,6 +114,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["sfzh"].ToString() == TEL)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JCList.aspx?cardno=" + cardno + "&cardtype=住院号");
                                 }
                                 else
@@ -124,6 +127,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["lxdh"].ToString() == TEL)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JCList.aspx?cardno=" + cardno + "&cardtype=住院号");
                                 }
                                 else

@@ -50,7 +50,7 @@ FROM    ris_list ls ( NOLOCK )  INNER JOIN instrument ins ( NOLOCK ) ON ls.Repor
                 sql += "WHERE ls.CardNo ='" + (cardno ?? "").Replace("'", "''") + "'  ORDER BY ls.ApplyNo desc";
             }
             DataTable dt = DbHelperSQL.QueryHIS(sql, 3, "RIS").Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && cardno == (Session[SessionCardNo] as string))
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
 using System.Web.Security;
@@ -62,7 +63,7 @@ else RTRIM(LTRIM(ISNULL(b.RESULT,'')))+RTRIM(LTRIM(ISNULL(b.UNIT,''))) end as jg
 FROM dbo.Lis_List AS a          LEFT OUTER JOIN dbo.Lis_Result AS b ON a.ApplyNo = b.ApplyNo          
 INNER JOIN dbo.Lis_Instrument d  (nolock) ON d.InstID=a.InstID          
 INNER JOIN dbo.Lis_ExamClass e  (nolock) ON e.ExamCode=d.ExamCode  
-where 1=1 and a.ApplyNo = '" + safejcid + @"'   ";
+where 1=1 and a.ApplyNo = '" + safejcid + @"' and (a.CardNo=@cardno or a.HospNo=@cardno)   ";
 
             sqlstr = sqlstr + @" if @@ROWCOUNT = 0  
 begin  
@@ -74,7 +75,7 @@ select a.bglx, a.bgid, a.jcsj, a.hzxm, a.ch, a.bgys, a.sqys, a.shys, a.syxh, b.I
  a.jg, a.ckz, a.jy from #t a left join dbo.Lis_item b on a.jyxm=b.ItemCode collate Chinese_PRC_CI_AS       
 where 1=1 order by jcsj desc,bgid";
 
-            DataTable qt = DbHelperSQL.QueryHIS(sqlstr, 3, "LIS").Tables[0];
+            DataTable qt = DbHelperSQL.QueryHIS(sqlstr, 3, "LIS", new SqlParameter("@cardno", Session[SessionCardNo] ?? DBNull.Value)).Tables[0];
             if (qt.Columns.Count > 2)
             {
                 for (int i = 0; i < qt.Rows.Count; i++)

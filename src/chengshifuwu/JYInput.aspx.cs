@@ -42,6 +42,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["sfzh"].ToString() == tel)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JYList.aspx?cardno=" + cardno + "&cardtype=就诊卡");
                                     return;
                                 }
@@ -56,6 +57,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["lxdh"].ToString() == tel)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JYList.aspx?cardno=" + cardno + "&cardtype=就诊卡");
                                     return;
                                 }
@@ -103,6 +105,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["sfzh"].ToString() == tel)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JYList.aspx?cardno=" + cardno + "&cardtype=住院号");
                                     return;
                                 }
@@ -117,6 +120,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 if (dt.Rows[0]["lxdh"].ToString() == tel)
                                 {
+                                    Session[SessionCardNo] = cardno;
                                     Response.Redirect("JYList.aspx?cardno=" + cardno + "&cardtype=住院号");
                                     return;
                                 }

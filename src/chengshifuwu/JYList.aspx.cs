@@ -63,7 +63,7 @@ INNER JOIN dbo.Lis_ExamClass e  (nolock) ON e.ExamCode=d.ExamCode";
             DataTable Data = DbHelperSQL.QueryHIS(sql, 3, "LIS").Tables[0];
 
             
-            if (Data.Rows.Count > 0)
+            if (Data.Rows.Count > 0 && cadno == (Session[SessionCardNo] as string))
             {
                 for (int i = 0; i < Data.Rows.Count; i++)
                 {

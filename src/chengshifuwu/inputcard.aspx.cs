@@ -88,6 +88,7 @@ namespace SelraDex.Web.chengshifuwu
             {
                 if (dt4.Rows[0]["lxdh"].ToString() == lxdh)
                 {
+                    Session[SessionCardNo] = cardno;
                     Response.Redirect("yyjlsellist.aspx?id=" + cardno + "&openid=" + this.hidopenid.Value + "&wid=" + this.hidwid.Value);
                 }
                 else

@@ -114,10 +114,10 @@ namespace SelraDex.Web.chengshifuwu
         {
             int ret0 = 0;
             long xh;
-            if (long.TryParse(yyxh, out xh))
+            if (long.TryParse(yyxh, out xh) && id == (Session[SessionCardNo] as string))
             {
-                string delsql = "delete  from GH_SH_GHYYK where xh=" + xh + "";
-                ret0 = SelraDex.DBUtility.DbHelperSQL.ExecuteSqlHIS(delsql, wid);
+                string delsql = "delete  from GH_SH_GHYYK where xh=" + xh + " and patid in (select patid from SF_BRXXK where cardno=@cardno)";
+                ret0 = SelraDex.DBUtility.DbHelperSQL.ExecuteSqlHIS(delsql, wid, new System.Data.SqlClient.SqlParameter("@cardno", id));
             }
             if (ret0 > 0)
             {

@@ -43,7 +43,7 @@ namespace SelraDex.Web.chengshifuwu
 
             string sql = "SELECT patid FROM SF_BRXXK WHERE cardno='" + (id ?? "").Replace("'", "''") + "'";
             DataTable Data = DbHelperSQL.QueryHIS(sql, wid, "HIS").Tables[0];
-            if (Data.Rows.Count > 0)
+            if (Data.Rows.Count > 0 && id == (Session[SessionCardNo] as string))
             {
                 sql = @" 
   

@@ -126,6 +126,8 @@ public class AppointmentTests(Site site)
         var detail = await Tap(patient, Yyxx, list.Html, "YYJLSELDetail.aspx?id=" + card + "&openid=" + openid + "&wid=3&pbmxid=103");
         Assert.Contains("14:00-14:30", detail.Html);
 
+        string stranger = detail.Url.Replace("openid=" + openid, "openid=" + other);
+        Assert.Contains("预约信息已经不存在!", await Site.Post(patient, stranger, await patient.GetStringAsync(stranger), new() { ["btnPost"] = "取消预约" }));
         Assert.Contains("预约取消成功!", await Site.Post(patient, detail.Url, detail.Html, new() { ["btnPost"] = "取消预约" }));
         Assert.Equal(0L, His("select count(*) from GH_SH_GHYYK where zjxh='103'"));
         Assert.Equal(0L, His("select jlzt from GH_YY_PBZBMX_HX where pbmxid=103 and ghhx=6 and hxlx='6'"));
@@ -197,6 +199,10 @@ public class AppointmentTests(Site site)
         var detail = await Tap(patient, Yyxx, list.Html, "DLYYJLSELDetail.aspx?id=" + card + "&openid=" + openid + "&wid=3&pbmxid=" + slot + "&");
         Assert.Contains("本站儿科医生", detail.Html);
 
+        // another account cannot cancel the booking of this card
+        string stranger = detail.Url.Replace("openid=" + openid, "openid=site-other" + openid);
+        await Site.Post(patient, stranger, await patient.GetStringAsync(stranger), new() { ["btnPost"] = "取消预约" });
+        Assert.NotEqual("3", site.Scalar("SelraDex", "select yystatus from YY_YYJLB where yyxxid=" + slot + " and cardno='10000004'"));
         Assert.Contains("预约取消成功!", await Site.Post(patient, detail.Url, detail.Html, new() { ["btnPost"] = "取消预约" }));
         Assert.Equal("3", site.Scalar("SelraDex", "select yystatus from YY_YYJLB where yyxxid=" + slot + " and cardno='10000004'"));
         Assert.Equal("1", site.Scalar("SelraDex", "select remark from YY_YYXXB where id=" + slot));
@@ -271,6 +277,12 @@ public class AppointmentTests(Site site)
         Assert.Contains("陈医生 有效", list);
         var detail = await Tap(patient, City, list, "yyjlseldetail.aspx?id=10000004&openid=" + openid + "&wid=3&pbmxid=205");
         Assert.Contains("就诊人：赵六", detail.Html);
+
+        // a browser that has not checked the card's phone neither lists nor cancels its bookings
+        var stranger = site.Browser();
+        Assert.DoesNotContain("陈医生", await stranger.GetStringAsync(City + "yyjlsellist.aspx?id=10000004&openid=x" + openid + "&wid=3"));
+        await Site.Post(stranger, detail.Url, await stranger.GetStringAsync(detail.Url), new() { ["btnPost"] = "取消预约" });
+        Assert.Equal(1L, His("select count(*) from GH_SH_GHYYK where zjxh='205'"));
 
         await Site.Post(patient, detail.Url, detail.Html, new() { ["btnPost"] = "取消预约" });
         Assert.Equal(0L, His("select count(*) from GH_SH_GHYYK where zjxh='205'"));

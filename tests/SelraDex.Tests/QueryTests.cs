@@ -48,6 +48,8 @@ public class QueryTests
         string list = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-pending&cardno=10000001&wid=3&cardtype=1", form, new() { ["btnPost"] = "查询" });
         Assert.Contains("西药处方", list);
         Assert.Contains("<td>处方金额</td><td>37.50</td>", list);
+        // a card bound to another account shows nothing
+        Assert.DoesNotContain("西药处方", await patient.GetStringAsync(Chaxun + $"MZCFNewList.aspx?openid=q-nobody&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}"));
 
         // the detail page asks WeChat for the openid (OAuth code)
         string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZCFNewDetail.aspx") + "&code=q-pending");
@@ -68,6 +70,7 @@ public class QueryTests
         string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZJFJLDetail.aspx"));
         Assert.Contains("S0002", detail);
         Assert.Contains("微信支付", detail);
+        Assert.DoesNotContain("微信支付", await patient.GetStringAsync(Chaxun + Site.Link(list, "MZJFJLDetail.aspx").Replace("openid=q-payments", "openid=q-nobody")));
 
         // yesterday's payments lie outside a range of today only
         string today = await patient.GetStringAsync(Chaxun + $"MZJFJL.aspx?openid=q-payments&cardno=10000001&wid=3&StartDate={Today()}&endData={Today()}");
@@ -81,6 +84,7 @@ public class QueryTests
         var patient = site.Patient("q-paid", ("就诊卡", "10000001", "张三"));
         string list = await patient.GetStringAsync(Chaxun + $"CFLSJLList.aspx?openid=q-paid&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}");
         Assert.Contains("处方科室:<font color=\"#63B8FF\">内科</font>", list);
+        Assert.DoesNotContain("内科", await patient.GetStringAsync(Chaxun + $"CFLSJLList.aspx?openid=q-nobody&wid=3&cardno=10000001&StartDate={Today(-7)}&endData={Today()}"));
         string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "CFLSJLDetail.aspx"));
         Assert.Contains("阿莫西林胶囊", detail);
         Assert.Contains("<td>药品</td><td>2.00</td><td>25.00</td>", detail);
@@ -196,5 +200,12 @@ public class QueryTests
         Assert.DoesNotContain("血常规", labs);
         string lab = await patient.GetStringAsync("/chengshifuwu/" + Site.Link(labs, "JYDetail.aspx"));
         Assert.Contains("<td>谷丙转氨酶</td><td><font color=\"#339ee2\">62U/L↑</font></td>", lab);
+
+        // lists and reports only for the card checked in this browser
+        var stranger = site.Browser();
+        Assert.DoesNotContain("彩超检查", await stranger.GetStringAsync("/chengshifuwu/JCList.aspx?cardno=10000001&cardtype=" + Uri.EscapeDataString("就诊卡")));
+        Assert.DoesNotContain("肝胆脾胰", await stranger.GetStringAsync("/chengshifuwu/" + Site.Link(exams, "JCDetail.aspx")));
+        Assert.DoesNotContain("生化报告", await stranger.GetStringAsync("/chengshifuwu/JYList.aspx?cardno=ZY0001&cardtype=" + Uri.EscapeDataString("住院号")));
+        Assert.DoesNotContain("谷丙转氨酶", await stranger.GetStringAsync("/chengshifuwu/" + Site.Link(labs, "JYDetail.aspx")));
     }
 }
