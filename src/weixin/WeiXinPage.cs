@@ -29,11 +29,11 @@ namespace SelraDex.Web.weixin
         }
 
         /// <summary>
-        /// 卡号（就诊卡号或住院号）绑在该 openid 的账户下、未解绑时为 true
+        /// 卡号（就诊卡号或住院号）在该 openid 的账户下绑定过时为 true
         /// </summary>
         public bool IsOwnCard(string openid, string cardno)
         {
-            return DbHelperSQL.Query("SELECT UD.id FROM YY_UserDetail AS UD,YY_UserMain AS UM WHERE UM.id=UD.mainid AND UD.isdel='0' AND UM.openid=@openid AND UD.cardno=@cardno",
+            return DbHelperSQL.Query("SELECT UD.id FROM YY_UserDetail AS UD,YY_UserMain AS UM WHERE UM.id=UD.mainid AND UM.openid=@openid AND UD.cardno=@cardno",
                 new SqlParameter("@openid", openid ?? ""), new SqlParameter("@cardno", cardno ?? "")).Tables[0].Rows.Count > 0;
         }
 

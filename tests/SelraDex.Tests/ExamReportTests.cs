@@ -23,6 +23,7 @@ public class ExamReportTests
         string exams = await patient.GetStringAsync("/sytaren/chaxun/TJBGJL.aspx?openid=tj-open-1&wid=3&patid=TJ0001");
         Assert.Contains("TJ0001_20250610.pdf", exams);
         Assert.Contains("报告未发布", exams);
+        Assert.DoesNotContain("TJ0001_20250610.pdf", await patient.GetStringAsync("/sytaren/chaxun/TJBGJL.aspx?openid=tj-nobody&wid=3&patid=TJ0001"));
     }
 
     [Fact]

@@ -186,6 +186,9 @@ public class PatientAccountTests(Site site)
         string archived = await patient.GetStringAsync("/sytaren/jkda/MZCFLSDetail.aspx?patid=1001&openid=" + openid + "&wid=68&jssjh=S9001&xh=9001");
         Assert.Contains("腰肌劳损", archived);
         Assert.Contains("布洛芬缓释胶囊", archived);
+        // another account sees neither visit
+        Assert.DoesNotContain("急性上呼吸道感染", await patient.GetStringAsync("/sytaren/jkda/MZCFDetail.aspx?patid=1001&openid=x" + openid + "&wid=68&jssjh=S0001&xh=1"));
+        Assert.DoesNotContain("腰肌劳损", await patient.GetStringAsync("/sytaren/jkda/MZCFLSDetail.aspx?patid=1001&openid=x" + openid + "&wid=68&jssjh=S9001&xh=9001"));
     }
 
     [Fact]

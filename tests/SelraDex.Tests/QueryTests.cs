@@ -143,6 +143,7 @@ public class QueryTests
         string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JJDetail.aspx"));
         Assert.Contains("肝胆脾胰未见明显异常。", report);
         Assert.Contains("超声报告", report);
+        Assert.DoesNotContain("肝胆脾胰", await patient.GetStringAsync(Chaxun + Site.Link(list, "JJDetail.aspx").Replace("openid=q-exams", "openid=q-nobody")));
     }
 
     [Fact]
@@ -156,6 +157,7 @@ public class QueryTests
         string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JYDetail.aspx?jcid=6001"));
         Assert.Contains("<td>白细胞计数</td><td><font color=\"#339ee2\">11.210^9/L↑</font></td>", report);
         Assert.Contains("9010^9/L↓", report);
+        Assert.DoesNotContain("白细胞计数", await patient.GetStringAsync(Chaxun + Site.Link(list, "JYDetail.aspx?jcid=6001").Replace("openid=q-labs", "openid=q-nobody")));
 
         Assert.Contains("暂未发布结果", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=6002&openid=q-labs&wid=3"));
         Assert.Contains("没有查询到检查结果信息！", await patient.GetStringAsync(Chaxun + "JYDetail.aspx?jcid=9999&openid=q-labs&wid=3"));

@@ -50,11 +50,11 @@ WHEN 'ris_nj' THEN '内镜报告'  WHEN 'ris_xd' THEN '心电报告'  ELSE '报�
 ) AS jcbw ,  ( SELECT ItemResult  FROM RIS_Result  WHERE ApplyNo = ls.ApplyNo  AND ItemCode = 'JCSJ'  
 ) AS jcqk ,  ( SELECT  ItemResult  FROM RIS_Result  WHERE  ApplyNo = ls.ApplyNo  
 AND ItemCode = 'JCJL'  ) AS jcjg ,( SELECT ItemResult  FROM RIS_Result  WHERE ApplyNo = ls.ApplyNo  AND ItemCode = '总体描述'  
-) AS ztms ,   CAST(ls.ApplyNo AS VARCHAR) AS id  
+) AS ztms ,   CAST(ls.ApplyNo AS VARCHAR) AS id, ls.CardNo, ls.HospNo  
 FROM    ris_list ls ( NOLOCK )  INNER JOIN instrument ins ( NOLOCK ) ON ls.ReportID = ins.InstID 
 WHERE ls.ApplyNo ='" + (jcid ?? "").Replace("'", "''") + "'  ORDER BY ls.ApplyNo desc";
             DataTable dt = SelraDex.DBUtility.DbHelperSQL.QueryHIS(strSQL, Convert.ToInt32(hidwid.Value.ToString()), "RIS").Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && (IsOwnCard(openid, dt.Rows[0]["CardNo"].ToString()) || IsOwnCard(openid, dt.Rows[0]["HospNo"].ToString())))
             {
                 InfoList += "  <thead><tr><th colspan=\"2\"><font color=\"#339ee2\">检查结果信息</font> </th></tr></thead>";
                 InfoList += " <tbody><tr> <td><font color=\"#339ee2\"><b>检查编号</b></font></td><td>" + dt.Rows[0]["bgid"].ToString() + "</td></tr>";

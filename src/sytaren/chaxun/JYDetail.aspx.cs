@@ -6,6 +6,7 @@ using SelraDex.DBUtility;
 using SelraDex.Web.weixin;
 using SelraDex.Common;
 using System.Data;
+using System.Data.SqlClient;
 using SelraDex.Web.sytaren.jiaofeiguanli.lib;
 
 namespace SelraDex.Web.sytaren.chaxun
@@ -53,6 +54,11 @@ namespace SelraDex.Web.sytaren.chaxun
 
         protected void GetJYDetail(string jcid)
         {
+            DataTable report = DbHelperSQL.QueryHIS("select CardNo, HospNo from Lis_List where ApplyNo=@jcid", wid, "LIS", new SqlParameter("@jcid", jcid ?? "")).Tables[0];
+            if (report.Rows.Count == 0 || !(IsOwnCard(openid, report.Rows[0]["CardNo"].ToString()) || IsOwnCard(openid, report.Rows[0]["HospNo"].ToString())))
+            {
+                jcid = "";
+            }
 
 
             string sql = "create table #t(        " +

@@ -44,9 +44,9 @@ namespace SelraDex.Web.sytaren.chaxun
         #region 向页面输出体检卡片信息
         protected void GetAllCard(string patid)
         {
-            string strWhere = "select * from EXAM_TJRYK WHERE TJPATID='" + (patid ?? "").Replace("'", "''") + "' ORDER BY TJRQ DESC ";
+            string strWhere = "select a.*,b.CARDNO from EXAM_TJRYK AS a,EXAM_BRXXK AS b WHERE a.TJPATID=b.TJPATID AND a.TJPATID='" + (patid ?? "").Replace("'", "''") + "' ORDER BY a.TJRQ DESC ";
             DataTable dt = DbHelperSQL.QueryHIS(strWhere, wid, "TJGL").Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && IsOwnCard(openid, dt.Rows[0]["CARDNO"].ToString()))
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {

@@ -60,10 +60,10 @@ namespace SelraDex.Web.sytaren.jkda
         {
             long xhValue;
             string safeXh = long.TryParse(xh, out xhValue) ? xhValue.ToString() : "0";
-            string strsql = "select * from VW_GHZDK where xh=" + safeXh + "";
+            string strsql = "select v.*,b.cardno from VW_GHZDK AS v,SF_BRXXK AS b where v.patid=b.patid and v.xh=" + safeXh + "";
             DataTable dtdetail = DbHelperSQL.QueryHIS(strsql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
 
-            if (dtdetail.Rows.Count > 0)
+            if (dtdetail.Rows.Count > 0 && IsOwnCard(openid, dtdetail.Rows[0]["cardno"].ToString()))
             {               
                     this.InfoList += "  <thead><tr><th colspan=\"2\"><font color=\"#339ee2\">门诊就诊信息</font> </th></tr></thead>";
                     this.InfoList += " <tbody><tr> <td><font color=\"#339ee2\"><b>就诊日期</b></font></td><td>" + dtdetail.Rows[0]["ghrq"].ToString() + "</td></tr>";

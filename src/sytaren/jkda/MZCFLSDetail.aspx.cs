@@ -46,9 +46,9 @@ namespace SelraDex.Web.sytaren.jkda
 		protected void GetJJDetail(string xh)
 		{
 		    string safeXh = (xh ?? "").Replace("'", "''");
-		    string sql="select * from THIS4_HIS.dbo.GH_NGHZDK where xh='"+safeXh+"'";
+		    string sql="select v.*,b.cardno from THIS4_HIS.dbo.GH_NGHZDK AS v,SF_BRXXK AS b where v.patid=b.patid and v.xh='"+safeXh+"'";
             	DataTable dt = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-		    if(dt.Rows.Count>0){
+		    if(dt.Rows.Count>0 && IsOwnCard(openid, dt.Rows[0]["cardno"].ToString())){
                 InfoList += "  <thead><tr><th colspan=\"2\"><font color=\"#339ee2\">门诊就诊信息</font> </th></tr></thead>";
                 InfoList += " <tbody><tr> <td><font color=\"#339ee2\"><b>就诊日期</b></font></td><td>" + dt.Rows[0]["ghrq"].ToString() + "</td></tr>";
                 InfoList += " <tr><td><font color=\"#339ee2\"><b>就诊科室</b></font></td><td>"+dt.Rows[0]["ksmc"].ToString()+"</td></tr>";
