@@ -155,6 +155,11 @@ public class AdminContentTests(Site site)
         }
         Assert.Contains("体检前一天晚上八点后禁食。", await site.Browser().GetStringAsync("/admin/news/newurl.aspx?id=" + id));
         Assert.DoesNotContain("txtUserName", await browser.GetStringAsync("/admin/wxRule/xinpinjieshao1.aspx?type=lxwm"));
+
+        // without the administrator's sign-in nothing is saved or sent
+        await Site.Post(site.Browser("Mozilla/5.0 (X11; Linux x86_64)"), "/admin/news/NewsSend.aspx?wid=3&openid=" + a, form,
+            new() { ["txtTitle"] = title + "2", ["txtContent"] = "请空腹", ["txtMainContent"] = "禁食。", ["btnSend"] = "发送" });
+        Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from wx_news where title=$t", ("$t", title + "2")));
     }
 
     [Fact]

@@ -67,6 +67,11 @@ public class AdminPaymentTests(Site site)
         Assert.Contains("单次缴费金额不能大于1000元！", await Site.Post(admin, Cm + "jiuzhenkachongzhi.aspx", page, new(card) { ["txtCZJE"] = "1001" }));
         Assert.Contains("交费金额必须为整数！", await Site.Post(admin, Cm + "jiuzhenkachongzhi.aspx", page, new(card) { ["txtCZJE"] = "10.5" }));
         Assert.Contains("金额 1000.00 元", await Site.Post(admin, Cm + "jiuzhenkachongzhi.aspx", page, new(card) { ["txtCZJE"] = "1000" }));
+
+        // a card without a balance record gets one, whatever the patient's name holds
+        site.Execute("THIS4_HIS", "insert into SF_BRXXK(patid,hzxm,cardno,lxdh) values(77001,'O''Neil','77001001','13900000000')");
+        Assert.Contains("77001001", await Site.Post(admin, Cm + "jiuzhenkachongzhi.aspx", page, new() { ["__EVENTTARGET"] = "txtZYH", ["txtZYH"] = "77001001" }));
+        Assert.Equal("O'Neil", site.Scalar("THIS4_HIS", "select hzxm from YY_JZBRK where cardno='77001001'"));
     }
 
     [Fact]

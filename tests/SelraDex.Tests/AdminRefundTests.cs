@@ -116,6 +116,13 @@ public class AdminRefundTests(Site site)
         Assert.Equal(40m, Money("THIS4_HIS", "select sum(jje) from YY_JZBRYJK where jzxh=(select xh from YY_JZBRK where cardno=$c) and memo='微信退费回滚'", ("$c", card)));
         Assert.Equal(60m, Money("SelraDex", "select issender from YY_JZKCZ where id=$i", ("$i", topUp.Id)));
         Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_JZKCZ where cardno=$c and flag='9'", ("$c", card)));
+
+        // an administrator whose role lacks the refund right is turned away from both steps
+        site.Execute("SelraDex", "insert into dt_manager_role(role_name,role_type) values('收费员',2)");
+        site.Execute("SelraDex", "insert into dt_manager(role_id,user_name,password,salt,real_name,zfpwd) select (select max(id) from dt_manager_role),'shoufei',password,salt,'收费员',zfpwd from dt_manager where user_name='admin'");
+        var clerk = await site.Admin("shoufei");
+        Assert.Contains("您没有管理该页面的权限", await clerk.GetStringAsync(Cm + "jiuzhenkatuifei.aspx"));
+        Assert.Contains("您没有管理该页面的权限", await clerk.GetStringAsync(url));
     }
 
     [Fact]

@@ -183,6 +183,8 @@ public class AdminScheduleTests(Site site)
         Assert.Contains("<td>" + monday + "</td><td>口腔科</td><td>吴医生</td><td>上午</td><td>15</td>",
             await admin.GetStringAsync(Admin + "yuyuepaiban.aspx?ksid=" + ksid));
 
+        Assert.DoesNotContain("吴医生", await site.Browser().GetStringAsync(Admin + "data.ashx?key=1&type=Delete&ksid=" + ksid + "&ysid=" + doctor));
+        Assert.NotEqual(0L, site.Scalar("SelraDex", "select count(*) from YY_YSPBB where ysid=$d", ("$d", doctor)));
         Assert.DoesNotContain("吴医生", await admin.GetStringAsync(Admin + "data.ashx?key=1&type=Delete&ksid=" + ksid + "&ysid=" + doctor));
         Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_YSPBB where ysid=$d", ("$d", doctor)));
     }

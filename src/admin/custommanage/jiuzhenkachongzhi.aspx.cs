@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Web;
 using System.Web.Security;
@@ -123,11 +124,11 @@ namespace SelraDex.Web.admin.custommanage
                         else
                         {
                             string strins = "INSERT INTO YY_JZBRK (patid,hzxm,cardno,cardtype,djrq,czyh,passwd,yjlj,yjye,wb,py,jlzt,djje,kdm,yxq,yhxq,bjje,bjrq,fpbz,tjcs,gsbz,gsrq,zcbz,zkxh,sctjrq,yybdm,dwmc,dbkye,xkrq)\r\n" +
-                                            "     VALUES ('" + tempdetail.Rows[0]["patid"].ToString() + "','" + tempdetail.Rows[0]["hzxm"].ToString() + "','" + tempdetail.Rows[0]["cardno"].ToString() + "','1','" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "','888888','','0.00','0.00','','','0','0.00','','" + System.DateTime.Now.ToString("yyyyMMdd") + "','" + System.DateTime.Now.ToString("yyyyMMdd") + "','0.00',null,'0',null,'0',null,'0','0',null,'1','','0.00','" + System.DateTime.Now.ToString("yyyyMMdd") + "')";
+                                            "     VALUES (@patid,@hzxm,@cardno,'1','" + System.DateTime.Now.ToString("yyyyMMddHHmmss") + "','888888','','0.00','0.00','','','0','0.00','','" + System.DateTime.Now.ToString("yyyyMMdd") + "','" + System.DateTime.Now.ToString("yyyyMMdd") + "','0.00',null,'0',null,'0',null,'0','0',null,'1','','0.00','" + System.DateTime.Now.ToString("yyyyMMdd") + "')";
 
 
 
-                            if (DbHelperSQL.ExecuteSqlHIS(strins, model.id) > 0)
+                            if (DbHelperSQL.ExecuteSqlHIS(strins, model.id, new SqlParameter("@patid", tempdetail.Rows[0]["patid"].ToString()), new SqlParameter("@hzxm", tempdetail.Rows[0]["hzxm"].ToString()), new SqlParameter("@cardno", tempdetail.Rows[0]["cardno"].ToString())) > 0)
                             {
                                 this.txtCURYUE.Text = "0";
                             }

@@ -28,6 +28,7 @@ namespace SelraDex.Web.admin.custommanage
        
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_jiuzhenkatuifei", MXEnums.ActionEnum.View.ToString()); //检查权限
             txtZYH.Focus();
         }
 

@@ -373,6 +373,7 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_jiuzhenkatuifei", MXEnums.ActionEnum.View.ToString()); //检查权限
             string queryString = MXRequest.GetQueryString("cardno");
             string s = MXRequest.GetQueryString("tuifejine");
             if (!base.IsPostBack)

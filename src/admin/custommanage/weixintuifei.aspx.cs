@@ -19,6 +19,7 @@ namespace SelraDex.Web.admin.custommanage
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_weixintuifei", MXEnums.ActionEnum.View.ToString()); //检查权限
             this.txtJYDH.Focus();
         }
 

@@ -24,6 +24,7 @@ namespace SelraDex.Web.admin.custommanage
         protected SelraDex.Model.manager admin_info = null;
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_weixintuifei", MXEnums.ActionEnum.View.ToString()); //检查权限
 
             string jiaoyidanhao = MXRequest.GetQueryString("cardno");
             string refundmoney = MXRequest.GetQueryString("tuifejine");

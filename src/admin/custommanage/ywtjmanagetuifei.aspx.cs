@@ -18,6 +18,7 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_yuanwaitijian", MXEnums.ActionEnum.View.ToString()); //检查权限
 
         }
         //查询订单信息

@@ -35,6 +35,7 @@ namespace SelraDex.Web.admin.custommanage
         protected SelraDex.Model.manager admin_info;
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_yuanwaitijian", MXEnums.ActionEnum.View.ToString()); //检查权限
             string ddbh = SelraDex.Common.MXRequest.GetQueryString("ddbh");
             string tuifejine = SelraDex.Common.MXRequest.GetQueryString("tuifejine");
             if (!IsPostBack)

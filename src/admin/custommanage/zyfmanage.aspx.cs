@@ -17,6 +17,7 @@ namespace SelraDex.Web.admin.custommanage
     {
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_chongzhiguanli", MXEnums.ActionEnum.View.ToString()); //检查权限
             
         }
 

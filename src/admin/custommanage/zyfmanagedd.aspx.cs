@@ -41,6 +41,7 @@ namespace SelraDex.Web.admin.custommanage
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            ChkAdminLevel("weixin_chongzhiguanli", MXEnums.ActionEnum.View.ToString()); //检查权限
             string cardno = MXRequest.GetQueryString("cardno");
             string tuifejine = MXRequest.GetQueryString("tuifejine");
             string ryrq = MXRequest.GetQueryString("ryrq");

@@ -52,6 +52,10 @@ namespace SelraDex.Web.admin.news
                 }
                 SelraDex.BLL.manager bll = new SelraDex.BLL.manager();
                 SelraDex.Model.manager model = bll.GetModel(user_name, pwd, true);
+                if (model == null)
+                {
+                    Response.Redirect(ResolveUrl("~/admin/login.aspx"));
+                }
 
                 Session[UI.ManagePage.SessionAdmin] = model;
                 Session.Timeout = 45;
@@ -69,6 +73,10 @@ namespace SelraDex.Web.admin.news
                 SelraDex.Common.Utils.WriteCookie("AdminPwd", "SelraDex", model.password);
 
                 ShowUser();
+            }
+            if (Session[UI.ManagePage.SessionAdmin] == null)
+            {
+                Response.Redirect(ResolveUrl("~/admin/login.aspx") + "?returnurl=" + HttpUtility.UrlEncode(Request.RawUrl));
             }
         }
 

@@ -10,7 +10,7 @@ using SelraDex.DBUtility;
 
 namespace SelraDex.Web.admin.yymanage
 {
-    public class Data : IHttpHandler
+    public class Data : IHttpHandler, IRequiresSessionState
     {
         private static string SqlText(string value)
         {
@@ -24,6 +24,10 @@ namespace SelraDex.Web.admin.yymanage
 
         public void ProcessRequest(HttpContext context)
         {
+            if (context.Session[SelraDex.Web.UI.ManagePage.SessionAdmin] == null)
+            {
+                return;
+            }
 
             string headerHtml = "";
             string rowsHtml = "";
