@@ -108,14 +108,17 @@ public class PatientAccountTests(Site site)
         Assert.Equal(2L, site.Scalar("SelraDex", "select count(*) from YY_UserDetail d join YY_UserMain m on m.id=d.mainid where m.openid=$o", ("$o", openid)));
     }
 
-    /// <summary>Asks ArchRegisterYZ.ashx to send the code, then waits until the SMS gateway has sent it (CheckCode.ashx says 1).</summary>
-    private async Task SendCode(HttpClient patient, string phone, string code)
+    /// <summary>Asks ArchRegisterYZ.ashx to send a code, reads it from the SMS outbox as the phone gets it, then waits until the SMS gateway has sent it (CheckCode.ashx says 1).</summary>
+    private async Task<string> SendCode(HttpClient patient, string phone)
     {
-        Assert.Equal("123123", await patient.GetStringAsync("/sytaren/jkda/ArchRegisterYZ.ashx?Code=" + code + "&phoNum=" + phone));
+        Assert.Equal("123123", await patient.GetStringAsync("/sytaren/jkda/ArchRegisterYZ.ashx?Code=000000&phoNum=" + phone));
+        string code = (string)site.Scalar("DX", "select dxcontent from T_DX_SSCONTENT where lxdh=$p order by id desc limit 1", ("$p", phone));
+        Assert.NotEqual("000000", code); // the site makes the code, not the caller
         for (int i = 0; i < 20 && await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=" + code + "&phoNum=" + phone) != "1"; i++)
         {
             await Task.Delay(500);
         }
+        return code;
     }
 
     private static Dictionary<string, string> Applicant(string name, string phone, string code) => new()
@@ -131,12 +134,12 @@ public class PatientAccountTests(Site site)
         string register = await Site.Submit(patient, "/sytaren/jkda/RegisterXZ.aspx?wid=68&openid=" + openid, new() { ["btnPost"] = "同意并继续" });
         Assert.Contains("CheckCode.ashx", register);
 
-        await SendCode(patient, "13800000001", "482913");
-        Assert.Equal(1L, site.Scalar("DX", "select count(*) from T_DX_SSCONTENT where lxdh='13800000001' and dxcontent='482913'"));
-        string create = await Site.Post(patient, "/sytaren/jkda/ArchRegister.aspx?openid=" + openid + "&wid=68", register, Applicant("张三", "13800000001", "482913"));
+        string code = await SendCode(patient, "13800000001");
+        string create = await Site.Post(patient, "/sytaren/jkda/ArchRegister.aspx?openid=" + openid + "&wid=68", register, Applicant("张三", "13800000001", code));
         Assert.Contains("name=\"strTel1\"", create);
 
         string url = "/sytaren/jkda/CreateArch.aspx?openid=" + openid + "&wid=68&strName=" + Uri.EscapeDataString("张三") + "&strsfzh=110101199001011234&phonum=13800000001";
+        Assert.Contains("参数错误", await site.Browser().GetStringAsync(url)); // not without the code checked in this browser
         Assert.Contains("档案创建成功[本次共为您查找到1个就诊卡和0个住院号]!", await Site.Post(patient, url, create, new() { ["btnPost"] = "创建档案" }));
         Assert.Contains("档案已经存在，不需要重复创建！", await Site.Submit(patient, url, new() { ["btnPost"] = "创建档案" }));
         Assert.Contains("[张三]的健康档案", await patient.GetStringAsync("/sytaren/jkda/SELJKDA.aspx?wid=68&openid=" + openid));
@@ -147,16 +150,15 @@ public class PatientAccountTests(Site site)
     {
         string openid = NewOpenid("code"), url = "/sytaren/jkda/ArchRegister.aspx?openid=" + openid + "&wid=68";
         var patient = site.Browser();
-        await SendCode(patient, "13800000003", "111222");
-        Assert.Equal("2", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=111223&phoNum=13800000003"));
-        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "111223")));
+        string code = await SendCode(patient, "13800000003"), wrong = (int.Parse(code) + 1).ToString();
+        Assert.Equal("2", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=" + wrong + "&phoNum=13800000003"));
+        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", wrong)));
 
         site.Execute("DX", "update T_DX_SSCONTENT set fssj=$t where lxdh='13800000003'", ("$t", DateTime.Now.AddSeconds(-61).ToString("yyyy-MM-dd HH:mm:ss.fff")));
-        Assert.Equal("0", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=111222&phoNum=13800000003"));
-        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "111222")));
+        Assert.Equal("0", await patient.GetStringAsync("/sytaren/jkda/CheckCode.ashx?CheckCode=" + code + "&phoNum=13800000003"));
+        Assert.Contains("输入验证码有误(一分钟内有效)!", await Site.Submit(patient, url, Applicant("王五", "13800000003", code)));
 
-        await SendCode(patient, "13700000000", "333444");
-        Assert.Contains("该手机号码未在我院查找到登记记录", await Site.Submit(patient, url, Applicant("王五", "13700000000", "333444")));
+        Assert.Contains("该手机号码未在我院查找到登记记录", await Site.Submit(patient, url, Applicant("王五", "13700000000", await SendCode(patient, "13700000000"))));
         Assert.Contains("验证码不能为空!", await Site.Submit(patient, url, Applicant("王五", "13800000003", "")));
         Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_JKDA where openid=$o", ("$o", openid)));
     }

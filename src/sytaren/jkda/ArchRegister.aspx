@@ -20,11 +20,10 @@
     <script>
         function get(url) { var x = new XMLHttpRequest(); x.open('GET', url, false); x.send(); return x.responseText; }
         function phone() { return encodeURIComponent(document.getElementById('phonum').value.trim()); }
-        // 验证码由本页生成，ArchRegisterYZ.ashx 放进短信库待发
+        // 验证码由 ArchRegisterYZ.ashx 生成，放进短信库待发
         function sendCode() {
             if (!phone()) { alert('请先填写手机号码'); return; }
-            var code = String(Math.floor(100000 + Math.random() * 900000));
-            alert(get('ArchRegisterYZ.ashx?Code=' + code + '&phoNum=' + phone()) ? '验证码已发送，一分钟内有效' : '验证码发送失败');
+            alert(get('ArchRegisterYZ.ashx?phoNum=' + phone()) ? '验证码已发送，一分钟内有效' : '验证码发送失败');
         }
         // CheckCode.ashx：1 相符，2 不符，0 一分钟内没有发出的验证码
         function checkCode() {

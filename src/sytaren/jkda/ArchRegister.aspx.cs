@@ -21,6 +21,11 @@ namespace SelraDex.Web.sytaren.jkda
 {
     public partial class ArchRegister : WeiXinPage
     {
+        /// <summary>
+        /// 本次会话中验证码验证通过的 openid|姓名|身份证号码|手机号码，建档页只为它建档
+        /// </summary>
+        public const string SessionChecked = "dt_session_arch_checked";
+
         public string openid = "";
         public string wid = "";
         public string BottomMenu = "";
@@ -127,6 +132,7 @@ namespace SelraDex.Web.sytaren.jkda
                         return;
                     }
                 }
+                Session[SessionChecked] = hidopenid.Value + "|" + strName.Value + "|" + strSfzh.Value + "|" + phonum.Value.Trim();
                 Response.Redirect("CreateArch.aspx?openid=" + HttpUtility.UrlEncode(hidopenid.Value) + "&wid=" + HttpUtility.UrlEncode(hidwid.Value) + "&strName=" + HttpUtility.UrlEncode(strName.Value)
                     + "&strsfzh=" + HttpUtility.UrlEncode(strSfzh.Value) + "&phonum=" + HttpUtility.UrlEncode(phonum.Value.Trim()));
             }

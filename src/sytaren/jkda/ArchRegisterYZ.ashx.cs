@@ -11,7 +11,7 @@ namespace SelraDex.Web.sytaren.jkda
         public void ProcessRequest(HttpContext context)
         {
             context.Response.ContentType = "text/plain";
-            string Code = context.Request.Params["Code"].ToString().Trim();//获取发送验证码
+            string Code = new Random().Next(100000, 1000000).ToString();//生成验证码
             string phoNum = context.Request.Params["phoNum"].ToString().Trim();//获取手机号码
             string sql = "INSERT INTO T_DX_SSCONTENT (lxdh,dxtype,dxcontent,createtime,fssj,fsbz)     VALUES ('" + phoNum.Replace("'", "''") + "','1','" + Code.Replace("'", "''") + "','" + DateTime.Now.ToString() + "','','0' )";
             if (DbHelperSQL.ExecuteSqlDX(sql, 68) > 0)

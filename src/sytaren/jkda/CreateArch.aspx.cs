@@ -31,7 +31,7 @@ namespace SelraDex.Web.sytaren.jkda
             hidname.Value = MyCommFun.QueryString("strName");
             hidsfzh.Value = MyCommFun.QueryString("strsfzh");
             hidsjh.Value = MyCommFun.QueryString("phonum");
-            if (openid == "")
+            if (openid == "" || (Session[ArchRegister.SessionChecked] as string) != openid + "|" + hidname.Value + "|" + hidsfzh.Value + "|" + hidsjh.Value)
             {
                 Response.Write("<script>alert('参数错误');</script>");
                 Response.End();
