@@ -66,6 +66,7 @@ public class QueryTests
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZJFJL.aspx"));
         Assert.Contains("<td>挂号</td><td>13.50</td><td>正常</td>", list);
         Assert.Contains("<td>收费</td><td>25.02</td><td>正常</td>", list);
+        Assert.DoesNotContain("25.02", await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZJFJL.aspx").Replace("openid=q-payments", "openid=q-nobody")));
 
         string detail = await patient.GetStringAsync(Chaxun + Site.Link(list, "MZJFJLDetail.aspx"));
         Assert.Contains("S0002", detail);
@@ -98,6 +99,7 @@ public class QueryTests
         string stays = await Site.Post(patient, Chaxun + "SearchData.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=4", form, new() { ["btnPost"] = "查询" });
         Assert.Contains("内科一病区(<font color=\"#339ee2\">300.00</font>)", stays);
         Assert.Contains("入院日期:" + Today(-3), stays);
+        Assert.DoesNotContain("内科一病区", await patient.GetStringAsync(Chaxun + $"ZYLSJL.aspx?openid=q-nobody&wid=3&cardno=ZY0001&StartDate={Today(-90)}&endData={Today(1)}"));
 
         // fees: the stay's days, one day's charges by kind with the total
         string cards = await patient.GetStringAsync(Chaxun + "SelFYQD.aspx?wid=3&openid=q-zy");
@@ -107,6 +109,9 @@ public class QueryTests
         string day = await patient.GetStringAsync(Chaxun + Site.Link(days, "ZYFYDetail.aspx?openid=q-zy&cardno=1&wid=3&StartDate=" + Today(-2)));
         Assert.Contains("<h4>[床位费]</h4></div><div class=\"ui-list-action\">50.00", day);
         Assert.Contains("<h4>[合计：]</h4></div><div class=\"ui-list-action\">100.00", day);
+        // another account sees neither the stay's days nor a day's charges
+        Assert.DoesNotContain("汇总", await patient.GetStringAsync(Chaxun + "ZYFYList.aspx?openid=q-nobody&cardno=ZY0001&wid=3"));
+        Assert.DoesNotContain("床位费", await patient.GetStringAsync(Chaxun + "ZYFYDetail.aspx?openid=q-nobody&cardno=1&wid=3&StartDate=" + Today(-2)));
 
         // the one-day form of cardtype 6 reaches the same page for the stay of the 住院号; a day without charges shows the batch's message
         string dateForm = await patient.GetStringAsync(Chaxun + "SearchDataS.aspx?openid=q-zy&cardno=ZY0001&wid=3&cardtype=6");
@@ -119,6 +124,7 @@ public class QueryTests
         // a readmission under one 住院号: each stay sums its own days
         site.Execute("THIS4_HIS", "insert into ZY_BRSYK(syxh,patid,blh,hzxm,brzt,ryrq) values(901,1002,'ZYT1','李四',3,$r),(902,1002,'ZYT1','李四',1,$r)", ("$r", Today(-9) + "08:30:00"));
         site.Execute("THIS4_HIS", "insert into ZY_BRFYMXK(syxh,zxrq,ypmc,zje) values(901,$r,'床位费',100.0),(902,$r,'床位费',40.0)", ("$r", Today(-9) + "10:00:00"));
+        site.Execute("SelraDex", "insert into YY_UserDetail(mainid,relation,cardtype,cardno,cardname,isdel) select id,'本人','住院号','ZYT1','李四','0' from YY_UserMain where openid='q-zy'");
         string readmitted = await patient.GetStringAsync(Chaxun + "ZYFYList.aspx?openid=q-zy&cardno=ZYT1&wid=3");
         Assert.Contains("汇总：40.00", readmitted);
         Assert.Contains("汇总：100.00", readmitted);
@@ -128,6 +134,8 @@ public class QueryTests
         string deposits = await patient.GetStringAsync(Chaxun + Site.Link(list, "ZYYJJCX.aspx"));
         Assert.Contains("<td>1000.0000</td><td>预交金收</td><td>正常</td><td>入院预交</td>", deposits);
         Assert.Contains("<td>500.0000</td><td>预交金收</td><td>正常</td><td>续交</td>", deposits);
+        Assert.DoesNotContain("ZYYJJCX.aspx", await patient.GetStringAsync(Chaxun + "ZYYJJList.aspx?openid=q-nobody&cardno=ZY0001&wid=3&cardtype=5"));
+        Assert.DoesNotContain("入院预交", await patient.GetStringAsync(Chaxun + Site.Link(list, "ZYYJJCX.aspx").Replace("openid=q-zy", "openid=q-nobody")));
         string notIn = await patient.GetStringAsync(Chaxun + "ZYYJJCX.aspx?openid=q-zy&syxh=99&wid=3");
         Assert.Contains("此病人没有在院！", notIn);
     }
@@ -140,6 +148,7 @@ public class QueryTests
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JJList.aspx"));
         Assert.Contains("彩超检查", list);
         Assert.DoesNotContain("5002", list);
+        Assert.DoesNotContain("彩超检查", await patient.GetStringAsync(Chaxun + Site.Link(cards, "JJList.aspx").Replace("openid=q-exams", "openid=q-nobody")));
         string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JJDetail.aspx"));
         Assert.Contains("肝胆脾胰未见明显异常。", report);
         Assert.Contains("超声报告", report);
@@ -153,6 +162,7 @@ public class QueryTests
         string cards = await patient.GetStringAsync(Chaxun + "SelJYBG.aspx?wid=3&openid=q-labs");
         string list = await patient.GetStringAsync(Chaxun + Site.Link(cards, "JYList.aspx"));
         Assert.Contains("血常规报告", list);
+        Assert.DoesNotContain("血常规报告", await patient.GetStringAsync(Chaxun + Site.Link(cards, "JYList.aspx").Replace("openid=q-labs", "openid=q-nobody")));
         Assert.DoesNotContain("6003", list);
         string report = await patient.GetStringAsync(Chaxun + Site.Link(list, "JYDetail.aspx?jcid=6001"));
         Assert.Contains("<td>白细胞计数</td><td><font color=\"#339ee2\">11.210^9/L↑</font></td>", report);
@@ -168,6 +178,7 @@ public class QueryTests
     {
         var patient = site.Patient("q-copy", ("住院号", "ZY0001", "李四"), ("就诊卡", "10000003", "王五"), ("就诊卡", "10000001", "张三"));
         Assert.Contains("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY0001&wid=3&cardtype=9"));
+        Assert.DoesNotContain("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-nobody&cardno=ZY0001&wid=3&cardtype=9"));
         Assert.Contains("<p>不可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY9999&wid=3&cardtype=9"));
 
         string cards = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-copy&cardtype=10");
@@ -175,6 +186,7 @@ public class QueryTests
         Assert.Contains("<td>就诊顺序号</td><td><font color=\"#339ee2\">2</font>", queue);
         Assert.Contains("<td>当前时刻排在前面的人数</td><td><font color=\"#339ee2\">1</font>", queue);
         Assert.Contains("<td>预计就诊时间</td><td><font color=\"#339ee2\">10</font>", queue);
+        Assert.DoesNotContain("就诊顺序号", await patient.GetStringAsync(Chaxun + "MZHZXX.aspx?openid=q-nobody&cardno=10000003&wid=3&cardtype=10"));
         // 张三 has no registration today
         Assert.Contains("没有查询到未就诊的记录！", await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-copy&cardno=10000001")));
     }

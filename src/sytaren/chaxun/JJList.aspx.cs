@@ -55,7 +55,7 @@ namespace SelraDex.Web.sytaren.chaxun
             //先从YY_UserDetail表里面查询
             string chaxun = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM YY_UserDetail  WHERE cardno='" + safeCardNo + "'";
             DataTable dt = DbHelperSQL.Query(chaxun).Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 string sql = @"SELECT  ins.InstName AS bglx ,  CAST(ls.ApplyNo AS VARCHAR) AS bgid ,  
 CONVERT(varchar(100), ls.ApplyTime, 112) as jcsj,  ls.PatName AS hzxm ,  ls.BedNo AS ch ,  

@@ -52,7 +52,7 @@ public partial class JYList : SelraDex.Web.weixin.WeiXinPage
         string safeCardNo = (cardno ?? "").Replace("'", "''");
         string sql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel FROM YY_UserDetail  WHERE cardno='" + safeCardNo + "'";
         System.Data.DataTable userdetailDT = DbHelperSQL.Query(sql).Tables[0];
-        if (userdetailDT.Rows.Count > 0)
+        if (userdetailDT.Rows.Count > 0 && IsOwnCard(openid, cardno))
         {
             # region 门诊住院区分
             string sql1 = @" select e.ExamName+'报告' as bglx,CAST(a.ApplyNo AS VARCHAR) as bgid  ,CONVERT(varchar(100), a.ReceiveTime, 112) as jcsj,a.Status as zhuangtai

@@ -45,7 +45,7 @@ namespace SelraDex.Web.sytaren.chaxun
         {
             string sql = "select * from SF_BRXXK   where cardno = '" + (cardno ?? "").Replace("'", "''") + "'";
             DataTable dt = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 string sqlhx = @"declare @now  ut_rq8  
 select @now=convert(char(8),getdate(),112)  

@@ -45,7 +45,7 @@ namespace SelraDex.Web.sytaren.chaxun
         {
             string swhere = "SELECT jlzt FROM BA_SYJBK  where zyhm='" + (cardno == null ? "" : cardno.Replace("'", "''")) + "'";
             DataTable table = DbHelperSQL.QueryHIS(swhere, 68, "BAGL").Tables[0];
-            if (table.Rows.Count > 0)
+            if (table.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 if (table.Rows[0]["jlzt"].ToString() == "2")
                 {

@@ -75,7 +75,7 @@ namespace SelraDex.Web.sytaren.chaxun
         {
             string epassql = "select * from ZY_BRSYK   where syxh = '" + SqlText(cardno) + "'";
             DataTable dsepro = DbHelperSQL.QueryHIS(epassql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-            if (dsepro.Rows.Count > 0)
+            if (dsepro.Rows.Count > 0 && IsOwnCard(openid, dsepro.Rows[0]["blh"].ToString()))
             {
                 #region 住院
                 string sql1 = @"

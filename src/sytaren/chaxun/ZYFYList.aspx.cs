@@ -71,7 +71,7 @@ namespace SelraDex.Web.sytaren.chaxun
             decimal hj = new decimal(0);
             string eprosql = "select * from ZY_BRSYK   where blh = '" + SqlText(cardno) + "' and brzt!='9' order by syxh desc";
             DataTable dsepro = DbHelperSQL.QueryHIS(eprosql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-            if (dsepro.Rows.Count > 0)
+            if (dsepro.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 #region 住院
                 for (int m = 0; m < dsepro.Rows.Count; m++)

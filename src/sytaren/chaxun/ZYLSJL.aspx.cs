@@ -53,7 +53,7 @@ namespace SelraDex.Web.sytaren.chaxun
             //ZY_BRXXK
             string sql = "select * from ZY_BRXXK   where blh = '" + (cardno ?? "").Replace("'", "''") + "'";
             DataTable dt = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
-            if (dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 sql = @"create table #zylsjl  
 (  

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -58,6 +59,11 @@ namespace SelraDex.Web.sytaren.chaxun
 
         protected void GetYYJ(string syxh)
         {
+            DataTable stay = DbHelperSQL.QueryHIS("select blh from ZY_BRSYK where syxh=@syxh", wid, "HIS", new SqlParameter("@syxh", syxh)).Tables[0];
+            if (stay.Rows.Count == 0 || !IsOwnCard(openid, stay.Rows[0]["blh"].ToString()))
+            {
+                syxh = "";
+            }
             syxh = syxh.Replace("'", "''");
             string basesql = @"if not exists(select 1 from ZY_BRSYK(NOLOCK) where syxh = '" + syxh + @"' and brzt not in (3,8,9))  
  begin  

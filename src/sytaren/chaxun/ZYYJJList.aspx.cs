@@ -19,7 +19,7 @@ namespace SelraDex.Web.sytaren.chaxun
             int wid = MyCommFun.RequestInt("wid");
             string openid = HttpUtility.UrlEncode(MyCommFun.QueryString("openid"));
             DataTable dt = DbHelperSQL.QueryHIS("select syxh, ryrq from ZY_BRSYK where blh=@blh and brzt!='9' order by syxh desc", wid, "HIS",
-                new SqlParameter("@blh", MyCommFun.QueryString("cardno"))).Tables[0];
+                new SqlParameter("@blh", IsOwnCard(MyCommFun.QueryString("openid"), MyCommFun.QueryString("cardno")) ? (object)MyCommFun.QueryString("cardno") : DBNull.Value)).Tables[0];
             foreach (DataRow row in dt.Rows)
             {
                 InfoList += "<li data-href=\"ZYYJJCX.aspx?wid=" + wid + "&openid=" + openid + "&syxh=" + row["syxh"] + "\">入院时间：" + row["ryrq"].ToString().Substring(0, 8) + "</li>";
