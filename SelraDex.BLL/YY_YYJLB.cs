@@ -35,5 +35,10 @@ namespace SelraDex.BLL
                 new SqlParameter("@id", model.id), new SqlParameter("@yystatus", model.yystatus ?? ""),
                 new SqlParameter("@confirmshijian", model.confirmshijian ?? ""), new SqlParameter("@confirmperson", model.confirmperson ?? "")) > 0;
         }
+
+        public bool Delete(int id)
+        {
+            return DbHelperSQL.ExecuteSql("delete from YY_YYJLB where id=@id", new SqlParameter("@id", id)) > 0;
+        }
     }
 }

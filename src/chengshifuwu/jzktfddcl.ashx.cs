@@ -61,7 +61,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 string brxjjlsqlT = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + brxxdtT.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
                                 DataTable brxjjldtT = DbHelperSQL.QueryHIS(brxjjlsqlT, 3, "HIS").Tables[0];
-                                decimal ysjehist = Convert.ToDecimal(brxjjldtT.Rows[0]["yjye"].ToString()) - ((Convert.ToDecimal(TitleJeT) / 100));
+                                decimal ysjehist = (brxjjldtT.Rows.Count > 0 ? Convert.ToDecimal(brxjjldtT.Rows[0]["yjye"].ToString()) : 0) - ((Convert.ToDecimal(TitleJeT) / 100));
                                 if (ysjehist >= 0)
                                 {
                                     if (brxjjldtT.Rows.Count > 0)
@@ -166,7 +166,7 @@ namespace SelraDex.Web.chengshifuwu
                             {
                                 string brxjjlsqlT = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + brxxdtT.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
                                 DataTable brxjjldtT = DbHelperSQL.QueryHIS(brxjjlsqlT, 3, "HIS").Tables[0];
-                                decimal ysjehist = Convert.ToDecimal(brxjjldtT.Rows[0]["yjye"].ToString()) - ((Convert.ToDecimal(TotalJeT) / 100));
+                                decimal ysjehist = (brxjjldtT.Rows.Count > 0 ? Convert.ToDecimal(brxjjldtT.Rows[0]["yjye"].ToString()) : 0) - ((Convert.ToDecimal(TotalJeT) / 100));
                                 if (ysjehist >= 0)
                                 {
                                     if (brxjjldtT.Rows.Count > 0)

@@ -58,7 +58,7 @@ namespace SelraDex.Web.chengshifuwu
  
             DataTable Data = DbHelperSQL.QueryHIS(sql, Convert.ToInt32(hidwid.Value.ToString()), "HIS").Tables[0];
               
-            if (Data.Rows.Count > 0)
+            if (Data.Rows.Count > 0 && IsOwnCard(openid, cardno))
             {
                 sql = @" 
 declare @yjjlj ut_money,  

@@ -36,6 +36,13 @@ public class AdminPaymentTests(Site site)
         Assert.Equal(before + 123m, Money("THIS4_HIS", "select yjye from YY_JZBRK where cardno='10000001'"));
         Assert.Equal(123m, Money("THIS4_HIS", "select jje from YY_JZBRYJK where memo='微信支付充入' order by xh desc"));
         Assert.Contains((string)row[3], await admin.GetStringAsync(Cm + "jiuzhenkachongzhilist.aspx"));
+
+        // a patient without an open card account: the payment is recorded, nothing is credited
+        int patid = Random.Shared.Next(500000, 900000);
+        site.Execute("THIS4_HIS", "insert into SF_BRXXK(patid,blh,hzxm,cardno,cardtype,sfzh,sex,lxdh) values($p,'MZ'||$p,'陈七','C'||$p,'1','','男','')", ("$p", patid));
+        string bare = Cm + "jzkczconfirm.aspx?cardno=C" + patid + "&cardname=" + Uri.EscapeDataString("陈七") + "&lxdh=x&czje=1200&entertype=7";
+        Assert.Contains("就诊卡充值付款信息", await Pay(admin, await admin.GetStringAsync(bare), 1200, "SUCCESS"));
+        Assert.Equal(12m, Money("SelraDex", "select totalje from YY_JZKCZ where cardno=$c and flag='6'", ("$c", "C" + patid)));
     }
 
     [Fact]

@@ -203,5 +203,10 @@ public class AdminRefundTests(Site site)
         Assert.Equal(250m, Money("SelraDex", "select issender from YY_JZKCZ where id=$i", ("$i", deposit.Id)));
         Assert.Equal(150m, Money("SelraDex", "select shijituifei from YY_ZYYJTF where zyh=$z", ("$z", zyh)));
         Assert.Contains(zyh, await admin.GetStringAsync(Cm + "zyfmanagelist.aspx"));
+
+        // nothing settled yet: the fee total reads 0
+        int unsettled = Interlocked.Increment(ref next);
+        site.Execute("THIS4_HIS", "insert into ZY_BRSYK(syxh,patid,blh,hzxm,brzt,ryrq,bqdm) values($s,$s,$z,'周十',1,$r,'01')", ("$s", unsettled), ("$z", "ZY" + unsettled), ("$r", ryrq));
+        Assert.Contains("费用总额 <span id=\"txtFYZJE\">0</span>", await admin.GetStringAsync(dd.Replace(zyh, "ZY" + unsettled)));
     }
 }

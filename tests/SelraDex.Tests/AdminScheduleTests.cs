@@ -182,6 +182,9 @@ public class AdminScheduleTests(Site site)
         Assert.Equal(1L, site.Scalar("SelraDex", "select count(*) from YY_YYXXB where ysid=$d", ("$d", doctor)));
         Assert.Contains("<td>" + monday + "</td><td>口腔科</td><td>吴医生</td><td>上午</td><td>15</td>",
             await admin.GetStringAsync(Admin + "yuyuepaiban.aspx?ksid=" + ksid));
+        // 生成近期: the week after, Monday's template on that Monday
+        await Site.Post(admin, Admin + "haoyuanshezhi.aspx", await admin.GetStringAsync(Admin + "haoyuanshezhi.aspx"), new() { ["__EVENTTARGET"] = "btnAll" });
+        Assert.Equal(15L, site.Scalar("SelraDex", "select hys from YY_YYXXB where ysid=$d and shijian=$s and riqi=1", ("$d", doctor), ("$s", DateTime.Parse(monday).AddDays(7).ToString("yyyy-MM-dd"))));
 
         Assert.DoesNotContain("吴医生", await site.Browser().GetStringAsync(Admin + "data.ashx?key=1&type=Delete&ksid=" + ksid + "&ysid=" + doctor));
         Assert.NotEqual(0L, site.Scalar("SelraDex", "select count(*) from YY_YSPBB where ysid=$d", ("$d", doctor)));
@@ -214,6 +217,11 @@ public class AdminScheduleTests(Site site)
         Assert.Equal("1", site.Scalar("SelraDex", "select yystatus from YY_YYJLB where id=" + booking));
         page = await Site.Post(admin, Admin + "yuyueqiandao.aspx", today, new() { ["txtKeywords"] = "10000099", ["__EVENTTARGET"] = "lbtnSearch" });
         Assert.Equal("没有找到卡号【10000099】的当天预约记录！", Alert(page));
+
+        // the list deletes the booking ticked
+        string list = Admin + Regex.Match(today, "yuyueqiandaolist.aspx\\?id=\\d+").Value;
+        Assert.Equal("删除数据成功！", Alert(await Site.Post(admin, list, await admin.GetStringAsync(list), new() { ["rptList$ctl00$chkId"] = "on", ["btnDelete"] = "删除" })));
+        Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_YYJLB where id=" + booking));
     }
 
     [Fact]

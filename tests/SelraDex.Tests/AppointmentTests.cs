@@ -106,6 +106,13 @@ public class AppointmentTests(Site site)
         // the number that is taken books nothing and says so
         Assert.Contains("该号源已被预约", await Book(otherCard, 6));
         Assert.Equal(1L, His("select count(*) from GH_SH_GHYYK where zjxh='202'"));
+
+        // another account's card neither shows nor books
+        string foreign = Confirm(otherCard, 8).Replace("openid=" + other, "openid=" + openid);
+        string page = await patient.GetStringAsync(foreign);
+        Assert.DoesNotContain("王五", page);
+        await Site.Post(patient, foreign, page, new() { ["btnPost"] = "确认预约" });
+        Assert.Equal(1L, His("select count(*) from GH_SH_GHYYK where zjxh='202'"));
     }
 
     [Fact]
@@ -187,7 +194,11 @@ public class AppointmentTests(Site site)
         long card = Bound(openid, "10000004", "赵六");
         var (dept, doctor, slot) = LocalSlot("本站儿科", 3, Day(0, "yyyy-MM-dd"));
         var patient = site.Browser();
-        foreach (var (who, id) in new[] { ("site-other" + openid, Bound("site-other" + openid, "10000003", "王五")), (openid, card) })
+        long otherCard = Bound("site-other" + openid, "10000003", "王五");
+        string foreign = Yyxx + "DLYYQR.aspx?wid=3&openid=" + openid + "&pbmxid=" + slot + "&yscode=" + doctor + "&ghhx=1&ksdm=" + dept + "&id=" + otherCard;
+        Assert.DoesNotContain("王五", await patient.GetStringAsync(foreign));
+        Assert.Contains("未找到登记卡号", await Site.Post(patient, foreign, await patient.GetStringAsync(foreign), new() { ["btnPost"] = "确认预约" }));
+        foreach (var (who, id) in new[] { ("site-other" + openid, otherCard), (openid, card) })
         {
             string book = Yyxx + "DLYYQR.aspx?wid=3&openid=" + who + "&pbmxid=" + slot + "&yscode=" + doctor + "&ghhx=1&ksdm=" + dept + "&id=" + id;
             Assert.Contains("预约成功", await Site.Post(patient, book, await patient.GetStringAsync(book), new() { ["btnPost"] = "确认预约" }));
@@ -205,6 +216,8 @@ public class AppointmentTests(Site site)
         Assert.NotEqual("3", site.Scalar("SelraDex", "select yystatus from YY_YYJLB where yyxxid=" + slot + " and cardno='10000004'"));
         Assert.Contains("预约取消成功!", await Site.Post(patient, detail.Url, detail.Html, new() { ["btnPost"] = "取消预约" }));
         Assert.Equal("3", site.Scalar("SelraDex", "select yystatus from YY_YYJLB where yyxxid=" + slot + " and cardno='10000004'"));
+        Assert.Equal("1", site.Scalar("SelraDex", "select remark from YY_YYXXB where id=" + slot));
+        await Site.Post(patient, detail.Url, detail.Html, new() { ["btnPost"] = "取消预约" });
         Assert.Equal("1", site.Scalar("SelraDex", "select remark from YY_YYXXB where id=" + slot));
         Assert.Contains("成功取消", (string)LastMessage(openid)["data"]["first"]["value"]);
         Assert.Contains("失效", await patient.GetStringAsync(list.Url));

@@ -105,6 +105,13 @@ public class PaymentTests(Site site)
         Assert.Equal("SUCCESS", await PayAndNotify(order));
         Assert.Equal("SUCCESS", await PayAndNotify(order));
 
+        // a card whose patient is gone from the HIS by the notify: the payment is recorded, nothing credited
+        string gone = NewCard("周零", 0m);
+        JsonObject lost = await OrderTopUp(openid, gone, "周零", 10);
+        site.Execute("THIS4_HIS", "delete from SF_BRXXK where cardno=$c", ("$c", gone));
+        Assert.Equal("SUCCESS", await PayAndNotify(lost));
+        Assert.Equal(1L, site.Scalar("SelraDex", "select count(*) from YY_JZKCZ where tradeno=$t", ("$t", (string)lost["out_trade_no"])));
+
         var tradeno = ("$t", (object)(string)order["out_trade_no"]);
         Assert.Equal(1L, site.Scalar("SelraDex", "select count(*) from YY_JZKCZ where tradeno=$t and flag='1' and issender='30'", tradeno));
         Assert.Equal(130m, Money("THIS4_HIS", "select yjye from YY_JZBRK where cardno=$c", ("$c", card)));
@@ -143,6 +150,8 @@ public class PaymentTests(Site site)
         decimal last = Money("THIS4_HIS", "select yje from ZYB_BRYJK where syxh=1 order by xh desc limit 1");
         // admitted today, nothing settled yet: the total is 0.00
         site.Execute("THIS4_HIS", "insert into ZY_BRSYK(syxh,patid,blh,hzxm,brzt,ryrq,bqdm) values(9301,1002,'ZY9301','李四',1,$r,'01')", ("$r", DateTime.Now.ToString("yyyyMMdd") + "08:30:00"));
+        Bind(openid, "住院号", "ZY9301", "李四");
+        Assert.DoesNotContain("内科一病区", await site.Browser().GetStringAsync("/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", NewOpenid())));
         Assert.Contains("费用总金额：0.00", await site.Browser().GetStringAsync("/chengshifuwu/zyhcz.aspx?" + Query("ZY9301", "李四", openid)));
 
         string pay = await Site.Submit(site.Browser(), "/chengshifuwu/zyhcz.aspx?" + Query("ZY0001", "李四", openid) + "&cardtype=4",
@@ -226,6 +235,16 @@ public class PaymentTests(Site site)
         Assert.Equal("13", await answer.Content.ReadAsStringAsync());
         Assert.Equal(20m, Money("THIS4_HIS", "select yjye from YY_JZBRK where cardno=$c", ("$c", unknown)));
         Assert.Equal(2L, site.Scalar("THIS4_HIS", "select count(*) from YY_JZBRYJK y join YY_JZBRK k on k.xh=y.jzxh where k.cardno=$c and y.memo in ('微信支付退费','微信退费回滚')", ("$c", unknown)));
+        Assert.Equal(20m, Money("SelraDex", "select issender from YY_JZKCZ where cardno=$c", ("$c", unknown)));
+
+        // a patient without an open card account: nothing is refunded, whole or in part
+        site.Execute("THIS4_HIS", "update YY_JZBRK set jlzt=1 where cardno=$c", ("$c", unknown));
+        foreach (string fee in new[] { "20", "10" })
+        {
+            answer = await patient.PostAsync("/chengshifuwu/jzktfddcl.ashx", new FormUrlEncodedContent(new Dictionary<string, string>
+                { ["total_fee"] = fee, ["jzkye"] = "20.00", ["cardname"] = "周五", ["openid"] = openid, ["cardno"] = unknown }));
+            Assert.Equal("3", await answer.Content.ReadAsStringAsync());
+        }
         Assert.Equal(20m, Money("SelraDex", "select issender from YY_JZKCZ where cardno=$c", ("$c", unknown)));
     }
 

@@ -180,6 +180,10 @@ public class QueryTests
         Assert.Contains("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY0001&wid=3&cardtype=9"));
         Assert.DoesNotContain("<p>可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-nobody&cardno=ZY0001&wid=3&cardtype=9"));
         Assert.Contains("<p>不可复印</p>", await patient.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy&cardno=ZY9999&wid=3&cardtype=9"));
+        // a record not yet filed (status other than 2) is not copyable either
+        site.Execute("BAGL", "insert into BA_SYJBK (zyhm, jlzt, hzxm, cyrq) values ('ZY0005', 1, '李四', '2025061510:00:00')");
+        var filing = site.Patient("q-copy-filing", ("住院号", "ZY0005", "李四"));
+        Assert.Contains("<p>不可复印</p>", await filing.GetStringAsync(Chaxun + "ZYBLFY.aspx?openid=q-copy-filing&cardno=ZY0005&wid=3&cardtype=9"));
 
         string cards = await patient.GetStringAsync(Chaxun + "CardSel.aspx?wid=3&openid=q-copy&cardtype=10");
         string queue = await patient.GetStringAsync(Chaxun + Site.Link(cards, "MZHZXX.aspx?openid=q-copy&cardno=10000003"));

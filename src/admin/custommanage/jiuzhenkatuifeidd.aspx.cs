@@ -84,6 +84,7 @@ namespace SelraDex.Web.admin.custommanage
                                         string accountSql = string.Concat(sqlParts);
                                         if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                         {
+                                            bool refunded = false;
                                             try
                                             {
                                                 string out_refund_no = "";
@@ -122,6 +123,7 @@ namespace SelraDex.Web.admin.custommanage
                                                 }
                                                 if (((returnCode == "SUCCESS") && (resultCode == "SUCCESS")) && (returnMsg == "OK"))
                                                 {
+                                                    refunded = true;
                                                     if (DbHelperSQL.ExecuteSql("update YY_JZKCZ set issender='0' where tradeno='" + transaction_id + "'") > 0)
                                                     {
                                                         string[] ledgerParts = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", refundTradeNo, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", refundText.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", transaction_id.Replace("'", "''"), "，退款单号：", refundId.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (refundableFen / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
@@ -155,7 +157,7 @@ namespace SelraDex.Web.admin.custommanage
                                                 decimal balanceRestored = balanceAfter + (Convert.ToDecimal(refundableFen) / 100M);
                                                 sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", refundableFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
                                                 string rollbackDepositSql = string.Concat(sqlParts);
-                                                if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
+                                                if (!refunded && DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                 {
                                                     sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", refundableFen / 100M, ",yjye=yjye+", refundableFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
                                                     accountSql = string.Concat(sqlParts);
@@ -199,6 +201,7 @@ namespace SelraDex.Web.admin.custommanage
                                         string accountSql = string.Concat(sqlParts);
                                         if (DbHelperSQL.ExecuteSqlHIS(accountSql, weixin.id) > 0)
                                         {
+                                            bool refunded = false;
                                             try
                                             {
                                                 string outRefundNo = "";
@@ -237,6 +240,7 @@ namespace SelraDex.Web.admin.custommanage
                                                 }
                                                 if (((returnCode == "SUCCESS") && (resultCode == "SUCCESS")) && (returnMsg == "OK"))
                                                 {
+                                                    refunded = true;
                                                     if (DbHelperSQL.ExecuteSql("update YY_JZKCZ set issender='" + ((refundableFen - leftFen) / 100M).ToString() + "' where tradeno='" + transactionId + "'") > 0)
                                                     {
                                                         string[] ledgerParts = new string[] { "INSERT INTO YY_JZKCZ (tradeno,cardno,cardname,totalje,flag,remark,createdate,issender,czyh,czxm)      VALUES  ('", refundTradeNo, "','", this.txtZYH.Text.Trim().Replace("'", "''"), "','", this.txtHZXM.Text.Trim().Replace("'", "''"), "','", refundText.Replace("'", "''"), "','9','就诊卡退费，财付通订单号：", transactionId.Replace("'", "''"), "，退款单号：", refundId.Replace("'", "''"), "','", DateTime.Now.ToString(), "','", (leftFen / 100M).ToString(), "','", (this.admin_info.user_name ?? "").Replace("'", "''"), "','", (this.admin_info.real_name ?? "").Replace("'", "''"), "')" };
@@ -270,7 +274,7 @@ namespace SelraDex.Web.admin.custommanage
                                                 decimal balanceRestored = balanceAfter + (Convert.ToDecimal(leftFen) / 100M);
                                                 sqlParts = new object[] { "insert YY_JZBRYJK(fpjxh,fph,jzxh,czyh,czym,lrrq,jje,dje,yje,                  \r\n   zffs,khyh,zph,czlb,hcxh,jlzt,memo,lybz,yytxh)                  \r\n  values(0,0,'", cardAccount.Rows[0]["xh"].ToString(), "','888888','微信支付',convert(char(8),getdate(),112)+convert(char(8),getdate(),8) ,", leftFen / 100M, ",0,", balanceRestored, ",'1','',0,'0',null,0,'微信退费回滚','4',0) " };
                                                 string rollbackDepositSql = string.Concat(sqlParts);
-                                                if (DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
+                                                if (!refunded && DbHelperSQL.ExecuteSqlHIS(rollbackDepositSql, weixin.id) > 0)
                                                 {
                                                     sqlParts = new object[] { "update YY_JZBRK set yjlj=yjlj+", leftFen / 100M, ",yjye=yjye+", leftFen / 100M, "   where xh =  '", cardAccount.Rows[0]["xh"].ToString(), "' " };
                                                     accountSql = string.Concat(sqlParts);

@@ -129,7 +129,7 @@ namespace SelraDex.Web.admin.custommanage
                                          string strZy = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + dtmm.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
                                          DataTable dtZy = DbHelperSQL.QueryHIS(strZy, _wx_userweixin.id, "HIS").Tables[0];
 
-                                         decimal jzyjz = Convert.ToDecimal(dtZy.Rows[0]["yjye"].ToString()) + Convert.ToDecimal(hidCzje.Value.ToString()) / 100;
+                                         decimal jzyjz = (dtZy.Rows.Count > 0 ? Convert.ToDecimal(dtZy.Rows[0]["yjye"].ToString()) : 0) + Convert.ToDecimal(hidCzje.Value.ToString()) / 100;
 
                                          if (dtZy.Rows.Count > 0)
                                          {
@@ -327,7 +327,7 @@ namespace SelraDex.Web.admin.custommanage
                                                  string strZy = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + dtmm.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
                                                  DataTable dtZy = DbHelperSQL.QueryHIS(strZy, _wx_userweixin.id, "HIS").Tables[0];
 
-                                                 decimal jzyjz = Convert.ToDecimal(dtZy.Rows[0]["yjye"].ToString()) + Convert.ToDecimal(hidCzje.Value.ToString()) / 100;
+                                                 decimal jzyjz = (dtZy.Rows.Count > 0 ? Convert.ToDecimal(dtZy.Rows[0]["yjye"].ToString()) : 0) + Convert.ToDecimal(hidCzje.Value.ToString()) / 100;
 
                                                  if (dtZy.Rows.Count > 0)
                                                  {

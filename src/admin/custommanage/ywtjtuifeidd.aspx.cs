@@ -100,6 +100,7 @@ FROM         dbo.YY_JZKCZ WHERE flag='5' and tradeno=@tradeno";
             string tuifeijine = txtTFJE.Text.Trim();
             string xmlstr = "";
             string tuifeidh = txtTFJE.Text.Trim();
+            bool refunded = false;
             try
             {
                 #region 
@@ -146,6 +147,7 @@ FROM         dbo.YY_JZKCZ WHERE flag='5' and tradeno=@tradeno";
                 // All three values must match; otherwise nothing is written locally.
                 if (return_code == "SUCCESS" && result_code == "SUCCESS" && return_msg == "OK")
                 {
+                    refunded = true;
                     string sql0 = "update YY_JZKCZ set issender=@issender where tradeno=@tradeno";
                     // The new balance is the remaining refundable amount minus this refund: 100 −
                     // 30 stores "70" for the order row.
@@ -221,9 +223,9 @@ FROM         dbo.YY_JZKCZ WHERE flag='5' and tradeno=@tradeno";
             catch (Exception ex)
             {
 
-                // Any exception ends here, including one thrown after the refund or the database
-                // writes already succeeded.
-                ShowConfirmAlert("网络故障退费失败，请联系管理员！", "ywtjmanagetuifei.aspx");
+                // Any exception ends here; one thrown after the payment service accepted the refund
+                // says that the money went back.
+                ShowConfirmAlert(refunded ? "微信已退费，但本地记录或通知出错，请联系管理员！" : "网络故障退费失败，请联系管理员！", "ywtjmanagetuifei.aspx");
 
             }
 

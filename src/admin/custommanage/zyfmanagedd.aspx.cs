@@ -94,7 +94,8 @@ namespace SelraDex.Web.admin.custommanage
                         txtHZXM.Text = dt_Cost.Rows[0]["hzxm"].ToString();
                         txtSZBQ.Text = dt_zyyj.Rows[0]["szbq"].ToString();
                         txtYJJLJ.Text = dt_zyyj.Rows[0]["yjjlj"].ToString().Substring(0, dt_zyyj.Rows[0]["yjjlj"].ToString().IndexOf(".") + 3);
-                        txtFYZJE.Text = dt_zyyj.Rows[0]["zje"].ToString().Substring(0, dt_zyyj.Rows[0]["zje"].ToString().IndexOf(".") + 3);
+                        string zje = dt_zyyj.Rows[0]["zje"].ToString();
+                        txtFYZJE.Text = zje.IndexOf(".") >= 0 ? zje.Substring(0, zje.IndexOf(".") + 3) : zje;
 
                         if (string.IsNullOrEmpty(txtYJJLJ.Text)) 
                             txtYJJLJ.Text = "0";
@@ -221,6 +222,7 @@ namespace SelraDex.Web.admin.custommanage
                                                     string HISYJJhongchongInsertsqlforBrykConnect = "insert ZYB_BRYJK(fpjxh,fph,syxh,czyh,czym,lrrq,jje,dje,yje,  \r\n  zffs,khyh,zph,czlb,jsxh,hcxh,jlzt,jszt,memo,zpdw,ncs ,ylksqxh,ylkzxlsh,ylcardno,jzbrkxh,memo2,bdyhklsh,zpzh,yjjclb)  \r\n  values(0,0,'" + dt_Cost1.Rows[0]["syxh"].ToString() + "','55555','微信住院',convert(char(8),getdate(),112)+convert(char(8),getdate(),8),0," + Convert.ToDecimal(yifeijine) / 100 + "," + yujinjineduxingui + ",'1','','','1','" + dt_Cost11.Rows[0]["xh"].ToString() + "','" + dthcxh.Rows[0]["xh"].ToString() + "',0,0,'微信红冲','',0,'','','',0,'','','',0)";
                                                     if (DbHelperSQL.ExecuteSqlHIS(HISYJJhongchongInsertsqlforBrykConnect, wximodel.id) > 0)
                                                     {
+                                                        bool refunded = false;
                                                         try
                                                         {
 
@@ -264,6 +266,7 @@ namespace SelraDex.Web.admin.custommanage
 
                                                             if (return_code == "SUCCESS" && result_code == "SUCCESS" && return_msg == "OK")
                                                             {
+                                                                refunded = true;
 
                                                                 //只有当金额为0时候才能将订单设置为0
                                                                 string updatesql = "update YY_JZKCZ set issender='0' where tradeno='" + b + "'";
@@ -306,7 +309,7 @@ namespace SelraDex.Web.admin.custommanage
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            ShowConfirmAlert("网络故障退费失败,住院系统退费成功，请联系管理员！", "zyfmanagelist.aspx");
+                                                            ShowConfirmAlert(refunded ? "微信已退费，但本地记录出错，请联系管理员！" : "网络故障退费失败,住院系统退费成功，请联系管理员！", "zyfmanagelist.aspx");
                                                             return;
                                                         }
                                                     }
@@ -381,6 +384,7 @@ namespace SelraDex.Web.admin.custommanage
                                                     string HISYJJhongchongInsertsqlforBrykConnect = "insert ZYB_BRYJK(fpjxh,fph,syxh,czyh,czym,lrrq,jje,dje,yje,  \r\n  zffs,khyh,zph,czlb,jsxh,hcxh,jlzt,jszt,memo,zpdw,ncs ,ylksqxh,ylkzxlsh,ylcardno,jzbrkxh,memo2,bdyhklsh,zpzh,yjjclb)  \r\n  values(0,0,'" + dt_Cost1.Rows[0]["syxh"].ToString() + "','55555','微信住院',convert(char(8),getdate(),112)+convert(char(8),getdate(),8),0," + Convert.ToDecimal(decimaltuifeijine) / 100 + "," + yujinjineduxingui + ",'1','','','1','" + dt_Cost11.Rows[0]["xh"].ToString() + "','" + dthcxh.Rows[0]["xh"].ToString() + "',0,0,'微信红冲','',0,'','','',0,'','','',0)";
                                                     if (DbHelperSQL.ExecuteSqlHIS(HISYJJhongchongInsertsqlforBrykConnect, wximodel.id) > 0)
                                                     {
+                                                        bool refunded = false;
                                                         try
                                                         {
 
@@ -424,6 +428,7 @@ namespace SelraDex.Web.admin.custommanage
 
                                                             if (return_code == "SUCCESS" && result_code == "SUCCESS" && return_msg == "OK")
                                                             {
+                                                                refunded = true;
 
                                                                 string updatesql = "update YY_JZKCZ set issender='" + ((yifeijine - decimaltuifeijine) / 100).ToString() + "' where tradeno='" + b + "'";
                                                                 if (DbHelperSQL.ExecuteSql(updatesql) > 0)
@@ -453,7 +458,7 @@ namespace SelraDex.Web.admin.custommanage
                                                         }
                                                         catch (Exception ex)
                                                         {
-                                                            ShowConfirmAlert("网络故障退费失败,住院系统退费成功！请联系管理员", "zyfmanagelist.aspx");
+                                                            ShowConfirmAlert(refunded ? "微信已退费，但本地记录出错，请联系管理员！" : "网络故障退费失败,住院系统退费成功！请联系管理员", "zyfmanagelist.aspx");
                                                             return;
                                                         }
                                                     }

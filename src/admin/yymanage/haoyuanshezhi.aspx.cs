@@ -276,7 +276,7 @@ namespace SelraDex.Web.admin.yymanage
 
             DateTime time = DateTime.Now;
             //周一
-            string shijian = time.AddDays(13 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian = time.AddDays(15 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_1 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='1'";
             DataTable dt_1 = DbHelperSQL.Query(strsql_1).Tables[0];
             if (dt_1.Rows.Count > 0)
@@ -305,7 +305,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             //周二
-            string shijian_2 = time.AddDays(14 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_2 = time.AddDays(16 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_2 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='2'";
             DataTable dt_2 = DbHelperSQL.Query(strsql_2).Tables[0];
             if (dt_2.Rows.Count > 0)
@@ -335,7 +335,7 @@ namespace SelraDex.Web.admin.yymanage
 
 
             //周三
-            string shijian_3 = time.AddDays(15 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_3 = time.AddDays(17 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_3 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='3'";
             DataTable dt_3 = DbHelperSQL.Query(strsql_3).Tables[0];
             if (dt_3.Rows.Count > 0)
@@ -364,7 +364,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             //周四
-            string shijian_4 = time.AddDays(16 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_4 = time.AddDays(18 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_4 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='4'";
             DataTable dt_4 = DbHelperSQL.Query(strsql_4).Tables[0];
             if (dt_4.Rows.Count > 0)
@@ -393,7 +393,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             //周五
-            string shijian_5 = time.AddDays(17 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_5 = time.AddDays(19 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_5 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='5'";
             DataTable dt_5 = DbHelperSQL.Query(strsql_5).Tables[0];
             if (dt_5.Rows.Count > 0)
@@ -422,7 +422,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             //周六
-            string shijian_6 = time.AddDays(18 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_6 = time.AddDays(20 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_6 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='6'";
             DataTable dt_6 = DbHelperSQL.Query(strsql_6).Tables[0];
             if (dt_6.Rows.Count > 0)
@@ -451,7 +451,7 @@ namespace SelraDex.Web.admin.yymanage
             }
 
             //周日
-            string shijian_7 = time.AddDays(19 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
+            string shijian_7 = time.AddDays(21 - Convert.ToInt32(time.DayOfWeek.ToString("d"))).ToString("yyyy-MM-dd");
             string strsql_7 = "SELECT     id, ksid, riqi, ysid, bcmc, hys, remark, add_time, add_id FROM         dbo.YY_YSPBB WHERE riqi='7'";
             DataTable dt_7 = DbHelperSQL.Query(strsql_7).Tables[0];
             if (dt_7.Rows.Count > 0)

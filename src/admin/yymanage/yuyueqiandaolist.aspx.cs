@@ -90,9 +90,9 @@ namespace SelraDex.Web.admin.yymanage
         protected void btnDelete_Click(object sender, EventArgs e)
         {
             //效验权限
-            ChkAdminLevel("weixin_banciguanli", MXEnums.ActionEnum.Delete.ToString());
+            ChkAdminLevel("weixin_yuyueqiandao", MXEnums.ActionEnum.Delete.ToString());
 
-            BLL.YY_BANCI bll = new BLL.YY_BANCI();
+            BLL.YY_YYJLB bll = new BLL.YY_YYJLB();
 
 
             for (int i = 0; i < rptList.Items.Count; i++)
@@ -105,8 +105,8 @@ namespace SelraDex.Web.admin.yymanage
                 }
             }
 
-            AddAdminLog(MXEnums.ActionEnum.Delete.ToString(), "删除导航信息");
-            JscriptMsg("删除数据成功！", "leixinglist.aspx", "Success", "parent.loadMenuTree");
+            AddAdminLog(MXEnums.ActionEnum.Delete.ToString(), "删除预约记录");
+            JscriptMsg("删除数据成功！", "yuyueqiandao.aspx", "Success", "parent.loadMenuTree");
 
         }
     }

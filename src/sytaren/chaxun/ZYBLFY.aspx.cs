@@ -51,6 +51,10 @@ namespace SelraDex.Web.sytaren.chaxun
                 {
                     InfoList += "可复印";
                 }
+                else
+                {
+                    InfoList += "不可复印";
+                }
             }
             else
             {

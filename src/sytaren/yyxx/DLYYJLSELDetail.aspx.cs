@@ -98,7 +98,7 @@ FROM    YY_UserDetail WHERE id=@id AND mainid IN (SELECT id FROM YY_UserMain WHE
 
         protected void btnPost_OnClick(object sender, EventArgs e)
         {
-            string retStr = "update  YY_YYJLB set yystatus='3' where yyxxid=@pbmxid and cardno=@cardno and yyshijian=@yyshijian ";
+            string retStr = "update  YY_YYJLB set yystatus='3' where yyxxid=@pbmxid and cardno=@cardno and yyshijian=@yyshijian and yystatus='0' ";
             if (DbHelperSQL.ExecuteSql(retStr, new SqlParameter("@pbmxid", pbmxid), new SqlParameter("@cardno", shenfenzheng), new SqlParameter("@yyshijian", guahaoshiduan)) > 0)
             {
                 string gengxin = "update  YY_YYXXB set remark=CAST(remark as int)-1 where id=@pbmxid";

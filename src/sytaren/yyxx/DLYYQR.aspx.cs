@@ -55,7 +55,8 @@ namespace SelraDex.Web.sytaren.yyxx
                 feiyong = decimal.TryParse(dt.Rows[0]["feiyong"].ToString(), out fee) ? decimal.Round(fee, 2) + "元" : " 以实际费用为准";
                 guahaoshiduan = dt.Rows[0]["banciname"].ToString();
             }
-            DataTable card = DbHelperSQL.Query("SELECT cardno,cardname,lxdh FROM YY_UserDetail WHERE id=@id and isdel='0'", new SqlParameter("@id", id)).Tables[0];
+            DataTable card = DbHelperSQL.Query("SELECT cardno,cardname,lxdh FROM YY_UserDetail WHERE id=@id and isdel='0' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)",
+                new SqlParameter("@id", id), new SqlParameter("@openid", openid)).Tables[0];
             if (card.Rows.Count > 0)
             {
                 shenfenzheng = card.Rows[0]["cardno"].ToString().Trim();

@@ -129,9 +129,9 @@ namespace SelraDex.Web.sytaren.yyxx
                 }
                 //----获取挂号人的姓名
                 string mysql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\n" +
-                                 "FROM    YY_UserDetail WHERE id='" + SqlText(id) + "'";
+                                 "FROM    YY_UserDetail WHERE id='" + SqlText(id) + "' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
 
-                DataTable mydtSql = DbHelperSQL.Query(mysql).Tables[0];
+                DataTable mydtSql = DbHelperSQL.Query(mysql, new SqlParameter("@openid", openid)).Tables[0];
                 if (mydtSql.Rows.Count > 0)
                 {
                     guahaoname = mydtSql.Rows[0]["cardname"].ToString();
@@ -143,9 +143,9 @@ namespace SelraDex.Web.sytaren.yyxx
         {
             //获取信息
             string mysql = "SELECT     id, mainid, relation, cardtype, cardno, cardname, sfzno, lxdh, lxdz, isdel\r\n" +
-                            "FROM    YY_UserDetail WHERE id='" + SqlText(id) + "'";
+                            "FROM    YY_UserDetail WHERE id='" + SqlText(id) + "' AND mainid IN (SELECT id FROM YY_UserMain WHERE openid=@openid)";
 
-            DataTable mydtSql = DbHelperSQL.Query(mysql).Tables[0];
+            DataTable mydtSql = DbHelperSQL.Query(mysql, new SqlParameter("@openid", openid)).Tables[0];
             if (mydtSql.Rows.Count > 0)
             {
                 //获取patid 判断病人是否已经存在

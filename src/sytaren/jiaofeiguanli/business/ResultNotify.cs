@@ -85,7 +85,7 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.business
 
                         string junzhunsql = "select * from SF_BRXXK   where cardno = '" + SqlSafe(cardno) + "'";
                         DataTable junzhundt = DbHelperSQL.QueryHIS(junzhunsql, Convert.ToInt32(pagelx.ToString()), "HIS").Tables[0];
-                        string hissql = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + junzhundt.Rows[0]["patid"].ToString() + " and jlzt = 0 ";
+                        string hissql = " select  xh,yjye from YY_JZBRK(nolock) where patid= " + (junzhundt.Rows.Count > 0 ? junzhundt.Rows[0]["patid"].ToString() : "null") + " and jlzt = 0 ";
                         DataTable hisDT = DbHelperSQL.QueryHIS(hissql, Convert.ToInt32(pagelx.ToString()), "HIS").Tables[0];
                         if (hisDT.Rows.Count > 0)
                         {
