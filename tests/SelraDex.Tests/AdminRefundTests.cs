@@ -153,7 +153,7 @@ public class AdminRefundTests(Site site)
     {
         var admin = await Cashier();
         var exam = Paid("5", "o-driver-" + next, "孙八", 60m, "驾驶人体检交费，财付通订单号：");
-        string today = DateTime.Now.ToString("yyyy-MM-dd");
+        string today = DateTime.Now.AddMinutes(-5).ToString("yyyy-MM-dd");
         Assert.Contains(exam.TradeNo, await admin.GetStringAsync(Cm + "ywtjmanagelist.aspx"));
         Assert.Contains("ywtjhuizong_detail.aspx?time=" + today, await admin.GetStringAsync(Cm + "ywtjhuizong.aspx"));
         Assert.Contains(exam.TradeNo, await admin.GetStringAsync(Cm + "ywtjhuizong_detail.aspx?time=" + today));

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace SelraDex.Web.sytaren.jiaofeiguanli.lib
 {
@@ -69,12 +70,14 @@ namespace SelraDex.Web.sytaren.jiaofeiguanli.lib
         }
 
         /// <summary>
-        /// 商户订单号：商户号 + 时间 + 3 位随机数
+        /// 商户订单号：商户号 + 时间 + 3 位序号（随机起点），同一秒内的单号不重复
         /// </summary>
         public static string GenerateOutTradeNo()
         {
-            return WxPayConfig.MCHID + DateTime.Now.ToString("yyyyMMddHHmmss") + (Guid.NewGuid().GetHashCode() & 0x7fffffff) % 1000;
+            return WxPayConfig.MCHID + DateTime.Now.ToString("yyyyMMddHHmmss") + ((Interlocked.Increment(ref sequence) & 0x7fffffff) % 1000).ToString("D3");
         }
+
+        private static int sequence = new Random().Next(1000);
 
         /// <summary>
         /// 时间戳：自 1970-01-01 UTC 起的秒数
