@@ -88,7 +88,12 @@ namespace SelraDex.Web.chengshifuwu
                                                         strremarkDM = dtlistT.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
                                                     }
                                                    string strtradenoM = dtlistT.Rows[i]["tradeno"].ToString();
-                                                    String strJsonReturn = Refund.Run(strremarkDM, strtradenoM, jeT.ToString(), TitleJeT.ToString());//退费
+                                                    String strJsonReturn = "";
+                                                    try
+                                                    {
+                                                        strJsonReturn = Refund.Run(strremarkDM, strtradenoM, jeT.ToString(), TitleJeT.ToString());//退费
+                                                    }
+                                                    catch (Exception) { }//退费请求出错按未退处理，下面回滚余额
                                                    string return_code = "";
                                                    string result_code = "";
                                                     string return_msg = "";
@@ -193,7 +198,12 @@ namespace SelraDex.Web.chengshifuwu
                                                         strremarkDM = dtlistT.Rows[i]["remark"].ToString().Replace("就诊卡充值，财付通订单号：", "").Trim();
                                                     }
                                                    string strtradenoM = dtlistT.Rows[i]["tradeno"].ToString();
-                                                    String strJsonReturn = Refund.Run(strremarkDM, strtradenoM, jeT.ToString(), TotalJeT.ToString());//退费
+                                                    String strJsonReturn = "";
+                                                    try
+                                                    {
+                                                        strJsonReturn = Refund.Run(strremarkDM, strtradenoM, jeT.ToString(), TotalJeT.ToString());//退费
+                                                    }
+                                                    catch (Exception) { }//退费请求出错按未退处理，下面回滚余额
                                                     string return_code = "";
                                                     string result_code = "";
                                                     string return_msg = "";

@@ -145,6 +145,7 @@ public class AdminContentTests(Site site)
 
         string form = await browser.GetStringAsync(link);
         Assert.Contains("王五,赵六,", form);
+        Assert.Contains("txtTitle", await browser.GetStringAsync("/admin/news/NewsSend.aspx?name=admin&pwd=admin123&wid=3"));
         await Site.Post(browser, link, form, new() { ["txtTitle"] = title, ["txtContent"] = "请空腹", ["txtMainContent"] = "体检前一天晚上八点后禁食。", ["btnSend"] = "发送" });
 
         long id = (long)site.Scalar("SelraDex", "select id from wx_news where title=$t", ("$t", title));

@@ -43,6 +43,7 @@ public class AdminPaymentTests(Site site)
         string bare = Cm + "jzkczconfirm.aspx?cardno=C" + patid + "&cardname=" + Uri.EscapeDataString("陈七") + "&lxdh=x&czje=1200&entertype=7";
         Assert.Contains("就诊卡充值付款信息", await Pay(admin, await admin.GetStringAsync(bare), 1200, "SUCCESS"));
         Assert.Equal(12m, Money("SelraDex", "select totalje from YY_JZKCZ where cardno=$c and flag='6'", ("$c", "C" + patid)));
+        Assert.Equal(0L, site.Scalar("SelraDex", "select count(*) from YY_SKZFGZINFO where cardno=$c", ("$c", "C" + patid)));
     }
 
     [Fact]
@@ -62,6 +63,11 @@ public class AdminPaymentTests(Site site)
         Assert.Contains("支付失败", failed);
         Assert.Contains("zhuyuanchongzhilist.aspx", failed);
         Assert.Equal(rows, (long)site.Scalar("SelraDex", "select count(*) from YY_JZKCZ"));
+
+        // a pay code the customer never confirms: after the page's ten queries it ends on the failure page too
+        string unpaid = await admin.GetStringAsync(url.Replace("45600", "45800"));
+        string action = WebUtility.HtmlDecode(Regex.Match(unpaid, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
+        Assert.Contains("支付失败", await Site.Post(admin, Cm + action, unpaid, new() { ["auth_code"] = "134567890123456789", ["submit"] = "收款" }));
     }
 
     [Fact]

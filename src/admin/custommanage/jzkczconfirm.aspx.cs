@@ -289,6 +289,10 @@ namespace SelraDex.Web.admin.custommanage
              
 
                              }
+                             else//订单已记录
+                             {
+                                 Response.Redirect("ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + Htmczje + "&entertype=" + hidpaytype.Value.ToString());
+                             }
                          }
                          else
                          {
@@ -299,6 +303,10 @@ namespace SelraDex.Web.admin.custommanage
                                  WxPayData result = MicroPay.Query(out_trade_no, out state);
                                  if (state == 2)
                                  {
+                                     if (tryAgain == 0)//查询 10 次仍无支付结果
+                                     {
+                                         Response.Redirect("ZFFAILE.aspx?exception=" + result.ToPrintStr() + "&entertype=" + hidpaytype.Value.ToString());
+                                     }
                                      //查询订单API存在异常，继续重新查询
                                      System.Threading.Thread.Sleep(2000);
                                      continue;
@@ -487,6 +495,10 @@ namespace SelraDex.Web.admin.custommanage
                                          string str = "ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + Htmczje + "&entertype=" + hidpaytype.Value.ToString();
                                          Response.Redirect(str);
                                      }
+                                     else//订单已记录，不再重复查询
+                                     {
+                                         Response.Redirect("ZFSUCCESS.aspx?cardno=" + hidCardno.Value.ToString() + "&cardname=" + hidCardname.Value.ToString() + "&lxdh=" + hidLxdh.Value.ToString() + "&czje=" + Htmczje + "&entertype=" + hidpaytype.Value.ToString());
+                                     }
                                  }
                                  else
                                  {
@@ -548,6 +560,10 @@ namespace SelraDex.Web.admin.custommanage
                          string str = "ZFFAILE.aspx?exception=" + msg + "&entertype=" + hidpaytype.Value.ToString();
                          Response.Redirect(str);
                      }
+                 }
+                 catch (System.Threading.ThreadAbortException)
+                 {
+                     throw;
                  }
                  catch (WxPayException ex)
                  {

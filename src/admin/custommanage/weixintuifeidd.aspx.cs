@@ -81,6 +81,7 @@ namespace SelraDex.Web.admin.custommanage
             {
                 int num = 0;
                 decimal irefundfee = 0;//财付通成功退款总金额
+                bool refunded = false;
 
                 //调用退款接口
                 try
@@ -118,6 +119,7 @@ namespace SelraDex.Web.admin.custommanage
                     }
                     if (strreturn_code == "SUCCESS" && strresult_code == "SUCCESS" && strreturn_msg == "OK")//返回值为退款流程走完，ok说明退款成功
                     {
+                        refunded = true;
 
                         //更新实收
                         string strupdate2 = "update YY_JZKCZ set issender=@issender where tradeno=@tradeno";
@@ -170,7 +172,7 @@ namespace SelraDex.Web.admin.custommanage
                 }
                 catch (Exception)
                 {
-                    base.JscriptMsg("退款失败，请返回重试!", "weixintuifei.aspx", "Error");
+                    base.JscriptMsg(refunded ? "微信已退费，但本地记录出错，请联系管理员！" : "退款失败，请返回重试!", "weixintuifei.aspx", "Error");
                     return;
                 }
                 //判断成功退款总金额是否与需退金额相同

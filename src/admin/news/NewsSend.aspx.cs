@@ -87,7 +87,7 @@ namespace SelraDex.Web.admin.news
         public void ShowUser()
         {
             string openIds = "", strname = "";
-            string openid = Request.QueryString["openid"].ToString();
+            string openid = Request.QueryString["openid"] ?? string.Empty;
             if (openid != "")
             {
                 ArrayOpenid = openid.Split(',');
